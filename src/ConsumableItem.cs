@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class ConsumableItem : MonoBehaviour
+{
+    public int units;
+    public float amount;
+    public ConsumableType theType;
+    public Prop_InterfaceText text;
+
+    public string myName;
+
+    private Prop_InterfaceButton self;
+
+    void Awake()
+    {
+        self = GetComponent<Prop_InterfaceButton>();
+    }
+
+    /// <summary>
+    /// true enables the text, sprite and collider; false hides the slot and stops clicks on it.
+    /// </summary>
+    public void Hide(bool hide)
+    {
+        text.renderer.enabled = hide;
+        renderer.enabled = hide;
+        collider.enabled = hide;
+    }
+
+    public void SetSprite()
+    {
+        // Atlas entry comes from the lowercased myName, so myName must be set first.
+        self.atlasNames[0] = "InventoryItems/inv_" + myName.ToLower();
+        self.UpdateMesh();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GameLoaderItem
+{
+	/// <summary>
+	/// Index into Game.rigs for this fight.
+	/// </summary>
+	public int Fight;
+	public GameObject Enemy;
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class ItemStatsManager : MonoBehaviour {
+
+	public GameObject itemStatsCronterollerPrefab;
+
+	/// <summary>
+	/// Only one controller survives scene loads; a later manager finds it and does nothing.
+	/// </summary>
+	void Awake () {
+		ItemStatsController sc = FindObjectOfType( typeof(ItemStatsController) ) as ItemStatsController;
+
+		if( sc != null ){
+			return;
+		}
+		GameObject timeObj = (GameObject)Instantiate( itemStatsCronterollerPrefab );
+		DontDestroyOnLoad( timeObj );
+	}
+
+}
