@@ -2,29 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using JsonFx.Json;
 using Prop_Animation;
-
-
-/// <summary>
-/// None is the default before any swap, so the first MenuSwap to a real screen never matches the
-/// current state.
-/// </summary>
-public enum MainMenuStates{
-	None, Main, Gear, Options, Stats, About, Credits, Map, Skills
-}
-
-/// <summary>
-/// One row of Resources/Inventory/Levels. Its loader is the key into LevelsBeaten and the map
-/// button name.
-/// </summary>
-public struct LevelItem {
-	public string scene;
-	public string loader;
-	public string title;
-	public string description;
-	public int[] pages;
-}
 
 
 public class IntroMenu : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Startup;
 
 public class LoadingIconRotater : MonoBehaviour
 {
