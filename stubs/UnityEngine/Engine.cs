@@ -25,6 +25,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly List<Action> later = new List<Action>();
 		static string pendingLevel;
 		static int loading;
 
@@ -33,7 +34,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
 			objects.Clear(); pendingDestroy.Clear(); assets.Clear();
-			pendingLevel = null; loading = 0; frame = 0; quitRequested = false;
+			pendingLevel = null; loading = 0; later.Clear(); frame = 0; quitRequested = false;
 			Time.Reset();
 			Random.InitState(0);
 			Input.Reset();
@@ -275,6 +276,8 @@ namespace UnityEngine
 
 		#region Frames and scenes
 		internal static void RequestLevel(string name) { pendingLevel = name; }
+		/// Runs an action at the start of the next frame (a plugin's callback after its call returns).
+		internal static void Later(Action action) { later.Add(action); }
 
 		/// Loads a scene now: every object not kept with DontDestroyOnLoad goes, the host builds the
 		/// scene, then its objects wake (Awake, OnEnable) as a loaded scene's do.
@@ -301,6 +304,7 @@ namespace UnityEngine
 		{
 			frame++;
 			Time.Advance(FrameTime);
+			foreach (Action a in later.ToArray()) { later.Remove(a); a(); }
 			GameObject[] live = AllObjects().Where(g => g.activeInHierarchy).ToArray();
 			MonoBehaviour[] running = Behaviours(live).OfType<MonoBehaviour>().Where(b => b.awoken).ToArray();
 			foreach (MonoBehaviour b in running)
