@@ -156,7 +156,7 @@ namespace UnityEngine
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras { get { return (FindObjectsOfType(typeof(Camera)) as Camera[]).OrderBy(c => c.depth).ToArray(); } }
+		public static Camera[] allCameras { get { return (FindObjectsOfType(typeof(Camera)) as Camera[]).Where(c => c.enabled).OrderBy(c => c.depth).ToArray(); } }
 
 		Matrix4x4 projection
 		{
