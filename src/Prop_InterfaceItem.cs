@@ -413,7 +413,7 @@ public class Prop_InterfaceItem : MonoBehaviour
                 break;
             // Any other ScaleTarget value falls through to Current.
             default:
-            case ScaleTarget.Current:
+            case ScaleTarget.NonUniform:
                 // A square screen takes the portrait branch.
                 if (Screen.width > Screen.height) {
                     this.transform.localScale = new Vector3((currentMaxAxis / maxAxis), (currentMinAxis / minAxis), 1);
@@ -447,7 +447,7 @@ public class Prop_InterfaceItem : MonoBehaviour
                 float minScale = (currentMinAxis / minAxis);
                 return new Vector3(minScale, minScale, 1);
             default:
-            case ScaleTarget.Current:
+            case ScaleTarget.NonUniform:
                 if (Screen.width > Screen.height) {
                     return new Vector3((currentMaxAxis / maxAxis), (currentMinAxis / minAxis), 1);
                 }
