@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// The framework's visual controls, built as a scene would: the managers the controls find, then
+/// the control, then frames.
+public class InterfaceVisualTests
+{
+	public InterfaceVisualTests()
+	{
+		new GameHost(new StringWriter(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+		GameObject managers = new GameObject("Managers");
+		managers.AddComponent<Prop_AtlasManager>();
+		managers.AddComponent<Prop_FontManager>();
+		managers.AddComponent<Prop_MaterialManager>();
+	}
+
+	static T Make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+
+	static Mesh MeshOf(Component c) { return c.GetComponent<MeshFilter>().sharedMesh; }
+
+	[Fact]
+	public void SpriteIsItsAtlasFrameQuad()
+	{
+		Prop_InterfaceSprite sprite = Make<Prop_InterfaceSprite>("Coin");
+		sprite.SetAtlasNameAtIndex("InventoryMenu/Coin_Brahma_50", 0);
+		Engine.Step();
+
+		Assert.Equal(new Vector2(50, 50), sprite.Size);
+		Mesh mesh = MeshOf(sprite);
+		// MiddleMiddle: centred, top left first.
+		Assert.Equal(new[] { new Vector3(-25, 25, 0), new Vector3(25, 25, 0), new Vector3(-25, -25, 0), new Vector3(25, -25, 0) }, mesh.vertices);
+		Assert.Equal(new Vector2(256 / 1024f, 1f), mesh.uv[0]);
+		Assert.Equal(new Vector2(306 / 1024f, 1f - 50 / 1024f), mesh.uv[3]);
+
+		sprite.AnchorPoint = AnchorPoint.BottomLeft;
+		sprite.SetAtlasNameAtIndex("InventoryMenu/BuyCoins_Button", 1);
+		sprite.Index = 1;
+		Assert.Equal(new Vector2(128, 64), sprite.Size);
+		Assert.Equal(new Vector3(0, 64, 0), MeshOf(sprite).vertices[0]);
+
+		// An unknown frame empties the quad.
+		sprite.SetAtlasNameAtIndex("InventoryMenu/no_such_frame", 0);
+		sprite.Index = 0;
+		Assert.Equal(Vector2.zero, sprite.Size);
+		Assert.Equal(0, MeshOf(sprite).vertexCount);
+	}
+
+	[Fact]
+	public void TextIsLaidOutInGlyphQuadsWrappedJustifiedAndKerned()
+	{
+		Prop_InterfaceText text = Make<Prop_InterfaceText>("Label");
+		text.FontAsset = (TextAsset)Resources.Load("Inventory/Futura_Condensed_ExtraBold_30_White2", typeof(TextAsset));
+		text.AnchorPoint = AnchorPoint.TopLeft;
+		text.Size = new Vector2(40, 0);
+		text.VerticalJustification = Prop_VerticalJustification.Top;
+		text.HorizontalJustification = Prop_HorizontalJustification.Right;
+		// Glyphs 15 wide and 30 high, space 7, A-V kerned by -2: "AV" is 28 wide, two do not fit
+		// in 40, so the second wraps; each line is pushed right by 40 - 28.
+		text.Text = "AV AV";
+
+		Vector3[] v = MeshOf(text).vertices;
+		Assert.Equal(16, v.Length);
+		Assert.Equal(new Vector3(12, 0, 0), v[0]);
+		Assert.Equal(new Vector3(27, -30, 0), v[3]);
+		Assert.Equal(new Vector3(25, 0, 0), v[4]);
+		Assert.Equal(new Vector3(12, -30, 0), v[8]);
+		Assert.Equal(new Vector3(25, -30, 0), v[12]);
+		Assert.Equal(28f, text.maxLineWidth);
+		// 'A' (65) is the 34th glyph: column 1, row 2 of the 16-wide grid in a 256 texture.
+		Assert.Equal(new Vector2(15 / 256f, 1f - 60 / 256f), MeshOf(text).uv[0]);
+	}
+
+	[Fact]
+	public void NumberLaysOutItsDigitsInARow()
+	{
+		Prop_InterfaceNumber number = Make<Prop_InterfaceNumber>("Score");
+		// Frame i stands for digit i: widths 64, 48, 50.
+		number.AtlasNames = new List<string> { "InventoryMenu/Arrows", "InventoryMenu/checkmark", "InventoryMenu/Coin_Brahma_50" };
+		number.AnchorPoint = AnchorPoint.TopLeft;
+		number.Number = 120;
+
+		Transform container = number.transform.Find("Container");
+		Assert.Equal(3, container.childCount);
+		Assert.Equal(new[] { 24f, 73f, 130f }, new[] { 0, 1, 2 }.Select(i => container.GetChild(i).localPosition.x));
+		Assert.Equal(new Vector2(48, 48), container.GetChild(0).GetComponent<Prop_InterfaceSprite>().Size);
+		Assert.Equal(162f, number.Size.x);
+
+		number.Number = 2;
+		Assert.True(container.GetChild(0).renderer.enabled);
+		Assert.False(container.GetChild(1).renderer.enabled);
+		Assert.Equal(50f, number.Size.x);
+	}
+
+	[Fact]
+	public void NineSliceHasSixteenVerticesOnItsCaps()
+	{
+		Prop_InterfaceNineSliceSprite slice = Make<Prop_InterfaceNineSliceSprite>("Panel");
+		slice.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
+		slice.AnchorPoint = AnchorPoint.TopLeft;
+		slice.Size = new Vector2(100, 60);
+		slice.TopLeftCap = new Vector2(10, 10);
+		slice.BottomRightCap = new Vector2(10, 10);
+		slice.Type = RotationType.None;
+		slice.UpdateMesh();
+
+		Mesh mesh = MeshOf(slice);
+		Vector3[] v = mesh.vertices;
+		Assert.Equal(16, v.Length);
+		Assert.Equal(54, mesh.triangles.Length);
+		Assert.Equal(new[] { 0f, 10f, 90f, 100f }, new[] { v[0].x, v[1].x, v[2].x, v[3].x });
+		Assert.Equal(new[] { 0f, -10f, -50f, -60f }, new[] { v[0].y, v[4].y, v[8].y, v[12].y });
+		// The 10 px cap of the 128 px frame at x 320 of 1024.
+		Assert.Equal(330 / 1024f, mesh.uv[1].x, 5);
+		Assert.Equal(438 / 1024f, mesh.uv[2].x, 5);
+	}
+
+	[Fact]
+	public void ProgressBarClipsItsFillToTheValue()
+	{
+		Prop_InterfaceProgressBar bar = Make<Prop_InterfaceProgressBar>("XP");
+		bar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+		bar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+		Engine.Step();
+		List<float> seen = new List<float>();
+		bar.valueChanged = b => { seen.Add(b.SliderValue); return null; };
+
+		// Start shows the default half: the 256-wide fill keeps its left edge and is cut at the
+		// middle, its texture cropped with it.
+		Mesh fill = bar.transform.Find("Container/MinimumTrack").GetComponent<MeshFilter>().sharedMesh;
+		Vector3[] v = fill.vertices;
+		Assert.Equal(new[] { -128f, 0f, -128f, 0f }, new[] { v[0].x, v[1].x, v[2].x, v[3].x });
+		Assert.Equal(128 / 1024f, fill.uv[3].x, 5);
+
+		bar.SliderValue = 0.25f;
+		bar.SliderValue = 2f;
+		Assert.Equal(new List<float> { 0.25f, 1f }, seen);
+		// A redisplay clips a fresh fill to the value (a quarter: x -64).
+		bar.SliderValue = 0.25f;
+		bar.UpdateDisplay();
+		fill = bar.transform.Find("Container/MinimumTrack").GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(-64f, fill.vertices[3].x);
+		Assert.Equal(64 / 1024f, fill.uv[1].x, 5);
+	}
+
+	[Fact]
+	public void TileAreaRequestsOnlyTheVisibleTiles()
+	{
+		Prop_InterfaceTileArea area = Make<Prop_InterfaceTileArea>("Grid");
+		area.transform.position = new Vector3(0, 100, 0);
+		area.TileSize = new Vector2(50, 50);
+		area.ClipRect = new Rect(10, 10, 80, 80);
+		area.Mode = Prop_InterfaceTileArea.PopulateMode.SpecifyColumnCount;
+		List<int> requested = new List<int>();
+		area.requestTileCount = a => 12;
+		area.requestColumnCount = a => 3;
+		area.requestTile = (a, index, column, row) => { requested.Add(index); return Make<Prop_InterfaceTile>("Tile" + index); };
+
+		area.ReloadTileArea();
+
+		// A 3 x 4 grid of 50 px tiles hanging down from y 100: rows 0-1 and columns 0-1 meet the clip.
+		Assert.Equal(new List<int> { 0, 1, 3, 4 }, requested);
+		Transform tile4 = area.transform.Find("Tile4");
+		Assert.Equal(new Vector3(50, -50, 0), tile4.localPosition);
+		Assert.Equal(1, tile4.GetComponent<Prop_InterfaceTile>().Row);
+	}
+
+	[Fact]
+	public void CardIsAQuadOfItsSizeOverTheWholeTexture()
+	{
+		Prop_InterfaceCard card = Make<Prop_InterfaceCard>("Background");
+		card.renderer.material = Prop_MaterialManager.Instance.MaterialForKey("Notes/NoteBase_1");
+		card.Size = new Vector2(300, 200);
+		card.CreateCard();
+
+		Mesh mesh = MeshOf(card);
+		Assert.Equal(new[] { new Vector3(-150, 100, 0), new Vector3(150, 100, 0), new Vector3(-150, -100, 0), new Vector3(150, -100, 0) }, mesh.vertices);
+		Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(0, 0), new Vector2(1, 0) }, mesh.uv);
+		Assert.Equal("NoteBase_1", card.renderer.sharedMaterial.name);
+	}
+
+	[Fact]
+	public void GradientShadesTheMeshAndFollowsRebuilds()
+	{
+		Prop_InterfaceNineSliceSprite slice = Make<Prop_InterfaceNineSliceSprite>("Panel");
+		slice.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
+		slice.Size = new Vector2(100, 60);
+		slice.TopLeftCap = new Vector2(0, 15);
+		slice.BottomRightCap = new Vector2(0, 15);
+		slice.UpdateMesh();
+		VertexGradient gradient = slice.gameObject.AddComponent<VertexGradient>();
+		gradient.topColor = Color.white;
+		gradient.bottomColor = Color.black;
+		Engine.Step();
+
+		Color[] c = MeshOf(slice).colors;
+		Assert.Equal(Color.white, c[0]);
+		Assert.Equal(0.75f, c[4].r, 4);
+		Assert.Equal(Color.black, c[12]);
+
+		slice.UpdateMesh();
+		Engine.Step();
+		Assert.Equal(Color.black, MeshOf(slice).colors[15]);
+	}
+}
