@@ -31,7 +31,7 @@ namespace UnityEngine
 		/// A fresh engine: no objects, no assets, time at zero, the given PlayerPrefs file.
 		public static void Reset(string prefsFile = null)
 		{
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); pendingDestroy.Clear(); assets.Clear();
 			pendingLevel = null; loading = 0; frame = 0; quitRequested = false;
 			Time.Reset();

@@ -204,4 +204,16 @@ public class InterfaceVisualTests
 		Engine.Step();
 		Assert.Equal(Color.black, MeshOf(slice).colors[15]);
 	}
+
+	[Fact]
+	public void MaterialLoaderTakesTheManagersCachedMaterials()
+	{
+		Prop_MaterialLoaderMulti loader = Make<MeshRenderer>("Body").gameObject.AddComponent<Prop_MaterialLoaderMulti>();
+		loader.MaterialNames = new[] { "Materials/{0}/Chest_X", "Materials/{0}/Skin" };
+		Engine.Step();
+
+		Material[] materials = loader.renderer.sharedMaterials;
+		Assert.Equal(new[] { "Chest_X", "Skin" }, materials.Select(m => m.name));
+		Assert.Same(Prop_MaterialManager.Instance.MaterialForKey("Materials/{0}/Skin"), materials[1]);
+	}
 }
