@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// The UI framework's input side: recognizers, controls and the back key, driven by the host's input.
+public class InterfaceInputTests
+{
+	readonly GameHost host = new GameHost(new StringWriter(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+
+	/// A GUI camera whose world units are screen pixels, as the framework's controls expect.
+	static Camera GuiCamera()
+	{
+		Camera cam = Scenes.Make<Camera>("GUI Camera");
+		cam.tag = "MainCamera";
+		cam.orthographic = true;
+		cam.orthographicSize = Screen.height / 2f;
+		cam.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -500f);
+		return cam;
+	}
+
+	/// The camera, then the objects, then the gesture manager; one frame runs their Start.
+	void Scene(System.Action build)
+	{
+		GuiCamera();
+		build();
+		Scenes.Make<Prop_GestureManager>("Manager");
+		host.Frames(1);
+	}
+
+	static List<Prop_GestureRecognizerState> Record(Prop_GestureRecognizer r)
+	{
+		List<Prop_GestureRecognizerState> seen = new List<Prop_GestureRecognizerState>();
+		r.gestureRecognizerEventHandler += g => seen.Add(g.state);
+		return seen;
+	}
+
+	[Fact]
+	public void TapAndSwipeOnOneObjectTellEachOtherApart()
+	{
+		Prop_TapGestureRecognizer tap = null;
+		Prop_SwipeGestureRecognizerWithAngle swipe = null;
+		Scene(() =>
+		{
+			GameObject player = Scenes.Make("Player");
+			swipe = player.AddComponent<Prop_SwipeGestureRecognizerWithAngle>();
+			tap = player.AddComponent<Prop_TapGestureRecognizer>();
+		});
+		List<Prop_GestureRecognizerState> taps = Record(tap), swipes = Record(swipe);
+
+		host.Tap(500, 400);
+		Assert.Contains(Prop_GestureRecognizerState.Ended, taps);
+		Assert.DoesNotContain(Prop_GestureRecognizerState.Ended, swipes);
+
+		taps.Clear(); swipes.Clear();
+		host.Swipe(new Vector2(500, 400), new Vector2(700, 400), 0.2f);
+		Assert.DoesNotContain(Prop_GestureRecognizerState.Ended, taps);
+		Assert.Contains(Prop_GestureRecognizerState.Failed, taps);
+		Assert.Contains(Prop_GestureRecognizerState.Ended, swipes);
+
+		// A press held past half a second is neither.
+		taps.Clear(); swipes.Clear();
+		host.Hold(500, 400, 1f);
+		Assert.DoesNotContain(Prop_GestureRecognizerState.Ended, taps);
+		Assert.DoesNotContain(Prop_GestureRecognizerState.Ended, swipes);
+	}
+
+	[Fact]
+	public void SwipeTellsItsDirectionAndAngle()
+	{
+		Dictionary<Prop_SwipeGestureRecognizer.SwipeDirection, int> ended = new Dictionary<Prop_SwipeGestureRecognizer.SwipeDirection, int>();
+		Prop_SwipeGestureRecognizerWithAngle angle = null;
+		List<float> angles = new List<float>();
+		Scene(() =>
+		{
+			GameObject scroll = Scenes.Make("Scroll");
+			foreach (Prop_SwipeGestureRecognizer.SwipeDirection d in System.Enum.GetValues(typeof(Prop_SwipeGestureRecognizer.SwipeDirection)))
+			{
+				Prop_SwipeGestureRecognizer s = scroll.AddComponent<Prop_SwipeGestureRecognizer>();
+				s.direction = d;
+				ended[d] = 0;
+				s.gestureRecognizerEventHandler += g => { if (g.state == Prop_GestureRecognizerState.Ended) ended[s.direction]++; };
+			}
+			angle = scroll.AddComponent<Prop_SwipeGestureRecognizerWithAngle>();
+			angle.gestureRecognizerEventHandler += g => { if (g.state == Prop_GestureRecognizerState.Ended) angles.Add(angle.actualAngle); };
+		});
+
+		// Screen y grows upward: a finger moving up the screen is Up, at -90 degrees (270, Player's up sector).
+		host.Swipe(new Vector2(500, 200), new Vector2(520, 500), 0.2f);
+		Assert.Equal(1, ended[Prop_SwipeGestureRecognizer.SwipeDirection.Up]);
+		Assert.Equal(1, ended.Values.Sum());
+		Assert.InRange(angles[0], -95f, -85f);
+
+		host.Swipe(new Vector2(600, 400), new Vector2(300, 300), 0.2f);
+		Assert.Equal(1, ended[Prop_SwipeGestureRecognizer.SwipeDirection.Left]);
+		Assert.InRange(angles[1], 115f, 225f);
+
+		host.Swipe(new Vector2(500, 500), new Vector2(510, 300), 0.2f);
+		Assert.Equal(1, ended[Prop_SwipeGestureRecognizer.SwipeDirection.Down]);
+		Assert.InRange(angles[2], 45f, 115f);
+
+		// Too short, and too slow: no swipe either way.
+		host.Swipe(new Vector2(500, 400), new Vector2(530, 400), 0.2f);
+		host.Swipe(new Vector2(500, 400), new Vector2(800, 400), 1.5f);
+		Assert.Equal(0, ended[Prop_SwipeGestureRecognizer.SwipeDirection.Right]);
+		Assert.Equal(3, angles.Count);
+	}
+
+	[Fact]
+	public void BackKeyReachesEachDelegate()
+	{
+		Scenes.Make<Prop_AndroidHardwareButtons>("Hardware Buttons");
+		List<KeyCode> got = new List<KeyCode>();
+		System.Action<KeyCode> a = k => got.Add(k), b = k => got.Add(k);
+		Prop_AndroidHardwareButtons.s_Instance.AddHardwareBackButtonInputDelegate(a);
+		Prop_AndroidHardwareButtons.s_Instance.AddHardwareBackButtonInputDelegate(b);
+		host.Command("key Escape");
+		Assert.Equal(new[] { KeyCode.Escape, KeyCode.Escape }, got);
+
+		Prop_AndroidHardwareButtons.s_Instance.RemoveHardwareBackButtonInputDelegate(a);
+		host.Key(KeyCode.Space);
+		host.Key(KeyCode.Escape);
+		Assert.Equal(3, got.Count);
+	}
+}
