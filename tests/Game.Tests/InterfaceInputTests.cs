@@ -108,6 +108,47 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
+	public void PlainButtonSendsItsMessageOnATapNotWhenThePressSlidesOff()
+	{
+		Receiver receiver = null;
+		Prop_InterfaceButton button = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			receiver = Scenes.Make<Receiver>("Receiver");
+			GameObject go = Scenes.Make("Buy Button");
+			go.transform.position = new Vector3(300, 200, 0);
+			button = go.AddComponent<Prop_InterfaceButton>();
+			button.SetAtlasNameAtIndex("InventoryMenu/Arrows", 0);
+			button.SetAtlasNameAtIndex("InventoryMenu/Arrows", 1);
+			button.SetAtlasNameAtIndex("InventoryMenu/checkmark", 2);
+			button.SetAtlasNameAtIndex("InventoryMenu/Arrows_Disabled", 3);
+			button.AnchorPoint = AnchorPoint.MiddleMiddle;
+			button.ScriptToCall = receiver.gameObject;
+			button.MethodToRun = "Clicked";
+			button.VariableToPass = "coins";
+		});
+
+		Assert.True(host.Press("Buy Button"));
+		Assert.Equal(new[] { "coins" }, receiver.got);
+		Assert.Equal(Prop_GuiControlState.Normal, button.State);
+
+		// Pressed, the button shows its Active frame (checkmark, 48 wide); slid off, it sends nothing.
+		Input.SetMouse(new Vector3(300, 200, 0), true);
+		host.Frames(2);
+		Assert.Equal(48f, button.Size.x);
+		host.Swipe(new Vector2(300, 200), new Vector2(300, 400), 0.2f);
+		Assert.Single(receiver.got);
+		Assert.Equal(Prop_GuiControlState.Normal, button.State);
+
+		// Disabled, it ignores taps.
+		button.State = Prop_GuiControlState.Disabled;
+		host.Frames(1);
+		host.Tap(300, 200);
+		Assert.Single(receiver.got);
+	}
+
+	[Fact]
 	public void BackKeyReachesEachDelegate()
 	{
 		Scenes.Make<Prop_AndroidHardwareButtons>("Hardware Buttons");
@@ -123,4 +164,13 @@ public class InterfaceInputTests
 		host.Key(KeyCode.Escape);
 		Assert.Equal(3, got.Count);
 	}
+}
+
+/// A scene object a control sends its message to.
+public class Receiver : MonoBehaviour
+{
+	public List<string> got = new List<string>();
+	void Clicked(string arg) { got.Add(arg); }
+	void On(string arg) { got.Add("on " + arg); }
+	void Off(string arg) { got.Add("off " + arg); }
 }
