@@ -149,6 +149,104 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
+	public void SliderValueFollowsAPanAcrossIt()
+	{
+		Prop_InterfaceSlider slider = null;
+		List<float> changes = new List<float>();
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			GameObject go = Scenes.Make("Volume");
+			go.transform.position = new Vector3(512, 300, 0);
+			slider = go.AddComponent<Prop_InterfaceSlider>();
+			slider.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+			slider.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+			slider.SetAtlasNameAtIndex("InventoryMenu/checkmark", 2);
+			slider.AnchorPoint = AnchorPoint.MiddleMiddle;
+			slider.valueChanged = s => changes.Add(s.SliderValue);
+		});
+
+		// Track 256 wide, thumb 48: the thumb travels +-104 about the centre, so x +52 is 0.75.
+		host.Swipe(new Vector2(512, 300), new Vector2(564, 300), 0.2f);
+		Assert.Equal(0.75f, slider.SliderValue, 3);
+		Assert.Equal(0.75f, changes[changes.Count - 1], 3);
+
+		// Past the end it stops at 1; a pan that starts off the slider does nothing.
+		host.Swipe(new Vector2(512, 300), new Vector2(900, 300), 0.2f);
+		Assert.Equal(1f, slider.SliderValue, 3);
+		host.Swipe(new Vector2(512, 500), new Vector2(300, 300), 0.2f);
+		Assert.Equal(1f, slider.SliderValue, 3);
+	}
+
+	[Fact]
+	public void JoyStickAxisFollowsTheHeldTouch()
+	{
+		Prop_InterfaceJoyStick stick = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			GameObject go = Scenes.Make("Stick");
+			go.transform.position = new Vector3(200, 200, 0);
+			stick = go.AddComponent<Prop_InterfaceJoyStick>();
+			stick.SetAtlasNameAtIndex("InventoryMenu/inventory_item_background", 0);
+			stick.SetAtlasNameAtIndex("InventoryMenu/Arrows", 1);
+			stick.AnchorPoint = AnchorPoint.MiddleMiddle;
+			stick.Size = new Vector2(128, 128);
+		});
+
+		Input.SetMouse(new Vector3(200, 200, 0), true);
+		host.Frames(1);
+		foreach (float y in new[] { 210f, 220f, 232f })
+		{
+			Input.SetMouse(new Vector3(200, y, 0), true);
+			host.Frames(1);
+		}
+		Assert.Equal(0f, stick.Axis.x, 3);
+		Assert.Equal(0.5f, stick.Axis.y, 3);
+
+		// Beyond the rim the axis stays at length 1; released, the stick recentres.
+		Input.SetMouse(new Vector3(400, 200, 0), true);
+		host.Frames(1);
+		Assert.Equal(1f, stick.Axis.magnitude, 3);
+		Assert.Equal(1f, stick.Axis.x, 3);
+		Input.SetMouse(new Vector3(400, 200, 0), false);
+		host.Frames(1);
+		Assert.Equal(Vector2.zero, stick.Axis);
+	}
+
+	[Fact]
+	public void TouchPadSendsOffWhileHeldAndOnWhenTapped()
+	{
+		Receiver receiver = null;
+		Prop_InterfaceTouchPad pad = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			receiver = Scenes.Make<Receiver>("Receiver");
+			GameObject go = Scenes.Make("Pad");
+			go.transform.position = new Vector3(700, 300, 0);
+			pad = go.AddComponent<Prop_InterfaceTouchPad>();
+			for (int i = 0; i < 4; i++) pad.SetAtlasNameAtIndex("InventoryMenu/inventory_item_background", i);
+			pad.AnchorPoint = AnchorPoint.MiddleMiddle;
+			pad.ScriptToCall = receiver.gameObject;
+			pad.MethodToRunOn = "On";
+			pad.VariableToPassOn = "1";
+			pad.MethodToRunOff = "Off";
+			pad.VariableToPassOff = "0";
+		});
+
+		host.Press("Pad");
+		Assert.Equal(new[] { "off 0", "on 1" }, receiver.got);
+
+		// Held, it says Off each frame; pressed at the edge and dragged away, it fails back to Normal with no On.
+		receiver.got.Clear();
+		host.Swipe(new Vector2(740, 300), new Vector2(900, 300), 0.2f);
+		Assert.DoesNotContain("on 1", receiver.got);
+		Assert.True(receiver.got.Count > 2);
+		Assert.Equal(Prop_GuiControlState.Normal, pad.State);
+	}
+
+	[Fact]
 	public void BackKeyReachesEachDelegate()
 	{
 		Scenes.Make<Prop_AndroidHardwareButtons>("Hardware Buttons");
