@@ -75,6 +75,33 @@ public class GameHost
 		Input.SetKey(key, false);
 		Frames(1);
 	}
+	/// Fingers 0, 1, ... touch down at their start points, move to their end points over the given time
+	/// and lift (Began, Moved each frame, Ended): the two-finger gestures (pinch, rotation).
+	public void Touches(Vector2[] from, Vector2[] to, float seconds)
+	{
+		int steps = Mathf.Max(1, Mathf.RoundToInt(seconds / Engine.FrameTime));
+		Vector2[] last = (Vector2[])from.Clone();
+		for (int i = 0; i <= steps + 1; i++)
+		{
+			Touch[] touches = new Touch[from.Length];
+			for (int f = 0; f < from.Length; f++)
+			{
+				Vector2 p = Vector2.Lerp(from[f], to[f], Mathf.Min(i, steps) / (float)steps);
+				touches[f] = new Touch { fingerId = f, position = p, deltaPosition = p - last[f], deltaTime = i == 0 ? 0f : Engine.FrameTime,
+					phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved };
+				last[f] = p;
+			}
+			Input.SetTouches(touches);
+			Frames(1);
+		}
+	}
+	/// Clicks the IMGUI button with this label in the next frame.
+	public void Gui(string label)
+	{
+		GUI.Click(label);
+		Frames(1);
+		if (!GUI.Labels.Contains(label)) output.WriteLine("gui: no button '" + label + "'");
+	}
 	/// Taps at the screen point of the named object's collider, through the camera that sees its layer.
 	public bool Press(string name)
 	{
@@ -117,7 +144,7 @@ public class GameHost
 				case "press": Press(Rest(line, 1)); break;
 				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
 				case "alert": EtceteraAndroidManager.ClickAlertButton(Rest(line, 1)); Frames(1); break;
-				case "gui": GUI.Click(Rest(line, 1)); Frames(1); break;
+				case "gui": Gui(Rest(line, 1)); break;
 				case "send": Send(a[1], a[2], a.Length > 3 ? Rest(line, 3) : null); break;
 				case "show": Show(Rest(line, 1)); break;
 				case "prefs": foreach (var kv in PlayerPrefs.All) output.WriteLine(kv.Key + " = " + kv.Value); break;

@@ -295,7 +295,7 @@ namespace UnityEngine
 				Activated(go);
 		}
 
-		/// One frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines,
+		/// One frame: Start, Update, Invoke, coroutines, animators, LateUpdate, OnGUI, end-of-frame coroutines,
 		/// destroys due, and a level load asked for during the frame.
 		public static void Step()
 		{
@@ -315,6 +315,7 @@ namespace UnityEngine
 				}
 			}
 			RunCoroutines(false);
+			foreach (Animator a in (Animator[])Object.FindObjectsOfType(typeof(Animator))) a.Advance(Time.deltaTime);
 			RunMessage(running, "LateUpdate");
 			RunMessage(running, "OnGUI");
 			GUI.EndFrame();

@@ -91,7 +91,8 @@ namespace UnityEngine
 			click = null;
 			return true;
 		}
-		internal static void EndFrame() { if (drawing.Count > 0) { Labels = new List<string>(drawing); drawing.Clear(); } }
+		/// A click is for the frame after it is named: a label no button shows that frame clicks nothing.
+		internal static void EndFrame() { click = null; Labels = new List<string>(drawing); drawing.Clear(); }
 		public static bool Button(Rect position, string text) { return Pressed(text); }
 		public static void Label(Rect position, string text) { }
 		public static Color color { get; set; } = Color.white;

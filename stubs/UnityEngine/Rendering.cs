@@ -13,10 +13,12 @@ namespace UnityEngine
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
-		public int[] triangles { get; set; } = new int[0];
+		int[] tris = new int[0];
+		/// Assigning triangles recalculates the bounds, as the engine does.
+		public int[] triangles { get { return tris; } set { tris = value ?? new int[0]; RecalculateBounds(); } }
 		public Bounds bounds { get; set; }
 		public int vertexCount { get { return verts.Length; } }
-		public void Clear() { verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void Clear() { verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; tris = new int[0]; bounds = new Bounds(); }
 		public void RecalculateBounds()
 		{
 			if (verts.Length == 0) { bounds = new Bounds(); return; }
