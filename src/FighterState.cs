@@ -200,7 +200,7 @@ public class FighterState : MonoBehaviour
 	/// <summary>
 	/// Increases counter for queued attacks.
 	/// </summary>
-	public void IncreaseExecutionCounter(bool isKick, float speedMod)
+	public void IncreaseExecutionCounter(bool isKick, float speedMod = 0f)
 	{
 		// The queue holds at most three attacks; further requests are dropped silently.
 		if (executionCounter.Count < 3) {

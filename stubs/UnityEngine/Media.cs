@@ -18,6 +18,8 @@ namespace UnityEngine
 	/// parameter on starts the standard clip; while it plays, each curve-driven float follows the standard
 	/// curve (0, up to 1.5 at mid-clip, back to 0 at the end), advanced each frame by deltaTime * speed.
 	/// The clip starts again from 0 while the bool that started it is still on (the state is re-entered).
+	/// A bool turned on while that bool is still on waits for the clip's end (a transition on exit time,
+	/// as a combo's next move), then plays its clip through.
 	public class Animator : Behaviour
 	{
 		/// The length in seconds of the one clip every state plays.
@@ -32,6 +34,7 @@ namespace UnityEngine
 		AnimationClip clip = new AnimationClip { name = "Clip", length = ClipLength };
 		float clipTime = -1f; // -1: no clip playing
 		string clipBool; // the bool that started the clip
+		Queue<string> next = new Queue<string>(); // bools waiting for the clip's end
 		public float speed { get; set; } = 1f;
 
 		/// Stand-in: declares float parameters the clips drive with their curve (as a controller whose
@@ -40,7 +43,11 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value)
 		{
-			if (value && !GetBool(name)) { clipTime = 0f; clipBool = name; Curve(); }
+			if (value && !GetBool(name))
+			{
+				if (clipTime >= 0f && clipBool != name && GetBool(clipBool)) next.Enqueue(name);
+				else { clipTime = 0f; clipBool = name; Curve(); }
+			}
 			bools[name] = value;
 		}
 		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
@@ -57,7 +64,11 @@ namespace UnityEngine
 		{
 			if (clipTime < 0f) return;
 			clipTime += deltaTime * speed;
-			if (clipTime >= clip.length) clipTime = GetBool(clipBool) ? 0f : -1f;
+			if (clipTime >= clip.length)
+			{
+				if (next.Count > 0) { clipBool = next.Dequeue(); clipTime = 0f; }
+				else clipTime = GetBool(clipBool) ? 0f : -1f;
+			}
 			Curve();
 		}
 		/// Sets the curve-driven floats to the curve's value at the clip time (0 when no clip plays).
