@@ -32,7 +32,7 @@ namespace UnityEngine
 		/// A fresh engine: no objects, no assets, time at zero, the given PlayerPrefs file.
 		public static void Reset(string prefsFile = null)
 		{
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); pendingDestroy.Clear(); assets.Clear();
 			pendingLevel = null; loading = 0; later.Clear(); frame = 0; quitRequested = false;
 			Time.Reset();
@@ -298,7 +298,7 @@ namespace UnityEngine
 				Activated(go);
 		}
 
-		/// One frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines,
+		/// One frame: Start, Update, Invoke, coroutines, animators, LateUpdate, OnGUI, end-of-frame coroutines,
 		/// destroys due, and a level load asked for during the frame.
 		public static void Step()
 		{
@@ -319,6 +319,7 @@ namespace UnityEngine
 				}
 			}
 			RunCoroutines(false);
+			foreach (Animator a in (Animator[])Object.FindObjectsOfType(typeof(Animator))) a.Advance(Time.deltaTime);
 			RunMessage(running, "LateUpdate");
 			RunMessage(running, "OnGUI");
 			GUI.EndFrame();
