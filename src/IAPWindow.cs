@@ -204,7 +204,7 @@ public class IAPWindow : NotificationWindow
 			// show billing not supported
 			AlertWindowManager.ShowAlert("CANNOT CONNECT", "In App Billing is not supported " +
 				"on this device. Please make sure you have the latest version of the Google " +
-				"Play client installed and try again.", "OK", string.Empty, WindowCanceled);
+				"Play client installed and try again.", "OK", string.Empty, WindowCanceled, null);
 			
 			PropAnalyticsManager.LogEvent("iap_CantMakePurchases");
 			
