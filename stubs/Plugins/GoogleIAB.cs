@@ -38,8 +38,8 @@ public static class GoogleIAB
 	public static void PayNextPurchaseForTest() { paidNext = true; }
 	/// For tests only: the store reports this product as bought and not yet consumed.
 	public static void OwnPurchaseForTest(string sku) { owned.Add(sku); }
-	/// For tests: forgets purchases and settings.
-	public static void ResetForTest() { paidNext = false; owned.Clear(); BillingSupportedForTest = true; bound = false; }
+	/// For tests: forgets purchases, settings and the listeners of an earlier test's scene.
+	public static void ResetForTest() { paidNext = false; owned.Clear(); BillingSupportedForTest = true; bound = false; GoogleIABManager.RemoveAllListeners(); }
 
 	public static void init(string publicKey)
 	{
@@ -98,6 +98,11 @@ public class GoogleIABManager
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
+	internal static void RemoveAllListeners()
+	{
+		billingSupportedEvent = null; billingNotSupportedEvent = null; queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
+		purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
+	}
 	internal static void RaiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 	internal static void RaiseBillingNotSupported(string e) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(e); }
 	internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(p, s); }
