@@ -179,6 +179,54 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
+	public void ScrollAreaFollowsAPanAndBouncesBack()
+	{
+		Prop_InterfaceScrollArea area = null;
+		int scrolled = 0;
+		Scene(() =>
+		{
+			GameObject go = Scenes.Make("List");
+			go.transform.position = new Vector3(512, 384, 0);
+			area = go.AddComponent<Prop_InterfaceScrollArea>();
+			area.AnchorPoint = AnchorPoint.MiddleMiddle;
+			area.Size = new Vector2(400, 300);
+			area.ScrollSize = new Vector2(400, 900);
+			area.ScrollsHorizontally = false;
+			area.scrollAreaDidScroll = a => scrolled++;
+		});
+		Vector3 origin = area.Scroller.localPosition;
+		Assert.Equal(new Vector3(-200, 150, 0), origin);
+
+		// Pulled down past the top, it stretches out and springs back to 0.
+		host.Swipe(new Vector2(512, 480), new Vector2(512, 200), 0.2f);
+		host.Wait(0.05f);
+		Assert.True(area.Offset.y < 0f);
+		host.Wait(3f);
+		Assert.InRange(area.Offset.y, -1f, 0.5f);
+
+		// Dragged up 100 px: the content follows the finger while held.
+		Input.SetMouse(new Vector3(512, 300, 0), true);
+		host.Frames(1);
+		for (int y = 320; y <= 400; y += 20)
+		{
+			Input.SetMouse(new Vector3(512, y, 0), true);
+			host.Frames(1);
+		}
+		Assert.True(scrolled > 0);
+		Assert.InRange(area.Offset.y, 75f, 100f);
+		Assert.Equal(origin.y + area.Offset.y, area.Scroller.localPosition.y, 3);
+		Assert.Equal(0f, area.Offset.x);
+
+		// Released, it glides on, past its end (600), and settles back there.
+		float released = area.Offset.y;
+		Input.SetMouse(new Vector3(512, 400, 0), false);
+		host.Wait(1f);
+		Assert.True(area.Offset.y > released + 100f);
+		host.Wait(5f);
+		Assert.InRange(area.Offset.y, 599f, 600.1f);
+	}
+
+	[Fact]
 	public void JoyStickAxisFollowsTheHeldTouch()
 	{
 		Prop_InterfaceJoyStick stick = null;
