@@ -34,12 +34,14 @@ public class Prop_InterfaceControl : Prop_InterfaceSprite
 
 	#region Start();
 	/// <summary>
-	/// Gives a control that has no collider a box fitted to its mesh, so touches can hit it.
+	/// Applies the serialized state through the subclass (its frame, its recognizer and handler),
+	/// then gives a control that has no collider a box fitted to its mesh, so touches can hit it.
 	/// </summary>
 	protected override void Start()
 	{
 		base.Start();
 
+		State = _state;
 		if (collider == null) {
 			gameObject.AddComponent<BoxCollider>();
 		}
