@@ -117,7 +117,7 @@ public static partial class Scenes
 	}
 
 	/// A window's nine-slice button, its label child 0. It has its collider from the start (windows
-	/// switch it before the button's first Start); reading State attaches its tap handler.
+	/// switch it before the button's first Start).
 	static Prop_InterfaceNineSliceRotationButton WindowButton(string name, Transform parent, Vector3 position, GameObject target, string method, string arg = null, string label = "")
 	{
 		GameObject go = UiObject(name, parent, position, -1, typeof(Prop_InterfaceNineSliceRotationButton));
@@ -129,7 +129,6 @@ public static partial class Scenes
 		b.ScriptToCall = target;
 		b.MethodToRun = method;
 		b.VariableToPass = arg;
-		b.State = Prop_GuiControlState.Normal;
 		return b;
 	}
 
