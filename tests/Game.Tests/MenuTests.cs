@@ -115,7 +115,8 @@ public class MenuTests : IDisposable
 	public void MapButtonsFollowSavedProgress()
 	{
 		Progress("Map", "GameLoader_Level1_Fight1");
-		OpenIntro();
+		IntroMenu menu = OpenIntro();
+		Assert.Equal(new Vector2(0, 763), menu.mapScrollArea.Offset);
 		Assert.Equal(Prop_GuiControlState.Normal, LevelButton("GameLoader_Level0_Fight1").State);
 		Assert.Equal("InventoryMenu/map_icon_play", LevelButton("GameLoader_Level0_Fight1").GetAtlasNameAtInex(0));
 		Assert.Equal(Prop_GuiControlState.Normal, LevelButton("GameLoader_Level1_Fight1").State);
