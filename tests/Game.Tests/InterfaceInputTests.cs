@@ -345,6 +345,52 @@ public class InterfaceInputTests
 		host.Key(KeyCode.Escape);
 		Assert.Equal(3, got.Count);
 	}
+
+	[Fact]
+	public void RotationButtonSendsItsMessageOnATapNotWhenThePressSlidesOff()
+	{
+		Receiver receiver = null;
+		Prop_InterfaceNineSliceRotationButton button = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			receiver = Scenes.Make<Receiver>("Receiver");
+			GameObject go = Scenes.Make("Next Button");
+			go.transform.position = new Vector3(600, 300, 0);
+			button = go.AddComponent<Prop_InterfaceNineSliceRotationButton>();
+			button.Size = new Vector2(44, 123);
+			button.Rotation = -15;
+			button.Type = RotationType.HorizontalRombus;
+			for (int i = 0; i < 3; i++) button.SetAtlasNameAtIndex("InventoryMenu/Arrows", i);
+			button.SetAtlasNameAtIndex("InventoryMenu/Arrows_Disabled", 3);
+			button.PreventClickDelay = 0.1f;
+			button.VisualFeedback = true;
+			button.ScriptToCall = receiver.gameObject;
+			button.MethodToRun = "Clicked";
+			button.VariableToPass = "next";
+		});
+
+		Assert.True(host.Press("Next Button"));
+		Assert.Equal(new[] { "next" }, receiver.got);
+		host.Wait(0.2f);
+		Assert.Equal(Vector3.one, button.transform.localScale);
+
+		// Held, it shrinks to 90%; slid 150 px off, it springs back and sends nothing.
+		host.Wait(0.2f);
+		Input.SetMouse(new Vector3(600, 300, 0), true);
+		host.Frames(2);
+		Assert.Equal(0.9f, button.transform.localScale.x, 3);
+		host.Swipe(new Vector2(600, 300), new Vector2(750, 300), 0.2f);
+		host.Wait(0.2f);
+		Assert.Single(receiver.got);
+		Assert.Equal(Vector3.one, button.transform.localScale);
+
+		// Disabled, taps do nothing.
+		button.State = Prop_GuiControlState.Disabled;
+		host.Frames(1);
+		host.Press("Next Button");
+		Assert.Single(receiver.got);
+	}
 }
 
 /// A scene object a control sends its message to.
