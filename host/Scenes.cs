@@ -15,8 +15,8 @@ public static partial class Scenes
 		{ "Splash", Splash },
 		{ "Intro", Intro },
 		{ "Blank_Loader", BlankLoader },
-		{ "Level_0", Level }, { "Level_1", Level }, { "Level_2", Level }, { "Level_3", Level },
-		{ "Level_4", Level }, { "Level_5", Level }, { "Tutorial", Level }, { "01_A-F_Power_Station", Level },
+		{ "Level_0", Fight }, { "Level_1", Fight }, { "Level_2", Fight }, { "Level_3", Fight },
+		{ "Level_4", Fight }, { "Level_5", Fight }, { "Tutorial", Fight }, { "01_A-F_Power_Station", Fight },
 	};
 	public static string[] Names { get { return table.Keys.ToArray(); } }
 
