@@ -20,6 +20,8 @@ public class GameHost
 		Engine.Reset(prefsFile);
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.SceneNames = Scenes.Names;
+		// As a new process: no menu screen swap under way (buttons ignore taps while IntroMenu.Loading).
+		IntroMenu.Loading = false;
 	}
 
 	/// Builds the first scene, as the player does at launch.

@@ -133,7 +133,7 @@ public class Enemy : MonoBehaviour
 	public void RoundChange(bool active)
 	{
 		inRoundChange = active;
-		Debug.Log(myStats.name + (active ? ": round over" : ": round " + game.GetRound() + " (player round " + game.GetPlayerRound() + ")"));
+		Debug.Log(myStats.name + (active ? ": down, health " + myStats.Health + "/" + myStats.MaxHealth : ": round " + game.GetRound() + " (player round " + game.GetPlayerRound() + ")"));
 		if (active)
 		{
 			CancelAttack();
@@ -330,11 +330,11 @@ public class Enemy : MonoBehaviour
 		CancelAttack();
 		takingDamage = true;
 		bool crit = myStats.TakeDamage(new StatsAction(player.myStats));
-		Debug.Log(myStats.name + ": hit, health " + myStats.Health + "/" + myStats.MaxHealth + " stamina " + Mathf.Round(myStats.Stamina));
 		if (inRoundChange)
 		{
 			return;
 		}
+		Debug.Log(myStats.name + ": hit, health " + myStats.Health + "/" + myStats.MaxHealth + " stamina " + Mathf.Round(myStats.Stamina));
 		if (dazed)
 		{
 			myState.SetCombatState(CombatState.Dazed_Hit, "Dazed_Hit", direction, StatsAnimationEvent.Default, true);
