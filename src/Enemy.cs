@@ -361,7 +361,10 @@ public class Enemy : MonoBehaviour
 			game.SndSys.AudioPlayParry();
 		}
 		yield return new WaitForSeconds(.35f);
-		myState.ResetAnimations();
+		if (!dazed)
+		{
+			myState.ResetAnimations();
+		}
 		takingDamage = false;
 	}
 	
