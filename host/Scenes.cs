@@ -17,6 +17,7 @@ public static partial class Scenes
 		{ "Blank_Loader", BlankLoader },
 		{ "Level_0", Level }, { "Level_1", Level }, { "Level_2", Level }, { "Level_3", Level },
 		{ "Level_4", Level }, { "Level_5", Level }, { "Tutorial", Level }, { "01_A-F_Power_Station", Level },
+		{ "Character_Inventory", CharacterInventory }, { "SaveDataTester", SaveDataTesterScene },
 	};
 	public static string[] Names { get { return table.Keys.ToArray(); } }
 
