@@ -148,7 +148,7 @@ public class GameHost
 				case "send": Send(a[1], a[2], a.Length > 3 ? Rest(line, 3) : null); break;
 				case "show": Show(Rest(line, 1)); break;
 				case "prefs": foreach (var kv in PlayerPrefs.All) output.WriteLine(kv.Key + " = " + kv.Value); break;
-				case "scene": output.WriteLine("scene " + Application.loadedLevelName); break;
+				case "scene": if (a.Length > 1) Load(Rest(line, 1)); output.WriteLine("scene " + Application.loadedLevelName); break;
 				case "background": Engine.SendToAll("OnApplicationPause", true); Frames(1); break;
 				case "foreground": Engine.SendToAll("OnApplicationPause", false); Frames(1); break;
 				case "quit": Quit(); return false;

@@ -283,6 +283,7 @@ namespace UnityEngine
 		/// scene, then its objects wake (Awake, OnEnable) as a loaded scene's do.
 		public static void LoadScene(string name)
 		{
+			pendingLevel = null;
 			foreach (GameObject go in AllObjects().Where(g => g.transform.parent == null && !g.keepOnLoad && !g.isPrefab).ToArray())
 				DestroyNow(go);
 			List<GameObject> before = AllObjects().ToList();
