@@ -18,8 +18,8 @@ namespace UnityEngine
 	/// parameter on starts the standard clip; while it plays, each curve-driven float follows the standard
 	/// curve (0, up to 1.5 at mid-clip, back to 0 at the end), advanced each frame by deltaTime * speed.
 	/// The clip starts again from 0 while the bool that started it is still on (the state is re-entered).
-	/// A bool turned on while that bool is still on waits for the clip's end (a transition on exit time,
-	/// as a combo's next move), then plays its clip through.
+	/// Another bool turned on while the clip's own bool is still on waits for the clip's end (a transition
+	/// on exit time, as a combo's next move), then plays its clip through.
 	public class Animator : Behaviour
 	{
 		/// The length in seconds of the one clip every state plays.
