@@ -24,7 +24,7 @@ public static partial class Scenes
 		Make("Managers", null, typeof(Prop_AtlasManager), typeof(Prop_FontManager), typeof(Prop_MaterialManager));
 		Make<Prop_ScreenFader>("Fader");
 		Make<XPManager>("XPManager");
-		Make<CollectableManager>("Collectables");
+		CollectableManager collectables = Make<CollectableManager>("Collectables");
 		GameObject level = Make("Level");
 
 		// The game, with its gesture manager, smash sequence and tap system.
@@ -87,9 +87,9 @@ public static partial class Scenes
 		enemy.spawnPoints = enemySpawns;
 		player.pieParticles = new ParticleEmitter[0];
 		player.playerModels = new[] { Fighter("Player_Model", true) };
-		player.DefaultPlayerInventoryChest = Engine.NewPrefab("Chest_Tshirt_White");
-		player.DefaultPlayerInventoryPants = Engine.NewPrefab("Legs_Jeans_Blue");
-		player.DefaultPlayerInventoryShoes = Engine.NewPrefab("Feet_Sneakers_White");
+		player.DefaultPlayerInventoryChest = Engine.NewPrefab("Chest_Tee_White");
+		player.DefaultPlayerInventoryPants = Engine.NewPrefab("Pants_Jeans_Blue");
+		player.DefaultPlayerInventoryShoes = Engine.NewPrefab("Shoes_Sneakers_White");
 		player.DefaultPlayerInventoryWeapon = Engine.NewPrefab("Hands_ShortSleeve_Caucasian_Bare");
 		Impacts[] impacts = { ImpactPrefab("Soft_Impact"), ImpactPrefab("Hard_Impact") };
 		player.GetComponent<ImpactController>().impacts = impacts;
@@ -118,18 +118,93 @@ public static partial class Scenes
 		pause.pauseButton.ScriptToCall = hudObject;
 		pause.pauseButton.MethodToRun = "Pause";
 		pause.BlackBackground = Make("BlackBackground", hudObject.transform, typeof(MeshFilter), typeof(MeshRenderer));
+		Results(pause, hudObject);
+		PauseDropDown(pause, hudObject);
 		Fill(pause, "game", "healthBars", "staminaBars", "level0Rock");
-		foreach (LevelProgressGroup g in new[] { pause.characterGroup, pause.weaponGroup, pause.chestGroup, pause.pantsGroup, pause.shoesGroup })
-			Fill(g);
-		taps.HUD = hudObject.transform;
+		// The slam's circles are placed in screen pixels: their parent sits at the screen's bottom left.
+		taps.HUD = Make("Tap Circles", hudObject.transform).transform;
+		taps.HUD.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
 		taps.pTapCircle = TapCirclePrefab();
 		foreach (Transform t in hudObject.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = hud;
 		// Texts without a font and plain objects still have a material to fade, as in the scene.
 		foreach (Renderer r in hudObject.GetComponentsInChildren<Renderer>(true))
 			if (r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = r.name };
+
+		// The quit question and the notes, on the interface camera's layer.
+		Make<Prop_AndroidHardwareButtons>("Hardware Buttons");
+		AlertWindows(uiCam.gameObject, ui);
+		Collectables(collectables.transform);
 	}
 
 	#region Fight pieces
+	/// The results screen: the banner, coins and XP, the character's and the worn items' progress
+	/// groups, and NEXT (with its loading wait), MENU and RETRY.
+	static void Results(PauseMenu pause, GameObject hudObject)
+	{
+		Transform results = Make("Results", hudObject.transform).transform;
+		pause.resultsSuccess = results.gameObject;
+		pause.resultsText = Label("Results Text", results, new Vector3(0f, 300f, -1f));
+		pause.Currency = Label("Currency", results, new Vector3(-200f, 240f, -1f));
+		pause.XP = Label("XP", results, new Vector3(200f, 240f, -1f));
+		string[] groups = { "Character", "Weapon", "Chest", "Pants", "Shoes" };
+		LevelProgressGroup[] g = groups.Select((n, i) => Fill(Make<LevelProgressGroup>(n + " Group", results))).ToArray();
+		for (int i = 0; i < g.Length; i++) g[i].transform.localPosition = new Vector3(0f, 160f - 70f * i, -1f);
+		pause.characterGroup = g[0]; pause.weaponGroup = g[1]; pause.chestGroup = g[2]; pause.pantsGroup = g[3]; pause.shoesGroup = g[4];
+		NextButtonLoadingHandler next = Make<NextButtonLoadingHandler>("Next Holder", results);
+		next.next = Button("Next", next.transform, new Vector3(300f, -300f, -1f), hudObject, "StartNextFight").gameObject;
+		next.loading = Label("Loading", next.transform, new Vector3(300f, -300f, -1f), "LOADING").gameObject;
+		pause.nextButton = next.gameObject;
+		pause.menuButton = Button("Menu", results, new Vector3(-300f, -300f, -1f), hudObject, "GotoMainMenu").gameObject;
+		pause.restartButton = Button("Retry", results, new Vector3(0f, -300f, -1f), hudObject, "ResetFight").gameObject;
+		pause.progressCounter = Make<AudioSource>("Progress Counter", hudObject.transform);
+	}
+
+	/// The pause drop-down: RESUME, PIE (the backpack window) and QUIT through its button holder, and
+	/// RESTART (the level again, through Blank_Loader); the pie window's five backpack slots.
+	static void PauseDropDown(PauseMenu pause, GameObject hudObject)
+	{
+		pause.holder = Make("Pause Holder", hudObject.transform).transform;
+		GameObject dropDown = pause.pauseDropDownContent = Make("Pause Drop Down", pause.holder);
+		ButtonHolder holder = dropDown.AddComponent<ButtonHolder>();
+		string[] names = { "Resume", "Pie", "Quit" };
+		holder.btns = names.Select((n, i) => Button(n, dropDown.transform, new Vector3(0f, 150f - 100f * i, -1f), dropDown, "Button")).ToArray();
+		for (int i = 0; i < names.Length; i++) holder.btns[i].VariableToPass = names[i];
+		Button("Restart", dropDown.transform, new Vector3(0f, -150f, -1f), hudObject, "GotoReload");
+		pause.pieWindow = Make("Pie Window", hudObject.transform);
+		pause.pieWindow.transform.localPosition = new Vector3(-300f, 0f, -1f);
+		BackPack pack = pause.pieWindow.AddComponent<BackPack>();
+		pack.theItems = new ConsumableItem[5];
+		for (int i = 0; i < pack.theItems.Length; i++)
+		{
+			Prop_InterfaceButton slot = Button("Slot_" + i, pause.pieWindow.transform, new Vector3(0f, 200f - 100f * i, -1f), "InventoryMenu/button_background", pack.gameObject, "ActivateConsumable", i.ToString());
+			slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
+			ConsumableItem item = pack.theItems[i] = slot.gameObject.AddComponent<ConsumableItem>();
+			item.text = Label("Count", slot.transform, new Vector3(30f, -30f, -1f));
+			item.myName = "Consumable_FHP";
+		}
+	}
+
+	/// Pre-fight collectables in front of the first rig's opening view: coins and a note.
+	static void Collectables(Transform manager)
+	{
+		string[][] kinds = { new[] { "Coins", "1", "500" }, new[] { "Note", "2", "1" } };
+		for (int i = 0; i < kinds.Length; i++)
+		{
+			GameObject go = Make(kinds[i][0] + " Collectable", manager, typeof(MeshFilter), typeof(MeshRenderer));
+			go.transform.position = new Vector3(-2f, 1.2f, i == 0 ? 0.8f : -0.8f);
+			go.transform.localScale = Vector3.one * 0.01f;
+			go.AddComponent<BoxCollider>().size = new Vector3(50f, 50f, 50f);
+			Collectable c = go.AddComponent<Collectable>();
+			c.modelMesh = go.GetComponent<MeshRenderer>();
+			c.notificationType = (AlertWindowManager.NotificationType)Enum.Parse(typeof(AlertWindowManager.NotificationType), kinds[i][0]);
+			c.CollectableID = kinds[i][1];
+			Prop_InterfaceButton b = go.AddComponent<Prop_InterfaceButton>();
+			b.ScriptToCall = go;
+			b.MethodToRun = "Collect";
+			b.VariableToPass = kinds[i][2];
+		}
+	}
+
 	static Prop_InterfaceProgressBarWithRotation Bar(string name, Transform parent, Vector3 at)
 	{
 		Prop_InterfaceProgressBarWithRotation bar = Make<Prop_InterfaceProgressBarWithRotation>(name, parent);

@@ -149,9 +149,9 @@ public static partial class Scenes
 
 	/// The alert system: a background card that blocks taps behind it, and the alert, notification,
 	/// details, store and input windows, each active at load (their Awake hides them).
-	static AlertWindowManager AlertWindows(GameObject alertCamera)
+	static AlertWindowManager AlertWindows(GameObject alertCamera, int layer = -1)
 	{
-		Transform root = UiObject("Alerts", null, Vector3.zero, AlertLayer).transform;
+		Transform root = UiObject("Alerts", null, Vector3.zero, layer < 0 ? AlertLayer : layer).transform;
 		AlertWindowManager m = Make<AlertWindowManager>("Alert Window Manager");
 		m.alertCamera = alertCamera;
 		m.backgroundInterface = UiObject("Alert Background", root, new Vector3(512, 384, 10), -1, typeof(Prop_InterfaceCard)).GetComponent<Prop_InterfaceCard>();

@@ -634,6 +634,8 @@ public class Game : MonoBehaviour
 	/// </summary>
 	IEnumerator FightReset()
 	{
+		// Undoes any pause from the results screen before waiting on scaled time.
+		Time.timeScale = 1.0f;
 		if(fader != null)
 			fader.TransitionFade();
 		yield return new WaitForSeconds(2);

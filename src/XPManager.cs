@@ -102,7 +102,7 @@ public class XPManager : MonoBehaviour {
 			xp = InventoryExtension.GetItemExperience(item);	
 		}
 		
-		if(InventoryExtension.inventoryPrefabReference.ContainsKey(item)) {
+		if(item != null && InventoryExtension.inventoryPrefabReference.ContainsKey(item)) {
 			switch(InventoryExtension.inventoryPrefabReference[item].category) {
 				case "Chest":
 					PauseMenu.PreResults.chestXP = xp;
