@@ -114,7 +114,7 @@ namespace UnityEngine
 		{
 			if (loading > 0 || !InScene(b.gameObject)) return;
 			if (!b.awoken) { b.awoken = true; Send(b, "Awake"); }
-			if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Send(b, "OnEnable");
+			if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { b.enableSent = true; Send(b, "OnEnable"); }
 		}
 		internal static void Activated(GameObject go)
 		{
@@ -134,7 +134,9 @@ namespace UnityEngine
 			if (!InScene(go)) return;
 			foreach (Behaviour b in Behaviours(WasActive(go)))
 			{
-				if (b.awoken && b.enabled) Send(b, "OnDisable");
+				// As the engine: no OnDisable for one switched off before its OnEnable came (a parent's
+				// OnEnable switching a child off while the hierarchy is being switched on).
+				if (b.awoken && b.enabled && b.enableSent) { b.enableSent = false; Send(b, "OnDisable"); }
 				if (b is MonoBehaviour mb) mb.StopAllCoroutines();
 			}
 		}

@@ -110,11 +110,11 @@ namespace UnityEngine
 			{
 				if (isEnabled == value) return;
 				isEnabled = value;
-				if (go != null && go.activeInHierarchy && awoken) Engine.Send(this, value ? "OnEnable" : "OnDisable");
+				if (go != null && go.activeInHierarchy && awoken) { enableSent = value; Engine.Send(this, value ? "OnEnable" : "OnDisable"); }
 			}
 		}
 		public bool isActiveAndEnabled { get { return isEnabled && go != null && go.activeInHierarchy; } }
-		internal bool awoken, started;
+		internal bool awoken, started, enableSent;
 	}
 
 	public class MonoBehaviour : Behaviour
