@@ -49,6 +49,7 @@ public static partial class Scenes
 			{
 				float a = (-90f + 45f * c) * Mathf.Deg2Rad;
 				Camera cam = Make<Camera>("Rig_" + r + "_Camera_" + c, rig.transform);
+				cam.cullingMask = 1 << 0;
 				cam.transform.position = centre + new Vector3(4f * Mathf.Sin(a), 1.6f, -4f * Mathf.Cos(a));
 				cam.transform.rotation = Quaternion.LookRotation(centre + Vector3.up * 1.5f - cam.transform.position);
 				rig.cameras[c] = cam;
@@ -114,7 +115,7 @@ public static partial class Scenes
 		pause.pauseButtonGameObject = Make("Pause_Button", hudObject.transform);
 		pause.pauseButtonGameObject.transform.localPosition = new Vector3(460f, 330f, 0f);
 		pause.pauseButton = pause.pauseButtonGameObject.AddComponent<Prop_InterfaceButton>();
-		pause.pauseButton.SetAtlasNameAtIndex("InventoryMenu/Arrows", 0);
+		for (int i = 0; i < 4; i++) pause.pauseButton.SetAtlasNameAtIndex("InventoryMenu/Arrows", i);
 		pause.pauseButton.ScriptToCall = hudObject;
 		pause.pauseButton.MethodToRun = "Pause";
 		pause.BlackBackground = Make("BlackBackground", hudObject.transform, typeof(MeshFilter), typeof(MeshRenderer));
@@ -178,6 +179,7 @@ public static partial class Scenes
 		{
 			Prop_InterfaceButton slot = Button("Slot_" + i, pause.pieWindow.transform, new Vector3(0f, 200f - 100f * i, -1f), "InventoryMenu/button_background", pack.gameObject, "ActivateConsumable", i.ToString());
 			slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
+			slot.HoldGestureRecognizer.weight = 10;
 			ConsumableItem item = pack.theItems[i] = slot.gameObject.AddComponent<ConsumableItem>();
 			item.text = Label("Count", slot.transform, new Vector3(30f, -30f, -1f));
 			item.myName = "Consumable_FHP";
@@ -221,6 +223,8 @@ public static partial class Scenes
 		b.ScriptToCall = target;
 		b.MethodToRun = method;
 		b.HoldGestureRecognizer.enabled = true;
+		// Above the player's tap (a dodge), as the buttons over the fight are.
+		b.HoldGestureRecognizer.weight = 10;
 		return b;
 	}
 

@@ -84,6 +84,16 @@ public class FightResultsTests
 		Results();
 	}
 
+	/// What the pause button sends; what the drop-down's buttons send.
+	void Pause()
+	{
+		host.Send("HUD", "Pause", null);
+	}
+	void DropDown(string button)
+	{
+		host.Send("Pause Drop Down", "Button", button);
+	}
+
 	/// The results screen slid in.
 	void Results()
 	{
@@ -273,6 +283,128 @@ public class FightResultsTests
 		Assert.True(Until(() => Application.loadedLevelName == "Intro", 5f));
 		LevelsBeatenSystem.Init();
 		Assert.Equal(1, LevelsBeatenSystem.LevelsBeaten["GameLoader_Level1_Fight1"]);
+	}
+	#endregion
+
+	#region Pause, quit, backpack
+	[Fact]
+	public void ThePauseButtonStopsTimeAndResumeStartsItAgain()
+	{
+		Level();
+		Fight();
+		Assert.True(Until(() => Menu.State == MenuState.Game));
+		Pause();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(Foe.activated);
+		Assert.True(Until(() => Menu.State == MenuState.Pause));
+		DropDown("Resume");
+		Assert.True(Until(() => Time.timeScale == 1f && Menu.State == MenuState.Game));
+		Assert.True(Foe.activated);
+	}
+
+	[Fact]
+	public void GoingToTheBackgroundPausesTheFightAtOnce()
+	{
+		Level();
+		Fight();
+		host.Command("background");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(MenuState.Pause, Menu.State);
+		Assert.True(Menu.pauseDropDownContent.activeInHierarchy);
+		host.Command("foreground");
+		Assert.Equal(0f, Time.timeScale);
+		DropDown("Resume");
+		Assert.True(Until(() => Time.timeScale == 1f && Foe.activated));
+	}
+
+	[Fact]
+	public void QuitAsksAndShowsTheResults()
+	{
+		Level();
+		Fight();
+		Pause();
+		Assert.True(Until(() => Menu.State == MenuState.Pause));
+		DropDown("Quit");
+		host.Wait(0.5f);
+		Assert.Equal("END FIGHT", (UnityEngine.Object.FindObjectOfType(typeof(AlertWindowManager)) as AlertWindowManager).alertWindow.title.Text);
+		Assert.False(Menu.showingResults);
+		Assert.True(host.Press("Accept Button"));
+		Results();
+		Assert.True(Menu.showingResults);
+		Assert.False(Menu.resultsText.gameObject.activeSelf);
+		Assert.True(Menu.menuButton.activeSelf);
+		Assert.True(Menu.restartButton.activeSelf);
+	}
+
+	[Fact]
+	public void TheBackpacksHealthPackHealsBelowFullAndUsesOneUpFromTheSave()
+	{
+		InventoryExtension.Load();
+		InventoryExtension.SetSuppliesItem("Consumable_LHP", 2);
+		Level();
+		Fight();
+		Stats stats = Player.myStats;
+		stats.Health = stats.MaxHealth / 2f;
+		Pause();
+		Assert.True(Until(() => Menu.State == MenuState.Pause));
+		DropDown("Pie");
+		Assert.True(Menu.pieWindow.activeInHierarchy);
+		host.Send("Pie Window", "ActivateConsumable", "0");
+		// 300 more would pass full: full, and one pack fewer.
+		Assert.Equal(stats.MaxHealth, stats.Health);
+		Assert.Equal("1", Menu.pieWindow.GetComponent<BackPack>().theItems[0].text.Text);
+		// At full health the pack stays in the backpack.
+		host.Send("Pie Window", "ActivateConsumable", "0");
+		Assert.Equal(stats.MaxHealth, stats.Health);
+		InventoryExtension.inventoryGroups.Clear();
+		InventoryExtension.inventoryPrefabReference.Clear();
+		InventoryExtension.Load();
+		Assert.Equal(1, InventoryExtension.GetSuppliesItem("Consumable_LHP"));
+	}
+	#endregion
+
+	#region Collectables, mini slam
+	[Fact]
+	public void ACoinCollectableAddsItsCoinsAndDoesNotComeBack()
+	{
+		Level();
+		Assert.True(host.Press("Coins Collectable"));
+		Assert.Equal(500f, Saved.coins);
+		host.Wait(1f);
+		Assert.Null(GameObject.Find("Coins Collectable"));
+		Level();
+		Assert.Null(GameHost.Find("Coins Collectable"));
+		Assert.NotNull(GameHost.Find("Note Collectable"));
+	}
+
+	[Fact]
+	public void ANoteCollectableShowsItsNote()
+	{
+		Level();
+		Assert.True(host.Press("Note Collectable"));
+		host.Wait(0.5f);
+		Assert.True(GameHost.Find("Note Card").activeInHierarchy);
+		Assert.Equal("NoteBase_1", GameHost.Find("Note Card").GetComponent<Renderer>().sharedMaterial.name);
+		Assert.True(host.Press("Cancel Button"));
+		host.Wait(0.5f);
+		Assert.Null(GameObject.Find("Note Card"));
+	}
+
+	[Fact]
+	public void TheMiniSlamAtARoundChangeTakesTheSlamsDamage()
+	{
+		Level();
+		Fight(100f);
+		Stats foe = Foe.myStats;
+		foe.Health = foe.MaxHealth * 0.67f;
+		Punch();
+		Assert.True(Until(() => (UnityEngine.Object.FindObjectsOfType(typeof(TapCircle)) as TapCircle[]).Count(c => c.GetComponent<Collider>().enabled) == 2));
+		float health = foe.Health;
+		Assert.True(host.Press("Tap Circle"));
+		Assert.True(host.Press("Tap Circle"));
+		Assert.Equal(health - Player.myStats.Slam, foe.Health);
+		Assert.Equal(Player.myState.GetComponent<Animator>().GetInteger("Mini_Slam_Type"), Foe.myState.GetComponent<Animator>().GetInteger("Mini_Slam_Type"));
+		Assert.True(Until(() => Foe.activated, 12f));
 	}
 	#endregion
 }
