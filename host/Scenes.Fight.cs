@@ -165,13 +165,13 @@ public static partial class Scenes
 	static void PauseDropDown(PauseMenu pause, GameObject hudObject)
 	{
 		pause.holder = Make("Pause Holder", hudObject.transform).transform;
-		GameObject dropDown = pause.pauseDropDownContent = Make("Pause Drop Down", pause.holder);
+		GameObject dropDown = pause.pauseDropDownContent = Make("Pause_DropDown", pause.holder);
 		ButtonHolder holder = dropDown.AddComponent<ButtonHolder>();
 		string[] names = { "Resume", "Pie", "Quit" };
 		holder.btns = names.Select((n, i) => Button(n, dropDown.transform, new Vector3(0f, 150f - 100f * i, -1f), dropDown, "Button")).ToArray();
 		for (int i = 0; i < names.Length; i++) holder.btns[i].VariableToPass = names[i];
 		Button("Restart", dropDown.transform, new Vector3(0f, -150f, -1f), hudObject, "GotoReload");
-		pause.pieWindow = Make("Pie Window", hudObject.transform);
+		pause.pieWindow = Make("Pie_Window", hudObject.transform);
 		pause.pieWindow.transform.localPosition = new Vector3(-300f, 0f, -1f);
 		BackPack pack = pause.pieWindow.AddComponent<BackPack>();
 		pack.theItems = new ConsumableItem[5];

@@ -91,7 +91,7 @@ public class FightResultsTests
 	}
 	void DropDown(string button)
 	{
-		host.Send("Pause Drop Down", "Button", button);
+		host.Send("Pause_DropDown", "Button", button);
 	}
 
 	/// The results screen slid in.
@@ -349,12 +349,12 @@ public class FightResultsTests
 		Assert.True(Until(() => Menu.State == MenuState.Pause));
 		DropDown("Pie");
 		Assert.True(Menu.pieWindow.activeInHierarchy);
-		host.Send("Pie Window", "ActivateConsumable", "0");
+		host.Send("Pie_Window", "ActivateConsumable", "0");
 		// 300 more would pass full: full, and one pack fewer.
 		Assert.Equal(stats.MaxHealth, stats.Health);
 		Assert.Equal("1", Menu.pieWindow.GetComponent<BackPack>().theItems[0].text.Text);
 		// At full health the pack stays in the backpack.
-		host.Send("Pie Window", "ActivateConsumable", "0");
+		host.Send("Pie_Window", "ActivateConsumable", "0");
 		Assert.Equal(stats.MaxHealth, stats.Health);
 		InventoryExtension.inventoryGroups.Clear();
 		InventoryExtension.inventoryPrefabReference.Clear();
