@@ -179,7 +179,6 @@ public static partial class Scenes
 		{
 			Prop_InterfaceButton slot = Button("Slot_" + i, pause.pieWindow.transform, new Vector3(0f, 200f - 100f * i, -1f), "InventoryMenu/button_background", pack.gameObject, "ActivateConsumable", i.ToString());
 			slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
-			slot.HoldGestureRecognizer.weight = 10;
 			ConsumableItem item = pack.theItems[i] = slot.gameObject.AddComponent<ConsumableItem>();
 			item.text = Label("Count", slot.transform, new Vector3(30f, -30f, -1f));
 			item.myName = "Consumable_FHP";
@@ -223,8 +222,6 @@ public static partial class Scenes
 		b.ScriptToCall = target;
 		b.MethodToRun = method;
 		b.HoldGestureRecognizer.enabled = true;
-		// Above the player's tap (a dodge), as the buttons over the fight are.
-		b.HoldGestureRecognizer.weight = 10;
 		return b;
 	}
 

@@ -84,14 +84,11 @@ public class FightResultsTests
 		Results();
 	}
 
-	/// What the pause button sends; what the drop-down's buttons send.
-	void Pause()
+	/// A button pressed once it has been shown (a recognizer switched on takes touches from the next frame on).
+	void Press(string name)
 	{
-		host.Send("HUD", "Pause", null);
-	}
-	void DropDown(string button)
-	{
-		host.Send("Pause_DropDown", "Button", button);
+		host.Wait(0.5f);
+		Assert.True(host.Press(name));
 	}
 
 	/// The results screen slid in.
@@ -293,11 +290,11 @@ public class FightResultsTests
 		Level();
 		Fight();
 		Assert.True(Until(() => Menu.State == MenuState.Game));
-		Pause();
+		Press("Pause_Button");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(Foe.activated);
 		Assert.True(Until(() => Menu.State == MenuState.Pause));
-		DropDown("Resume");
+		Press("Resume");
 		Assert.True(Until(() => Time.timeScale == 1f && Menu.State == MenuState.Game));
 		Assert.True(Foe.activated);
 	}
@@ -313,7 +310,7 @@ public class FightResultsTests
 		Assert.True(Menu.pauseDropDownContent.activeInHierarchy);
 		host.Command("foreground");
 		Assert.Equal(0f, Time.timeScale);
-		DropDown("Resume");
+		Press("Resume");
 		Assert.True(Until(() => Time.timeScale == 1f && Foe.activated));
 	}
 
@@ -322,9 +319,9 @@ public class FightResultsTests
 	{
 		Level();
 		Fight();
-		Pause();
+		Press("Pause_Button");
 		Assert.True(Until(() => Menu.State == MenuState.Pause));
-		DropDown("Quit");
+		Press("Quit");
 		host.Wait(0.5f);
 		Assert.Equal("END FIGHT", (UnityEngine.Object.FindObjectOfType(typeof(AlertWindowManager)) as AlertWindowManager).alertWindow.title.Text);
 		Assert.False(Menu.showingResults);
@@ -345,16 +342,16 @@ public class FightResultsTests
 		Fight();
 		Stats stats = Player.myStats;
 		stats.Health = stats.MaxHealth / 2f;
-		Pause();
+		Press("Pause_Button");
 		Assert.True(Until(() => Menu.State == MenuState.Pause));
-		DropDown("Pie");
+		Press("Pie");
 		Assert.True(Menu.pieWindow.activeInHierarchy);
-		host.Send("Pie_Window", "ActivateConsumable", "0");
+		Press("Slot_0");
 		// 300 more would pass full: full, and one pack fewer.
 		Assert.Equal(stats.MaxHealth, stats.Health);
 		Assert.Equal("1", Menu.pieWindow.GetComponent<BackPack>().theItems[0].text.Text);
 		// At full health the pack stays in the backpack.
-		host.Send("Pie_Window", "ActivateConsumable", "0");
+		Press("Slot_0");
 		Assert.Equal(stats.MaxHealth, stats.Health);
 		InventoryExtension.inventoryGroups.Clear();
 		InventoryExtension.inventoryPrefabReference.Clear();
