@@ -240,6 +240,23 @@ public class FightResultsTests
 	}
 
 	[Fact]
+	public void RetryAfterQuittingTakesTheLastSavedHealth()
+	{
+		PlayerPrefs.SetString("GameSave_Health_" + Profile.ID, "60");
+		Level();
+		Fight();
+		Player.myStats.Health = 30f;
+		Press("Pause_Button");
+		Press("Quit");
+		Press("Accept Button");
+		Results();
+		Assert.True(host.Press("Retry"));
+		PreFight();
+		Assert.Equal(60f, Player.myStats.Health);
+		Assert.Equal(Foe.myStats.MaxHealth, Foe.myStats.Health);
+	}
+
+	[Fact]
 	public void NextStartsTheLevelsNextFightAtTheNextRigWithTheHealthKept()
 	{
 		Level();
@@ -280,6 +297,18 @@ public class FightResultsTests
 		Assert.True(Until(() => Application.loadedLevelName == "Intro", 5f));
 		LevelsBeatenSystem.Init();
 		Assert.Equal(1, LevelsBeatenSystem.LevelsBeaten["GameLoader_Level1_Fight1"]);
+	}
+	[Fact]
+	public void RestartInThePauseMenuLoadsTheLevelAgainThroughTheBlankLoader()
+	{
+		Level("Level_2");
+		Fight();
+		Press("Pause_Button");
+		Press("Restart");
+		Assert.Equal("Level_2", PlayerPrefs.GetString("Next_Level"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Until(() => Application.loadedLevelName == "Blank_Loader", 5f));
+		Assert.True(Until(() => Application.loadedLevelName == "Level_2", 5f));
 	}
 	#endregion
 
