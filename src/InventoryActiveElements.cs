@@ -999,7 +999,7 @@ public class InventoryActiveElements : MonoBehaviour
             buyButton.gameObject.SetActive(false);
             equipButton.gameObject.SetActive(true);
             
-            equipButton.State = InventoryExtension.inventoryGroups[group].items[item].equiped ? Prop_GuiControlState.Disabled : Prop_GuiControlState.Up;
+            equipButton.State = InventoryExtension.inventoryGroups[group].items[item].equiped ? Prop_GuiControlState.Disabled : Prop_GuiControlState.Normal;
             
             if (equipButton.State == Prop_GuiControlState.Disabled)
             {
@@ -1133,7 +1133,7 @@ public class InventoryActiveElements : MonoBehaviour
         {
             // If several loaders carry the inventory tag, the last one found wins. If none are
             // found, the previous reference is kept, which can still be null.
-            if (loaders[i].identifier == ModelLoaderIdentifier.Getter.INVENTORY_DISPLAY)
+            if (loaders[i].identifier == ModelIdentifierItem.Inventory)
             {
                 inventoryModelLoader = loaders[i].modelLoader;
             }

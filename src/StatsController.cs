@@ -305,10 +305,10 @@ public class StatsController : MonoBehaviour
 
 	public void EnableMenu(bool enable)
 	{
-		MapButton.State = enable ? Prop_GuiControlState.Up : Prop_GuiControlState.Disabled;
-		GearButton.State = enable ? Prop_GuiControlState.Up : Prop_GuiControlState.Disabled;
-		StatsButton.State = enable ? Prop_GuiControlState.Up : Prop_GuiControlState.Disabled;
-		SkillsButton.State = enable ? Prop_GuiControlState.Up : Prop_GuiControlState.Disabled;
-		MoreButton.State = enable ? Prop_GuiControlState.Up : Prop_GuiControlState.Disabled;
+		MapButton.State = enable ? Prop_GuiControlState.Normal : Prop_GuiControlState.Disabled;
+		GearButton.State = enable ? Prop_GuiControlState.Normal : Prop_GuiControlState.Disabled;
+		StatsButton.State = enable ? Prop_GuiControlState.Normal : Prop_GuiControlState.Disabled;
+		SkillsButton.State = enable ? Prop_GuiControlState.Normal : Prop_GuiControlState.Disabled;
+		MoreButton.State = enable ? Prop_GuiControlState.Normal : Prop_GuiControlState.Disabled;
 	}
 }
