@@ -295,6 +295,7 @@ public static partial class Scenes
 		menu.mapLevelButtons = levelButtons;
 		menu.mapScrollArea = scrollArea;
 		menu.optionMenu = options.GetComponent<OptionsMenu>();
+		GearScreens(menu);
 	}
 
 	/// Blank_Loader: loads the scene named by PlayerPrefs Next_Level, the loading icon turning meanwhile.
