@@ -18,6 +18,7 @@ public class GameHost
 		this.output = output ?? Console.Out;
 		Engine.Out = this.output;
 		Engine.Reset(prefsFile);
+		Scenes.ClearGearCatalogues();
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.SceneNames = Scenes.Names;
 	}

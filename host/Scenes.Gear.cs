@@ -55,6 +55,15 @@ public static partial class Scenes
 	}
 	#endregion
 
+	/// The game's static catalogues as a new process finds them (empty, read again on first use).
+	public static void ClearGearCatalogues()
+	{
+		InventoryExtension.inventoryGroups.Clear();
+		InventoryExtension.inventoryPrefabReference.Clear();
+		SkillExtension.skillsItemGroups.Clear();
+		SkillExtension.skillNameList.Clear();
+	}
+
 	#region Gear assets
 	/// Fixed Item_Stats names the code loads besides the catalogue's: bare hands by sleeve, knee and shin pads.
 	static readonly string[] fixedStatItems =

@@ -7,14 +7,9 @@ public class GearTests
 {
 	static string FreshPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"); }
 
-	/// A fresh engine, and the game's static catalogues emptied as in a new process.
 	static GameHost Fresh(GameHost host = null)
 	{
 		host = host ?? new GameHost(new StringWriter(), FreshPrefs());
-		InventoryExtension.inventoryGroups.Clear();
-		InventoryExtension.inventoryPrefabReference.Clear();
-		SkillExtension.skillsItemGroups.Clear();
-		SkillExtension.skillNameList.Clear();
 		GoogleIAB.ResetForTest();
 		return host;
 	}
