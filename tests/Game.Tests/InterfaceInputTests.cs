@@ -149,6 +149,41 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
+	public void ControlStateFollowsThePressOffAndBackOver()
+	{
+		Prop_InterfaceButton button = null, other = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			foreach (float x in new[] { 300f, 500f })
+			{
+				GameObject go = Scenes.Make("Button " + x);
+				go.transform.position = new Vector3(x, 200, 0);
+				Prop_InterfaceButton b = go.AddComponent<Prop_InterfaceButton>();
+				for (int i = 0; i < 4; i++) b.SetAtlasNameAtIndex("InventoryMenu/Arrows", i);
+				b.AnchorPoint = AnchorPoint.MiddleMiddle;
+				if (x == 300f) button = b; else other = b;
+			}
+		});
+
+		// Arrows is 64 wide: 50 px right is off the button, but still within the hold's reach.
+		foreach (var step in new[] { (300f, Prop_GuiControlState.Active), (350f, Prop_GuiControlState.Normal), (305f, Prop_GuiControlState.Active) })
+		{
+			Input.SetMouse(new Vector3(step.Item1, 200, 0), true);
+			host.Frames(1);
+			Assert.Equal(step.Item2, button.State);
+		}
+		// Dragged on over another button, that one stays Normal; released, both are Normal.
+		Input.SetMouse(new Vector3(500, 200, 0), true);
+		host.Frames(1);
+		Assert.Equal(Prop_GuiControlState.Normal, other.State);
+		Input.SetMouse(new Vector3(500, 200, 0), false);
+		host.Frames(1);
+		Assert.Equal(Prop_GuiControlState.Normal, button.State);
+		Assert.Equal(Prop_GuiControlState.Normal, other.State);
+	}
+
+	[Fact]
 	public void SliderValueFollowsAPanAcrossIt()
 	{
 		Prop_InterfaceSlider slider = null;
@@ -309,6 +344,52 @@ public class InterfaceInputTests
 		host.Key(KeyCode.Space);
 		host.Key(KeyCode.Escape);
 		Assert.Equal(3, got.Count);
+	}
+
+	[Fact]
+	public void RotationButtonSendsItsMessageOnATapNotWhenThePressSlidesOff()
+	{
+		Receiver receiver = null;
+		Prop_InterfaceNineSliceRotationButton button = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			receiver = Scenes.Make<Receiver>("Receiver");
+			GameObject go = Scenes.Make("Next Button");
+			go.transform.position = new Vector3(600, 300, 0);
+			button = go.AddComponent<Prop_InterfaceNineSliceRotationButton>();
+			button.Size = new Vector2(44, 123);
+			button.Rotation = -15;
+			button.Type = RotationType.HorizontalRombus;
+			for (int i = 0; i < 3; i++) button.SetAtlasNameAtIndex("InventoryMenu/Arrows", i);
+			button.SetAtlasNameAtIndex("InventoryMenu/Arrows_Disabled", 3);
+			button.PreventClickDelay = 0.1f;
+			button.VisualFeedback = true;
+			button.ScriptToCall = receiver.gameObject;
+			button.MethodToRun = "Clicked";
+			button.VariableToPass = "next";
+		});
+
+		Assert.True(host.Press("Next Button"));
+		Assert.Equal(new[] { "next" }, receiver.got);
+		host.Wait(0.2f);
+		Assert.Equal(Vector3.one, button.transform.localScale);
+
+		// Held, it shrinks to 90%; slid 150 px off, it springs back and sends nothing.
+		host.Wait(0.2f);
+		Input.SetMouse(new Vector3(600, 300, 0), true);
+		host.Frames(2);
+		Assert.Equal(0.9f, button.transform.localScale.x, 3);
+		host.Swipe(new Vector2(600, 300), new Vector2(750, 300), 0.2f);
+		host.Wait(0.2f);
+		Assert.Single(receiver.got);
+		Assert.Equal(Vector3.one, button.transform.localScale);
+
+		// Disabled, taps do nothing.
+		button.State = Prop_GuiControlState.Disabled;
+		host.Frames(1);
+		host.Press("Next Button");
+		Assert.Single(receiver.got);
 	}
 }
 
