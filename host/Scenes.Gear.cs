@@ -92,7 +92,7 @@ public static partial class Scenes
 		stats.theMesh = new Mesh { name = name };
 		stats._materials = new[] { name };
 		stats.theType = name.Contains("Hoodie") || name.Contains("LongSleeve") ? StatItemSlotType.Clothed
-			: name.Contains("T-ShirtTight") || path.StartsWith("Leg_Accessory") || path.StartsWith("Head_Accessory") ? StatItemSlotType.Nude
+			: name.Contains("ShirtTight") || path.StartsWith("Leg_Accessory") || path.StartsWith("Head_Accessory") ? StatItemSlotType.Nude
 			: StatItemSlotType.SemiNude;
 		if (name == "Weapon_Bat_Wood") stats.Weapon = EquippedWeapon.Bat_Wood;
 		Engine.RegisterAsset("Inventory/StatItems/" + path, stats.gameObject);
