@@ -1,6 +1,8 @@
 // The menu scene's gear, stats and skills screens: the assets they load and the objects the
 // Intro scene builder puts under IntroMenu's containers.
 using System.Collections;
+using System.Linq;
+using Prop_Animation;
 using UnityEngine;
 
 public static partial class Scenes
@@ -9,8 +11,109 @@ public static partial class Scenes
 	static void GearScreens(IntroMenu menu)
 	{
 		RegisterStatItems();
+		MenuCharacter(menu.character.transform);
+		InventoryController gear = GearScreen(menu.gearContainer.transform, menu.gameObject);
+		StatsController stats = StatsScreen(menu.statsContainer.transform, menu.gameObject);
 		SkillsScreen(menu.skillsContainer.transform, menu.gameObject);
+		MenuTutorial(menu.menuContainer.transform.parent, gear, stats);
 	}
+
+	#region Character, gear, stats, tutorial
+	/// The dressed menu character: a player ModelLoader wearing the free items, tagged Inventory.
+	static void MenuCharacter(Transform character)
+	{
+		ModelLoader loader = Make<ModelLoader>("Menu Character", character);
+		loader.enemy = false;
+		loader.head_item = Engine.NewPrefab("Head_Caucasian_Bald").AddComponent<Item_Stats>();
+		loader.chest_item = StatItem("Chest/Chest_Tee_White");
+		loader.hands_item = StatItem("Weapon/Hands_ShortSleeve_Caucasian_Bare");
+		loader.legs_item = StatItem("Pants/Pants_Jeans_Blue");
+		loader.feet_item = StatItem("Shoes/Shoes_Sneakers_White");
+		ModelLoaderIdentifier id = loader.gameObject.AddComponent<ModelLoaderIdentifier>();
+		id.identifier = ModelIdentifierItem.Inventory;
+		id.modelLoader = loader;
+	}
+	static Item_Stats StatItem(string path) { return Resources.Load("Inventory/StatItems/" + path, typeof(Item_Stats)) as Item_Stats; }
+
+	/// A screen's bar of Map, Gear, Stats, Skills and More buttons (named "<screen> <target> Button").
+	static Prop_InterfaceNineSliceRotationButton[] MenuBar(string screen, Transform parent, GameObject menu)
+	{
+		string[] targets = { "Map", "Gear", "Stats", "Skills", "Options" };
+		Prop_InterfaceNineSliceRotationButton[] bar = new Prop_InterfaceNineSliceRotationButton[targets.Length];
+		for (int i = 0; i < targets.Length; i++)
+			bar[i] = WindowButton(screen + " " + targets[i] + " Button", parent, new Vector3(120 + i * 200, 40, -5), menu, "MenuSwap", targets[i], targets[i].ToUpper());
+		return bar;
+	}
+
+	/// The gear screen: its controller builds everything else itself at Awake.
+	static InventoryController GearScreen(Transform gear, GameObject menu)
+	{
+		Button("Gear Main Button", gear, new Vector3(990, 720, -60), "InventoryMenu/Arrows", menu, "MenuSwap", "Main");
+		Prop_InterfaceNineSliceRotationButton[] bar = MenuBar("Gear", gear, menu);
+		InventoryController c = UiObject("Inventory Controller", gear, new Vector3(0, 768, 0)).AddComponent<InventoryController>();
+		c.MapButton = bar[0]; c.GearButton = bar[1]; c.StatsButton = bar[2]; c.SkillsButton = bar[3]; c.MoreButton = bar[4];
+		return c;
+	}
+
+	/// The stats screen: level, XP bar and points, a row a stat with its + button, and the
+	/// ACCEPT / CANCEL group that slides in while points are picked.
+	static StatsController StatsScreen(Transform stats, GameObject menu)
+	{
+		Button("Stats Main Button", stats, new Vector3(80, 700, -2), "InventoryMenu/Arrows", menu, "MenuSwap", "Main");
+		Prop_InterfaceNineSliceRotationButton[] bar = MenuBar("Stats", stats, menu);
+		GameObject controller = UiObject("Stats Controller", stats, Vector3.zero);
+		string[] names = { "Health", "Stamina", "Attack", "Slam" };
+		StatsGroup[] views = new StatsGroup[4];
+		for (int i = 0; i < 4; i++)
+		{
+			Transform row = UiObject("Stats " + names[i], stats, new Vector3(600, 600 - i * 100, -1)).transform;
+			StatsGroup v = views[i] = row.gameObject.AddComponent<StatsGroup>();
+			v.labelBar = UiObject("Bar", row, new Vector3(-200, 0, 0), -1, typeof(Prop_InterfaceNineSliceSprite)).GetComponent<Prop_InterfaceNineSliceSprite>();
+			v.labelBar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 0);
+			v.labelBar.Size = new Vector2(300, 32);
+			v.totalPoints = Label("Total", row, new Vector3(-80, 0, -1));
+			v.statPoints = Label("Stat Points", row, new Vector3(40, 0, -1));
+			v.itemPoints = Label("Item Points", row, new Vector3(140, 0, -1));
+			v.addPointsButton = WindowButton("Stats " + names[i] + " Button", row, new Vector3(300, 0, -1), controller, "StatIncrease", names[i].ToLower(), "+");
+			v.addPointsButton.Size = new Vector2(64, 64);
+			v.addPointsButton.GetComponent<BoxCollider>().size = new Vector3(64, 64, 1);
+		}
+		StatsController c = controller.AddComponent<StatsController>();
+		c.healthView = views[0]; c.staminaView = views[1]; c.attackView = views[2]; c.slamView = views[3];
+		c.MapButton = bar[0]; c.GearButton = bar[1]; c.StatsButton = bar[2]; c.SkillsButton = bar[3]; c.MoreButton = bar[4];
+		c.levelGroup = UiObject("Level Group", stats, new Vector3(200, 500, -1));
+		c.Points = Label("Stats Points", stats, new Vector3(200, 650, -1));
+		c.Level = Label("Stats Level", c.levelGroup.transform, new Vector3(0, 100, -1));
+		c.experienceText = Label("Stats XP", c.levelGroup.transform, new Vector3(0, 0, -1));
+		c.Experience = UiObject("Experience", c.levelGroup.transform, new Vector3(0, -40, -1), -1, typeof(Prop_InterfaceNineSliceProgressBar)).GetComponent<Prop_InterfaceNineSliceProgressBar>();
+		c.Experience.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 0);
+		c.Experience.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 1);
+		c.Experience.Size = new Vector2(256, 32);
+		c.editGroup = UiObject("Edit Group", stats, new Vector3(200, 300, -1));
+		WindowButton("Stats Accept Button", c.editGroup.transform, new Vector3(0, 50, -1), controller, "StatAccept", null, "ACCEPT");
+		WindowButton("Stats Cancel Button", c.editGroup.transform, new Vector3(0, -50, -1), controller, "StatCancel", null, "CANCEL");
+		return c;
+	}
+
+	/// The first-run menu tutorial: its text box, and blinkers on the stat pluses, ACCEPT, the stats
+	/// screen's Gear button and the gear screen's Map button; the arrow shown for the swipe step.
+	static void MenuTutorial(Transform gui, InventoryController gear, StatsController stats)
+	{
+		GameObject go = UiObject("Menu Tutorial", gui, new Vector3(512, 250, 100));
+		MenuTutorialMessages t = go.AddComponent<MenuTutorialMessages>();
+		t.tutorialBackground = UiObject("Tutorial Background", go.transform, Vector3.zero, -1, typeof(Prop_InterfaceNineSliceRotationButton)).GetComponent<Prop_InterfaceNineSliceRotationButton>();
+		t.tutorialBackground.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
+		t.tutorialBackground.IsStatic = true;
+		t.tutorialBackground.Size = new Vector2(700, 100);
+		t.tutorialText = Label("Tutorial Text", go.transform, new Vector3(0, 0, -1));
+		t.statPluses = new[] { stats.healthView, stats.staminaView, stats.attackView, stats.slamView }.Select(v => v.addPointsButton.gameObject.AddComponent<Blinker>()).ToArray();
+		t.statsAccept = stats.editGroup.transform.Find("Stats Accept Button").gameObject.AddComponent<Blinker>();
+		t.gearButton = stats.GearButton.gameObject.AddComponent<Blinker>();
+		t.mapButton = gear.MapButton.gameObject.AddComponent<Blinker>();
+		t.GearArrow = UiObject("Gear Arrow", go.transform, new Vector3(0, -300, -1), -1, typeof(Prop_InterfaceSprite));
+		t.GearArrow.GetComponent<Prop_InterfaceSprite>().SetAtlasNameAtIndex("InventoryMenu/Arrows", 0);
+	}
+	#endregion
 
 	#region Skills
 	/// The skills screen: its controller with a scroll area of one row a skill (from the row prefab),

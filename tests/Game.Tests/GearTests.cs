@@ -147,4 +147,191 @@ public class GearTests
 		Assert.False(row.UpgradeButton.gameObject.activeSelf);
 		Assert.Equal("3,000", GameObject.Find("Skills Coins").GetComponent<Prop_InterfaceText>().Text);
 	}
+
+	#region Gear
+	/// Owned items besides the free ones, as the save holds them.
+	static void Owned(params string[] prefabs)
+	{
+		string purchased = "{" + string.Join(",", Array.ConvertAll(prefabs, p => "\"" + p + "\":\"true\"")) + "}";
+		Prop_SaveSystem.saveData(new InventoryExperienceSaveData { experience = "{}", purchased = purchased, maxed = "{}", supplies = "{}" }, "InventoryExperience_" + Profile.ID);
+	}
+
+	static EquippedInventoryData Equipped()
+	{
+		EquippedInventoryData d;
+		Assert.True(Prop_SaveSystem.loadData(out d, "EquippedInventoryItems_" + Profile.ID));
+		return d;
+	}
+
+	static string Text(string name) { return GameHost.Find(name).GetComponent<Prop_InterfaceText>().Text; }
+
+	/// Moves the gear screen to this group and item with the arrow keys.
+	static void Select(GameHost host, int group, int item)
+	{
+		ScrollManager m = UnityEngine.Object.FindObjectOfType(typeof(ScrollManager)) as ScrollManager;
+		while (m.CurrentScrollerID < group) { host.Key(KeyCode.RightArrow); host.Wait(0.8f); }
+		while (m.ActiveVerticalScroller.CurrentVerticalScrollerID < item) { host.Key(KeyCode.DownArrow); host.Wait(0.8f); }
+	}
+
+	[Fact]
+	public void GearOpensOnTheFirstItemWithTheSavedCoinsAndBrowsesByButtonKeyAndSwipe()
+	{
+		GameHost host = Fresh();
+		Saved(1234);
+		Open(host, "Gear");
+		Assert.Equal("BARE FISTS", Text("Name Text"));
+		Assert.Equal("1,234", Text("Currency Text"));
+		Assert.Equal(7, (UnityEngine.Object.FindObjectOfType(typeof(ScrollManager)) as ScrollManager).tabs.Length);
+		// The free defaults are worn and saved.
+		Assert.Equal("Chest_Tee_White", Equipped().chest);
+		Assert.Equal("Hands_ShortSleeve_Caucasian_Bare", Equipped().weapon);
+
+		host.Press("Next Button");
+		host.Wait(1f);
+		Assert.Equal("WHITE TEE", Text("Name Text"));
+		Assert.Equal("CHEST", Text("Pagination Text"));
+		host.Key(KeyCode.DownArrow);
+		host.Wait(1f);
+		Assert.Equal("TIGHT SHIRT", Text("Name Text"));
+		host.Swipe(new Vector2(300, 300), new Vector2(300, 600), 0.2f);
+		host.Wait(1f);
+		Assert.Equal("GREY HOODIE", Text("Name Text"));
+		host.Swipe(new Vector2(500, 400), new Vector2(150, 400), 0.2f);
+		host.Wait(1f);
+		Assert.Equal("PANTS", Text("Pagination Text"));
+	}
+
+	[Fact]
+	public void EquipSavesEachCategoryIntoItsRecordFieldAndDressesTheCharacter()
+	{
+		GameHost host = Fresh();
+		Saved(0);
+		Owned("Weapon_Bat_Wood", "Chest_TShirtTight_Black", "Pants_Cargo_Green", "Shoes_Boots_Brown", "Legs_Accessory_Shingaurds_Green", "Head_Accessory_Headband_Black");
+		Open(host, "Gear");
+		Func<EquippedInventoryData, string>[] field = { d => d.weapon, d => d.chest, d => d.pants, d => d.shoes, d => d.leg_accessory, d => d.head_accessory };
+		string[] prefab = { "Weapon_Bat_Wood", "Chest_TShirtTight_Black", "Pants_Cargo_Green", "Shoes_Boots_Brown", "Legs_Accessory_Shingaurds_Green", "Head_Accessory_Headband_Black" };
+		for (int g = 0; g < 6; g++)
+		{
+			Select(host, g, 1);
+			host.Press("Equip Button");
+			host.Wait(0.5f);
+			Assert.Equal(prefab[g], field[g](Equipped()));
+		}
+		// Each equip left the other categories' fields as they were.
+		for (int g = 0; g < 6; g++) Assert.Equal(prefab[g], field[g](Equipped()));
+		ModelLoader character = GameHost.Find("Menu Character").GetComponent<ModelLoader>();
+		Assert.Equal("Chest_TShirtTight_Black", character.CurrentBodyLoadout.chest_item.name);
+		Assert.Equal("Weapon_Bat_Wood", character.CurrentBodyLoadout.hands_item.name);
+		Assert.Equal("Shoes_Boots_Brown", character.CurrentBodyLoadout.feet_item.name);
+	}
+
+	[Fact]
+	public void BuyWithExactlyEnoughCoinsAsksThenOwnsEquipsAndChargesIt()
+	{
+		GameHost host = Fresh();
+		Saved(500);
+		Open(host, "Gear");
+		Select(host, 1, 1);
+		Assert.True(GameHost.Find("Buy Button").activeInHierarchy);
+		host.Press("Buy Button");
+		host.Wait(0.5f);
+		Assert.Equal("PURCHASE", Text("Alert Window/Title"));
+		host.Press("Accept Button");
+		host.Wait(1f);
+		Assert.True(InventoryExtension.IsItemPurchased("Chest_TShirtTight_Black"));
+		Assert.Equal("Chest_TShirtTight_Black", Equipped().chest);
+		Assert.Equal("0", Text("Currency Text"));
+		host.Press("Gear Main Button");
+		host.Wait(2f);
+		Assert.Equal(0f, Record().coins);
+		InventoryExperienceSaveData saved;
+		Prop_SaveSystem.loadData(out saved, "InventoryExperience_" + Profile.ID);
+		Assert.Contains("\"Chest_TShirtTight_Black\":\"true\"", saved.purchased);
+	}
+
+	[Fact]
+	public void BuyOneCoinShortOffersCoinsAndBuysNothing()
+	{
+		StringWriter log = new StringWriter();
+		GameHost host = Fresh(new GameHost(log, FreshPrefs()));
+		Saved(499);
+		Open(host, "Gear");
+		Select(host, 1, 1);
+		host.Press("Buy Button");
+		host.Wait(0.5f);
+		Assert.Contains("(You need 1 coins)", Text("Alert Window/Content"));
+		host.Press("Accept Button");
+		host.Wait(1f);
+		Assert.Contains("Analytics: iap_NotEnough_GetCoins", log.ToString());
+		Assert.False(InventoryExtension.IsItemPurchased("Chest_TShirtTight_Black"));
+		Assert.Equal("Chest_Tee_White", Equipped().chest);
+		Assert.Equal(499f, Record().coins);
+	}
+	#endregion
+
+	#region Stats
+	static void SavedLevel(int level, int points, float xp, int health = 0)
+	{
+		Prop_SaveSystem.saveData(new DataToBeSaved { level = level, StatsPoints = points, xp = xp, StatsHealth = health }, "StatPoints_" + Profile.ID);
+		PlayerPrefs.SetInt("TutorialComplete", 1);
+	}
+
+	[Fact]
+	public void StatsShowsLevelXpPointsAndTheFourStatsWithItemBonuses()
+	{
+		GameHost host = Fresh();
+		SavedLevel(2, 2, 300f, 3);
+		Open(host, "Stats");
+		Assert.Equal(" 2", Text("Stats Level"));
+		Assert.Equal("POINTS: 2", Text("Stats Points"));
+		// Level 2 runs from 274 to 554 XP.
+		Assert.Equal("XP 26/280", Text("Stats XP"));
+		StatsGroup health = GameHost.Find("Stats Health").GetComponent<StatsGroup>();
+		Assert.Equal(130, health.StatPoints);
+		// Worn free items: tee +2, jeans +2.
+		Assert.Equal(4, health.ItemPoints);
+		Assert.Equal(134, health.TotalPoints);
+		Assert.Equal(10, GameHost.Find("Stats Slam").GetComponent<StatsGroup>().StatPoints);
+	}
+
+	[Fact]
+	public void PlusRaisesAStatWhilePointsLastAndAcceptSavesThem()
+	{
+		GameHost host = Fresh();
+		SavedLevel(2, 2, 300f);
+		Open(host, "Stats");
+		host.Press("Stats Attack Button");
+		host.Wait(0.5f);
+		Assert.Equal("POINTS: 1", Text("Stats Points"));
+		Assert.Equal(11, GameHost.Find("Stats Attack").GetComponent<StatsGroup>().StatPoints);
+		host.Wait(1f);
+		host.Press("Stats Attack Button");
+		host.Wait(0.5f);
+		Assert.Equal("POINTS: 0", Text("Stats Points"));
+		// No points left: the pluses are hidden and cannot be tapped.
+		Assert.False(GameHost.Find("Stats Health Button").GetComponent<Collider>().enabled);
+		Assert.Equal(0, Record().StatsAttack);
+		host.Press("Stats Accept Button");
+		host.Wait(1f);
+		Assert.Equal(2, Record().StatsAttack);
+		Assert.Equal(0, Record().StatsPoints);
+		Assert.Equal(12, GameHost.Find("Stats Attack").GetComponent<StatsGroup>().StatPoints);
+	}
+
+	[Fact]
+	public void CancelDropsThePickedPoints()
+	{
+		GameHost host = Fresh();
+		SavedLevel(2, 2, 300f);
+		Open(host, "Stats");
+		host.Press("Stats Slam Button");
+		host.Wait(0.5f);
+		host.Press("Stats Cancel Button");
+		host.Wait(1f);
+		Assert.Equal("POINTS: 2", Text("Stats Points"));
+		Assert.Equal(10, GameHost.Find("Stats Slam").GetComponent<StatsGroup>().StatPoints);
+		Assert.Equal(0, Record().StatsSlam);
+		Assert.Equal(2, Record().StatsPoints);
+	}
+	#endregion
 }
