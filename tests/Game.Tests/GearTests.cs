@@ -334,4 +334,56 @@ public class GearTests
 		Assert.Equal(2, Record().StatsPoints);
 	}
 	#endregion
+
+	#region Menu tutorial
+	[Fact]
+	public void MenuTutorialLeadsFromStatsToBuyingTheShirtToTheMap()
+	{
+		GameHost host = Fresh();
+		// Back from the tutorial fight: its key set, coins and points earned.
+		Prop_SaveSystem.saveData(new DataToBeSaved { level = 1, StatsPoints = 2, coins = 600, xp = 120 }, "StatPoints_" + Profile.ID);
+		PlayerPrefs.SetInt("TutorialFight", 1);
+		PlayerPrefs.SetString(IntroMenu.NextMainMenuState, "Stats");
+		host.Load("Intro");
+		host.Wait(2f);
+		IntroMenu menu = UnityEngine.Object.FindObjectOfType(typeof(IntroMenu)) as IntroMenu;
+		Assert.Equal(MainMenuStates.Stats, menu.CurrentMainMenuState);
+		Assert.Equal("Spend stat points you earn by winning to increase the Rocks fighting abilities", Text("Tutorial Text"));
+		Assert.Equal(Prop_GuiControlState.Disabled, GameHost.Find("Stats Gear Button").GetComponent<Prop_InterfaceNineSliceRotationButton>().State);
+
+		host.Press("Stats Health Button");
+		host.Wait(1f);
+		host.Press("Stats Accept Button");
+		host.Wait(1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialStats"));
+		Assert.Equal("Tap the gear button to access the gear menu", Text("Tutorial Text"));
+
+		host.Press("Stats Gear Button");
+		host.Wait(2f);
+		Assert.Equal(MainMenuStates.Gear, menu.CurrentMainMenuState);
+		Assert.StartsWith("Spend coins to buy new gear", Text("Tutorial Text"));
+		host.Press("Next Button");
+		host.Wait(1.5f);
+		Assert.Equal("Swipe up to select the Tight Shirt", Text("Tutorial Text"));
+		Assert.True(GameHost.Find("Gear Arrow").activeInHierarchy);
+		host.Swipe(new Vector2(300, 300), new Vector2(300, 600), 0.2f);
+		host.Wait(1.5f);
+		Assert.Equal("TIGHT SHIRT", Text("Name Text"));
+		Assert.Equal("Tap Buy to purchase the shirt", Text("Tutorial Text"));
+		host.Press("Buy Button");
+		host.Wait(1f);
+		host.Press("Accept Button");
+		host.Wait(1.5f);
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialGear"));
+		Assert.False(PlayerPrefs.HasKey("TutorialFight"));
+		Assert.Equal("Chest_TShirtTight_Black", Equipped().chest);
+		Assert.Equal("Select the Map screen to choose a new area.", Text("Tutorial Text"));
+
+		host.Press("Gear Map Button");
+		host.Wait(2f);
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialComplete"));
+		Assert.Equal(MainMenuStates.Map, menu.CurrentMainMenuState);
+		Assert.Equal("Defeat foes and unlock harder areas to progress the story.", Text("Tutorial Text"));
+	}
+	#endregion
 }
