@@ -150,7 +150,7 @@ public class GameHost
 				case "gui": Gui(Rest(line, 1)); break;
 				case "send": Send(a[1], a[2], a.Length > 3 ? Rest(line, 3) : null); break;
 				case "show": Show(Rest(line, 1)); break;
-				case "prefs": foreach (var kv in PlayerPrefs.All) output.WriteLine(kv.Key + " = " + kv.Value); break;
+				case "prefs": foreach (var kv in PlayerPrefs.All) output.WriteLine(kv.Key + " = " + Saved(kv.Value)); break;
 				case "scene": if (a.Length > 1) Load(Rest(line, 1)); output.WriteLine("scene " + Application.loadedLevelName); break;
 				case "background": Engine.SendToAll("OnApplicationPause", true); Frames(1); break;
 				case "foreground": Engine.SendToAll("OnApplicationPause", false); Frames(1); break;
@@ -194,6 +194,17 @@ public class GameHost
 			foreach (FieldInfo fi in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 				output.WriteLine("    " + fi.Name + " = " + Describe(fi.GetValue(c)));
 		}
+	}
+	/// A saved record (Base64 of a BinaryFormatter stream, as Prop_SaveSystem writes it) as its set
+	/// fields; any other value as it is.
+	static string Saved(object value)
+	{
+		string s = value as string;
+		if (s == null || !s.StartsWith("AAEAAAD/////")) return Convert.ToString(value, CultureInfo.InvariantCulture);
+#pragma warning disable SYSLIB0011
+		object o = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Convert.FromBase64String(s)));
+#pragma warning restore SYSLIB0011
+		return o.GetType().Name + " {" + string.Join(", ", o.GetType().GetFields().Where(f => f.GetValue(o) != null).Select(f => f.Name + "=" + Describe(f.GetValue(o)))) + "}";
 	}
 	static string Describe(object v)
 	{

@@ -71,9 +71,9 @@ public static partial class Scenes
 			v.labelBar = UiObject("Bar", row, new Vector3(-200, 0, 0), -1, typeof(Prop_InterfaceNineSliceSprite)).GetComponent<Prop_InterfaceNineSliceSprite>();
 			v.labelBar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 0);
 			v.labelBar.Size = new Vector2(300, 32);
-			v.totalPoints = Label("Total", row, new Vector3(-80, 0, -1));
-			v.statPoints = Label("Stat Points", row, new Vector3(40, 0, -1));
-			v.itemPoints = Label("Item Points", row, new Vector3(140, 0, -1));
+			v.totalPoints = Label(names[i] + " Total", row, new Vector3(-80, 0, -1));
+			v.statPoints = Label(names[i] + " Stat Points", row, new Vector3(40, 0, -1));
+			v.itemPoints = Label(names[i] + " Item Points", row, new Vector3(140, 0, -1));
 			v.addPointsButton = WindowButton("Stats " + names[i] + " Button", row, new Vector3(300, 0, -1), controller, "StatIncrease", names[i].ToLower(), "+");
 			v.addPointsButton.Size = new Vector2(64, 64);
 			v.addPointsButton.GetComponent<BoxCollider>().size = new Vector3(64, 64, 1);
