@@ -267,6 +267,27 @@ public class GearTests
 		Assert.Equal("Chest_Tee_White", Equipped().chest);
 		Assert.Equal(499f, Record().coins);
 	}
+	[Fact]
+	public void BuyingSuppliesAddsToTheStashAndCanBeRepeated()
+	{
+		GameHost host = Fresh();
+		Saved(300);
+		Open(host, "Gear");
+		Select(host, 6, 2);
+		Assert.Equal("0 IN STASH", Text("Supply Count"));
+		for (int i = 0; i < 2; i++)
+		{
+			host.Press("Buy Button");
+			host.Wait(1f);
+			host.Press("Accept Button");
+			host.Wait(1.5f);
+		}
+		Assert.Equal("2 IN STASH", Text("Supply Count"));
+		Assert.Equal(2, InventoryExtension.GetSuppliesItem("Consumable_SHP"));
+		Assert.False(InventoryExtension.IsItemPurchased("Consumable_SHP"));
+		Assert.True(GameHost.Find("Buy Button").activeInHierarchy);
+		Assert.Equal("0", Text("Currency Text"));
+	}
 	#endregion
 
 	#region Stats
