@@ -48,7 +48,7 @@ public static partial class Scenes
 	/// The gear screen: its controller builds everything else itself at Awake.
 	static InventoryController GearScreen(Transform gear, GameObject menu)
 	{
-		Button("Gear Main Button", gear, new Vector3(990, 720, -60), "InventoryMenu/Arrows", menu, "MenuSwap", "Main");
+		Button("Gear Main Button", gear, new Vector3(980, 130, -5), "InventoryMenu/Arrows", menu, "MenuSwap", "Main");
 		Prop_InterfaceNineSliceRotationButton[] bar = MenuBar("Gear", gear, menu);
 		InventoryController c = UiObject("Inventory Controller", gear, new Vector3(0, 768, 0)).AddComponent<InventoryController>();
 		c.MapButton = bar[0]; c.GearButton = bar[1]; c.StatsButton = bar[2]; c.SkillsButton = bar[3]; c.MoreButton = bar[4];
