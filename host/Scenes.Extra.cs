@@ -1,5 +1,6 @@
-// The older menu with the opening cinematic (Character_Inventory) and the debug screen (SaveDataTester).
+// The older menu with the opening cinematic (Character_Inventory) and the debug screens (SaveDataTester, ModelTest).
 using System;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -85,6 +86,27 @@ public static partial class Scenes
 	static void SaveDataTesterScene()
 	{
 		Make<SaveDataTester>("SaveDataTester").saveData = new SaveData();
+	}
+
+	/// ModelTest: the menu character's dressed ModelLoader, a camera a slot (Torso, Legs, Head), the
+	/// bare hands by sleeve (Nude, SemiNude, Clothed), four items a slot in its buttons' order (the
+	/// catalogue's where it has them) and a blank part of type None.
+	static void ModelTestScene()
+	{
+		RegisterStatItems();
+		foreach (string path in new[] { "Chest/Chest_Biker_Black", "Pants/Pants_Biker_A", "Pants/Pants_Biker_B",
+			"Head_Accessory/Head_Accessory_Gasmask", "Head_Accessory/Head_Accessory_HardHat", "Head_Accessory/Head_Accessory_Helmet" })
+			RegisterStatItem(path);
+		ModelTest t = Make<ModelTest>("ModelTest");
+		MenuCharacter(Make("Character").transform);
+		t.theModel = GameObject.Find("Menu Character").GetComponent<ModelLoader>();
+		t.cams = new[] { Make<Camera>("Torso Camera"), Make<Camera>("Legs Camera"), Make<Camera>("Head Camera") };
+		t.hands = new[] { "Weapon/Hands_T-ShirtTight_Caucasian_Bare", "Weapon/Hands_ShortSleeve_Caucasian_Bare", "Weapon/Hands_LongSleeve_Caucasian_Bare" }.Select(StatItem).ToArray();
+		t.torsos = new[] { "Chest/Chest_Biker_Black", "Chest/Chest_Hoodie_Grey", "Chest/Chest_Tee_White", "Chest/Chest_TShirtTight_Black" }.Select(StatItem).ToArray();
+		t.legs = new[] { "Pants/Pants_Cargo_Green", "Pants/Pants_Biker_A", "Pants/Pants_Biker_B", "Pants/Pants_Jeans_Blue" }.Select(StatItem).ToArray();
+		t.heads = new[] { "Head_Accessory/Head_Accessory_Bandana_Red", "Head_Accessory/Head_Accessory_Gasmask", "Head_Accessory/Head_Accessory_HardHat", "Head_Accessory/Head_Accessory_Helmet" }.Select(StatItem).ToArray();
+		t.blankPart = Engine.NewPrefab("Blank").AddComponent<Item_Stats>();
+		t.blankPart.theType = StatItemSlotType.None;
 	}
 	#endregion
 }

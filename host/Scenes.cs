@@ -18,6 +18,7 @@ public static partial class Scenes
 		{ "Level_0", Fight }, { "Level_1", Fight }, { "Level_2", Fight }, { "Level_3", Fight },
 		{ "Level_4", Fight }, { "Level_5", Fight }, { "Tutorial", Fight }, { "01_A-F_Power_Station", Fight },
 		{ "Character_Inventory", CharacterInventory }, { "SaveDataTester", SaveDataTesterScene },
+		{ "ModelTest", ModelTestScene },
 	};
 	public static string[] Names { get { return table.Keys.ToArray(); } }
 

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// The opening cinematic and the older menu (Character_Inventory), and the SaveDataTester debug screen.
+/// The opening cinematic and the older menu (Character_Inventory), and the SaveDataTester and ModelTest debug screens.
 public class ExtraTests
 {
 	static string FreshPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"); }
@@ -157,5 +157,60 @@ public class ExtraTests
 		Assert.Equal("Test Player", tester.saveData.TestName);
 		Assert.Equal(0.5f, tester.saveData.floatTest);
 		Assert.DoesNotContain("no button", log.ToString());
+	}
+
+	/// The ModelTest screen loaded, its model dressed.
+	ModelLoader OpenModelTest()
+	{
+		host.Load("ModelTest");
+		host.Frames(1);
+		return (UnityEngine.Object.FindObjectOfType(typeof(ModelTest)) as ModelTest).theModel;
+	}
+
+	[Fact]
+	public void ModelTestSwapsATorsoWithTheHandsForItsSleeves()
+	{
+		ModelLoader model = OpenModelTest();
+		host.Command("gui Torso");
+		Assert.True(Find("Torso Camera").GetComponent<Camera>().enabled);
+		host.Command("gui Long Sleeve");
+		Assert.Equal("Chest_Hoodie_Grey", model.CurrentBodyLoadout.chest_item.name);
+		Assert.Equal("Hands_LongSleeve_Caucasian_Bare", model.CurrentBodyLoadout.hands_item.name);
+		host.Command("gui Tight");
+		Assert.Equal("Chest_TShirtTight_Black", model.CurrentBodyLoadout.chest_item.name);
+		Assert.Equal("Hands_T-ShirtTight_Caucasian_Bare", model.CurrentBodyLoadout.hands_item.name);
+		host.Command("gui Back");
+		host.Command("gui Legs");
+		Assert.False(Find("Torso Camera").GetComponent<Camera>().enabled);
+		Assert.True(Find("Legs Camera").GetComponent<Camera>().enabled);
+		host.Command("gui Biker A");
+		Assert.Equal("Pants_Biker_A", model.CurrentBodyLoadout.legs_item.name);
+		Assert.Equal("Chest_TShirtTight_Black", model.CurrentBodyLoadout.chest_item.name);
+		Assert.DoesNotContain("no button", log.ToString());
+	}
+
+	[Fact]
+	public void ModelTestIsolatesThePartThenBackRestoresTheOutfit()
+	{
+		ModelLoader model = OpenModelTest();
+		host.Command("gui Legs");
+		host.Command("gui Biker B");
+		host.Command("gui Isolate");
+		BodyLoadout o = model.CurrentBodyLoadout;
+		Assert.Equal("Pants_Biker_B", o.legs_item.name);
+		foreach (Item_Stats part in new[] { o.head_item, o.chest_item, o.hands_item, o.feet_item, o.belt_item, o.head_accessory, o.legs_accessory })
+			Assert.Equal(StatItemSlotType.None, part.theType);
+
+		host.Command("gui Back");
+		o = model.CurrentBodyLoadout;
+		Assert.Equal("Pants_Biker_B", o.legs_item.name);
+		Assert.Equal("Head_Caucasian_Bald", o.head_item.name);
+		Assert.Equal("Chest_Tee_White", o.chest_item.name);
+		Assert.Equal("Hands_ShortSleeve_Caucasian_Bare", o.hands_item.name);
+		Assert.Equal("Shoes_Sneakers_White", o.feet_item.name);
+		// Back at the slot choice.
+		host.Frames(1);
+		Assert.Contains("Torso", GUI.Labels);
+		Assert.DoesNotContain("Isolate", GUI.Labels);
 	}
 }
