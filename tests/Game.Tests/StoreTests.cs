@@ -43,42 +43,88 @@ public class StoreTests : IDisposable
 		return data.coins;
 	}
 
-	[Fact]
-	public void AnUnpaidPurchaseFailsAndDoneClosesTheStore()
+	/// A save with these coins, then the menu's gear or skills screen through the main screen's button.
+	void OpenScreen(string screen, float coins)
 	{
+		Prop_SaveSystem.saveData(new DataToBeSaved { coins = coins, level = 1 }, "StatPoints_" + Profile.ID);
+		PlayerPrefs.SetInt("TutorialComplete", 1);
+		PlayerPrefs.SetString(IntroMenu.NextMainMenuState, "Main");
 		OpenIntro();
-		OpenStore();
-		Assert.NotNull(GameObject.Find("IAP Window"));
+		host.Press("Main " + screen + " Button");
+		host.Wait(2f);
+	}
+
+	string Page() { return GameHost.Find("Pagination Text").GetComponent<Prop_InterfaceTextRotation>().Text; }
+
+	[Fact]
+	public void AnUnpaidPurchaseFromGearsCoinButtonFails()
+	{
+		OpenScreen("Gear", 100);
+		host.Press("BuyButton");
+		host.Wait(3f);
 		Assert.Equal("ADD COINS", Text("IAP Window/Title"));
+		Assert.Contains("Analytics: iap_Tap {menu=gear}", log.ToString());
 
 		host.Press("IAP Window/Small Product Button");
 		Assert.Equal("Processing...", Text("IAP Window/Status"));
 		host.Wait(2f);
 		Assert.Equal("The purchase failed to complete. Please try again.", Text("IAP Window/Status"));
-		Assert.Equal(0, purchased);
 		Assert.Contains("Analytics: iap_PurchaseFailed", log.ToString());
+		Assert.Equal("100", Text("Currency Text"));
+		Assert.Equal(100f, SavedCoins());
+	}
 
+	[Fact]
+	public void DoneClosesTheStoreAndTheGearScreenTakesSwipesAgain()
+	{
+		OpenScreen("Gear", 0);
+		host.Press("BuyButton");
+		host.Wait(3f);
+		host.Swipe(new Vector2(500, 400), new Vector2(150, 400), 0.2f);
+		host.Wait(1f);
+		Assert.Equal("WEAPON", Page());
 		host.Press("IAP Window/Accept Button");
-		Assert.True(done);
 		host.Wait(1f);
 		Assert.Null(GameObject.Find("IAP Window"));
+		host.Swipe(new Vector2(500, 400), new Vector2(150, 400), 0.2f);
+		host.Wait(1f);
+		Assert.Equal("CHEST", Page());
 	}
 
 	[Theory]
-	[InlineData("Small", 22000)]
-	[InlineData("Medium", 74000)]
-	[InlineData("Large", 250000)]
-	public void APaidPurchaseIsConsumedAndItsCoinsHandedOver(string product, int coins)
+	[InlineData("Gear", "BuyButton", "Currency Text", "Medium", "75,000", 75000f)]
+	[InlineData("Skills", "Skills Coins Button", "Skills Coins", "Large", "251,000", 251000f)]
+	public void APaidPurchaseIsConsumedAndItsCoinsAddedToTheScreenAndTheSave(string screen, string coinButton, string balance, string product, string shown, float saved)
 	{
-		OpenIntro();
-		OpenStore();
+		OpenScreen(screen, 1000);
+		host.Press(coinButton);
+		host.Wait(3f);
 		GoogleIAB.PayNextPurchaseForTest();
 		host.Press("IAP Window/" + product + " Product Button");
 		host.Wait(2f);
-		Assert.Equal(coins, purchased);
-		Assert.Equal("Added " + coins + " coins!", Text("IAP Window/Status"));
+		Assert.Equal("Added " + (saved - 1000) + " coins!", Text("IAP Window/Status"));
 		Assert.Contains("GoogleIAB: consumeProduct", log.ToString());
-		Assert.Contains("Analytics: iap_Success {value=" + coins + "}", log.ToString());
+		Assert.Equal(shown, Text(balance));
+		Assert.Equal(saved, SavedCoins());
+	}
+
+	[Fact]
+	public void AShortBuysGetCoinsOpensTheStoreAndDoneAsksAgain()
+	{
+		OpenScreen("Gear", 499);
+		host.Press("Next Button");
+		host.Wait(1f);
+		host.Key(KeyCode.DownArrow);
+		host.Wait(1f);
+		host.Press("Buy Button");
+		host.Wait(0.5f);
+		host.Press("Accept Button");
+		host.Wait(3f);
+		Assert.Equal("ADD COINS", Text("IAP Window/Title"));
+		host.Press("IAP Window/Accept Button");
+		host.Wait(1f);
+		Assert.Null(GameObject.Find("IAP Window"));
+		Assert.Contains("(You need 1 coins)", Text("Alert Window/Content"));
 	}
 
 	[Fact]
