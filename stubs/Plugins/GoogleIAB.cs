@@ -11,7 +11,7 @@ using UnityEngine;
 
 public class GooglePurchase
 {
-	public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+	public enum GooglePurchaseState { Purchased }
 	public string productId;
 	public GooglePurchaseState purchaseState;
 	public override string ToString() { return "GooglePurchase " + productId + " " + purchaseState; }

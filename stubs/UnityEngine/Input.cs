@@ -9,11 +9,10 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Escape = 27, Space = 32,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Mouse0 = 323, Mouse1 = 324
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+		RightShift = 303, LeftShift = 304, RightAlt = 307, LeftAlt = 308
 	}
 
 	public struct Touch
@@ -22,7 +21,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -54,17 +52,13 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !wasKeys.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && wasKeys.Contains(key); }
-		public static bool anyKeyDown { get { return keys.Except(wasKeys).Any() || GetMouseButtonDown(0); } }
 		public static int touchCount { get { return frameTouches.Length; } }
 		public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
-		public static Touch GetTouch(int index) { return frameTouches[index]; }
-		public static bool multiTouchEnabled { get; set; } = true;
 	}
 
 	public class GUIStyle
 	{
 		public string name;
-		public GUIStyle() { }
 		public GUIStyle(string styleName) { name = styleName; }
 		public static implicit operator GUIStyle(string str) { return new GUIStyle(str); }
 	}
@@ -94,8 +88,6 @@ namespace UnityEngine
 		/// A click is for the frame after it is named: a label no button shows that frame clicks nothing.
 		internal static void EndFrame() { click = null; Labels = new List<string>(drawing); drawing.Clear(); }
 		public static bool Button(Rect position, string text) { return Pressed(text); }
-		public static void Label(Rect position, string text) { }
-		public static Color color { get; set; } = Color.white;
 	}
 
 	public static class GUILayout
@@ -103,7 +95,6 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
 	}
 }

@@ -90,7 +90,6 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length { get; set; } = 1f;
 	}
 
 	public class AudioSource : Behaviour
@@ -99,33 +98,26 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public class ParticleSystem : Component
 	{
 		public float startSize { get; set; } = 1f;
 		public bool isPlaying { get; private set; }
-		public bool enableEmission { get; set; } = true;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { emitted += count; }
-		public int emitted;
 	}
 
 	/// The older particle component.
 	public class ParticleEmitter : Component
 	{
-		public bool emit { get; set; }
 		public int emitted;
 		public void Emit() { emitted++; }
-		public void Emit(int count) { emitted += count; }
 	}
 }

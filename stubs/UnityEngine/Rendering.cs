@@ -26,13 +26,10 @@ namespace UnityEngine
 			foreach (Vector3 v in verts) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void RecalculateNormals() { normals = verts.Select(v => Vector3.back).ToArray(); }
-		public void Optimize() { }
 	}
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public class Texture : Object
@@ -59,24 +56,11 @@ namespace UnityEngine
 			name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
 		}
-		public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; }
-		public Color GetColor(string propertyName) { return color; }
-		public void SetTexture(string propertyName, Texture t) { if (propertyName == "_MainTex") mainTexture = t; }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh { get; set; }
-		/// The filter's own mesh: made on first read, as the engine does.
-		public Mesh mesh
-		{
-			get
-			{
-				if (sharedMesh == null) sharedMesh = new Mesh();
-				return sharedMesh;
-			}
-			set { sharedMesh = value; }
-		}
 	}
 
 	public class Renderer : Component
@@ -102,7 +86,6 @@ namespace UnityEngine
 			set { shared = new[] { value }; ownCopy = true; }
 		}
 		public Material[] materials { get { Material m = material; return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); ownCopy = true; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		/// World bounds of the mesh the object shows.
 		public Bounds bounds
 		{
@@ -120,11 +103,9 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh { get; set; }
-		public Transform[] bones { get; set; } = new Transform[0];
-		public Transform rootBone { get; set; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
 
 	/// A camera: orthographic or perspective projection onto its pixel rectangle of the 1024x768 screen.
 	public class Camera : Behaviour
@@ -137,15 +118,12 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
 			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return pixelRect.width / pixelRect.height; } }
 
 		/// The enabled camera tagged MainCamera (else the first enabled camera).
@@ -182,23 +160,6 @@ namespace UnityEngine
 			Vector3 ndc = projection.MultiplyPoint(view.MultiplyPoint3x4(position));
 			Rect r = pixelRect;
 			return new Vector3(r.x + (ndc.x + 1f) * 0.5f * r.width, r.y + (ndc.y + 1f) * 0.5f * r.height, local.z);
-		}
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			Rect r = pixelRect;
-			return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			Vector3 ndc = new Vector3((position.x - r.x) / r.width * 2f - 1f, (position.y - r.y) / r.height * 2f - 1f, 0f);
-			Matrix4x4 inv = (projection * view).inverse;
-			Vector3 near = inv.MultiplyPoint(new Vector3(ndc.x, ndc.y, -1f));
-			Vector3 far = inv.MultiplyPoint(new Vector3(ndc.x, ndc.y, 1f));
-			Vector3 dir = (far - near).normalized;
-			float along = (position.z - nearClipPlane) / Mathf.Max(Vector3.Dot(dir, transform.forward), 1e-6f);
-			return orthographic ? near + transform.forward * (position.z - nearClipPlane) : near + dir * along;
 		}
 		/// The ray from the camera through a screen point.
 		public Ray ScreenPointToRay(Vector3 position)

@@ -17,10 +17,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 	#endregion
 
@@ -31,10 +29,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Engine.frame; } }
 		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
 		internal static void Advance(float dt)
 		{
@@ -45,15 +41,14 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		/// The save folder: GAME_DATA_PATH, or the working folder.
 		public static string persistentDataPath
@@ -67,7 +62,6 @@ namespace UnityEngine
 		}
 		/// Loads the scene at the end of this frame.
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
-		public static void LoadLevel(int index) { LoadLevel(Engine.SceneNames[index]); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit()
 		{
@@ -80,32 +74,20 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1024; } }
 		public static int height { get { return 768; } }
-		public static float dpi { get { return 132f; } }
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static int sleepTimeout { get; set; }
 	}
 
 	public static class SystemInfo
 	{
 		public static string graphicsDeviceName { get { return "Stand-in Renderer"; } }
-		public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Out.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Out.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Out.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Engine.Out.WriteLine("Exception: " + exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 
 	public static class Random
@@ -121,10 +103,6 @@ namespace UnityEngine
 		{
 			get { Vector3 v; do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f); return v; }
 		}
-		public static Vector2 insideUnitCircle
-		{
-			get { Vector2 v; do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f); return v; }
-		}
 	}
 
 	/// PlayerPrefs kept in a file: GAME_PREFS, or PlayerPrefs.json in the working folder. Loaded at
@@ -133,7 +111,6 @@ namespace UnityEngine
 	{
 		static Dictionary<string, object> values = new Dictionary<string, object>();
 		static string file;
-		public static string FilePath { get { return file; } }
 
 		internal static void Load(string path)
 		{
@@ -153,12 +130,9 @@ namespace UnityEngine
 			File.WriteAllText(file, JsonSerializer.Serialize(byType, new JsonSerializerOptions { WriteIndented = true }));
 		}
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
@@ -171,7 +145,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	/// Resources: text files under the build's Resources folder; blank placeholders for art
@@ -180,8 +153,6 @@ namespace UnityEngine
 	{
 		public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object asset = Engine.Asset(path);
@@ -202,7 +173,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static void UnloadAsset(Object assetToUnload) { }
-		public static void UnloadUnusedAssets() { }
 	}
 
 	/// The engine's download class, for file:// addresses: the file is read at once.
@@ -211,8 +181,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public WWW(string url)
 		{
 			this.url = url;
@@ -221,7 +189,6 @@ namespace UnityEngine
 			else if (!File.Exists(path)) error = "Couldn't open file " + path;
 			else bytes = File.ReadAllBytes(path);
 		}
-		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 	}
 }
