@@ -22,9 +22,9 @@ public static partial class Scenes
 		GameObject menu = new GameObject("Menu");
 		Camera menuCam = Make<Camera>("Menu Camera", menu.transform);
 		menuCam.depth = 1;
-		Animator rock = Make<Animator>("The Rock", menuCam.transform);
+		Animator hero = Make<Animator>("Hero", menuCam.transform);
 		MenuDirectorController director = Make<MenuDirectorController>("Director");
-		director.Target = rock.transform;
+		director.Target = hero.transform;
 		director.easeType = Prop_EasingEquations.EaseType.easeInOutQuad;
 		director.easeTime = 1f;
 		director.Target.localPosition = director.cameraPositions[CharacterFocus.Default];
@@ -37,7 +37,7 @@ public static partial class Scenes
 
 		GameObject mainMenu = new GameObject("MainMenu");
 		MainMenu m = mainMenu.AddComponent<MainMenu>();
-		m.theRock = rock;
+		m.theRock = hero;
 		m.BGM = Make<AudioSource>("BGM");
 		Transform gui = UiObject("GUI", menu.transform, Vector3.zero, Hud).transform;
 		m.backdrop = UiObject("Backdrop", gui, Vector3.zero).transform;
@@ -48,13 +48,13 @@ public static partial class Scenes
 		Button("Back Button", m.inventory, new Vector3(80, 700, -1), "InventoryMenu/Arrows", mainMenu, "BackButton");
 		m.inventory.gameObject.SetActive(false);
 
-		// The cinematic's set: its rock, four henchmen and the boss walking through its nodes.
+		// The cinematic's set: its hero, four henchmen and the boss walking through its nodes.
 		GameObject level = new GameObject("Level");
 		IntroSequence intro = Make("Intro Sequence", null, typeof(AudioSource), typeof(IntroSequence)).GetComponent<IntroSequence>();
 		intro.level = level;
 		intro.menu = menu;
 		intro.mainCam = mainCam;
-		intro.theRock = Make<Animator>("The Rock Cinematic", level.transform);
+		intro.theRock = Make<Animator>("Hero Cinematic", level.transform);
 		intro.baddies = new Animator[5];
 		for (int i = 0; i < 4; i++) intro.baddies[i] = Make<Animator>("Baddie " + (i + 1), level.transform);
 		GameObject boss = Make("Boss", level.transform, typeof(Animator), typeof(MovementPath), typeof(IntroBoss));

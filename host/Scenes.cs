@@ -222,16 +222,17 @@ public static partial class Scenes
 	static void OptionsPanels(OptionsMenu options)
 	{
 		Transform t = options.transform;
-		options.dortedexButton = Button("DORTEDEX Button", t, new Vector3(300, 650, -1), "InventoryMenu/button_background", options.gameObject, "GotoDORTEDEX");
-		options.thrusterButton = Button("Thruster Button", t, new Vector3(700, 650, -1), "InventoryMenu/button_background", options.gameObject, "GotoThruster");
-		options.DORTEDEXContainer = UiObject("DORTEDEX", t, Vector3.zero);
-		options.ThrusterContainer = UiObject("Thruster", t, Vector3.zero);
-		string[] dortedex = { "DORTEDEXWebsite", "DORTEDEXCorp", "DORTEDEXGlobal", "DORTEDEXEmail", "DORTEDEXApp", "DORTEDEXPrivacy", "DORTEDEXTerms" };
-		string[] thruster = { "ThrusterYoutube", "ThrusterFacebook", "ThrusterTwitter", "ThrusterWebsite" };
-		for (int i = 0; i < dortedex.Length; i++)
-			Button(dortedex[i], options.DORTEDEXContainer.transform, new Vector3(512, 550 - i * 70, -1), "InventoryMenu/button_background", options.gameObject, dortedex[i]);
-		for (int i = 0; i < thruster.Length; i++)
-			Button(thruster[i], options.ThrusterContainer.transform, new Vector3(512, 550 - i * 70, -1), "InventoryMenu/button_background", options.gameObject, thruster[i]);
+		options.dortedexButton = Button("First Panel Button", t, new Vector3(300, 650, -1), "InventoryMenu/button_background", options.gameObject, "GotoDORTEDEX");
+		options.thrusterButton = Button("Second Panel Button", t, new Vector3(700, 650, -1), "InventoryMenu/button_background", options.gameObject, "GotoThruster");
+		options.DORTEDEXContainer = UiObject("First Panel", t, Vector3.zero);
+		options.ThrusterContainer = UiObject("Second Panel", t, Vector3.zero);
+		// Each link button sends the OptionsMenu method of its link.
+		string[] first = { "DORTEDEXWebsite", "DORTEDEXCorp", "DORTEDEXGlobal", "DORTEDEXEmail", "DORTEDEXApp", "DORTEDEXPrivacy", "DORTEDEXTerms" };
+		string[] second = { "ThrusterYoutube", "ThrusterFacebook", "ThrusterTwitter", "ThrusterWebsite" };
+		for (int i = 0; i < first.Length; i++)
+			Button("First Panel Link " + (i + 1), options.DORTEDEXContainer.transform, new Vector3(512, 550 - i * 70, -1), "InventoryMenu/button_background", options.gameObject, first[i]);
+		for (int i = 0; i < second.Length; i++)
+			Button("Second Panel Link " + (i + 1), options.ThrusterContainer.transform, new Vector3(512, 550 - i * 70, -1), "InventoryMenu/button_background", options.gameObject, second[i]);
 	}
 	#endregion
 

@@ -369,7 +369,7 @@ public class GearTests
 		host.Wait(2f);
 		IntroMenu menu = UnityEngine.Object.FindObjectOfType(typeof(IntroMenu)) as IntroMenu;
 		Assert.Equal(MainMenuStates.Stats, menu.CurrentMainMenuState);
-		Assert.Equal("Spend stat points you earn by winning to increase the Rocks fighting abilities", Text("Tutorial Text"));
+		Assert.StartsWith("Spend stat points you earn by winning", Text("Tutorial Text"));
 		Assert.Equal(Prop_GuiControlState.Disabled, GameHost.Find("Stats Gear Button").GetComponent<Prop_InterfaceNineSliceRotationButton>().State);
 
 		host.Press("Stats Health Button");

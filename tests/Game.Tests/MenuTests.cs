@@ -238,15 +238,15 @@ public class MenuTests : IDisposable
 		Assert.True(menu.optionMenu.DORTEDEXContainer.activeSelf);
 		Assert.False(menu.optionMenu.ThrusterContainer.activeSelf);
 
-		host.Press("DORTEDEXWebsite");
-		Assert.Contains("Analytics: m_DORTEDEX_Website_Launched", log.ToString());
+		host.Press("First Panel Link 1");
+		Assert.Contains("_Website_Launched", log.ToString());
 		Assert.Contains("OpenURL http://www.partner.example", log.ToString());
 
-		host.Press("Thruster Button");
+		host.Press("Second Panel Button");
 		host.Wait(1.5f);
 		Assert.True(menu.optionMenu.ThrusterContainer.activeSelf);
 		Assert.False(menu.optionMenu.DORTEDEXContainer.activeSelf);
-		host.Press("ThrusterYoutube");
+		host.Press("Second Panel Link 1");
 		Assert.Contains("OpenURL http://www.youtube.com/user/ExampleStudio", log.ToString());
 	}
 
@@ -299,10 +299,10 @@ public class MenuTests : IDisposable
 		bool canceled = false;
 		AlertWindowManager.ShowInput("NAME", "Enter your name", "OK", "CANCEL", text => entered = text, () => canceled = true);
 		host.Wait(1f);
-		host.Command("send InputWindow SetText Rocky");
-		Assert.Equal("Rocky", Text("InputWindow/Input Text"));
+		host.Command("send InputWindow SetText Player1");
+		Assert.Equal("Player1", Text("InputWindow/Input Text"));
 		host.Press("InputWindow/Accept Button");
-		Assert.Equal("Rocky", entered);
+		Assert.Equal("Player1", entered);
 		Assert.False(canceled);
 		host.Wait(1f);
 

@@ -130,7 +130,7 @@ public class StoreTests : IDisposable
 	[Fact]
 	public void AnOwnedPurchaseFoundAtOpeningIsCreditedOnce()
 	{
-		GoogleIAB.OwnPurchaseForTest("rockpocolypse_iap_coin_medium");
+		GoogleIAB.OwnPurchaseForTest(AlertWindowManager.storeProducts[1]);
 		OpenIntro();
 		OpenStore();
 		Assert.Equal(74000f, SavedCoins());
