@@ -1,5 +1,6 @@
-// The older menu with the opening cinematic (Character_Inventory) and the debug screen (SaveDataTester).
+// The older menu with the opening cinematic (Character_Inventory) and the debug screens (SaveDataTester, ModelTest).
 using System;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -21,9 +22,9 @@ public static partial class Scenes
 		GameObject menu = new GameObject("Menu");
 		Camera menuCam = Make<Camera>("Menu Camera", menu.transform);
 		menuCam.depth = 1;
-		Animator rock = Make<Animator>("The Rock", menuCam.transform);
+		Animator hero = Make<Animator>("Hero", menuCam.transform);
 		MenuDirectorController director = Make<MenuDirectorController>("Director");
-		director.Target = rock.transform;
+		director.Target = hero.transform;
 		director.easeType = Prop_EasingEquations.EaseType.easeInOutQuad;
 		director.easeTime = 1f;
 		director.Target.localPosition = director.cameraPositions[CharacterFocus.Default];
@@ -36,7 +37,7 @@ public static partial class Scenes
 
 		GameObject mainMenu = new GameObject("MainMenu");
 		MainMenu m = mainMenu.AddComponent<MainMenu>();
-		m.theRock = rock;
+		m.theRock = hero;
 		m.BGM = Make<AudioSource>("BGM");
 		Transform gui = UiObject("GUI", menu.transform, Vector3.zero, Hud).transform;
 		m.backdrop = UiObject("Backdrop", gui, Vector3.zero).transform;
@@ -47,13 +48,13 @@ public static partial class Scenes
 		Button("Back Button", m.inventory, new Vector3(80, 700, -1), "InventoryMenu/Arrows", mainMenu, "BackButton");
 		m.inventory.gameObject.SetActive(false);
 
-		// The cinematic's set: its rock, four henchmen and the boss walking through its nodes.
+		// The cinematic's set: its hero, four henchmen and the boss walking through its nodes.
 		GameObject level = new GameObject("Level");
 		IntroSequence intro = Make("Intro Sequence", null, typeof(AudioSource), typeof(IntroSequence)).GetComponent<IntroSequence>();
 		intro.level = level;
 		intro.menu = menu;
 		intro.mainCam = mainCam;
-		intro.theRock = Make<Animator>("The Rock Cinematic", level.transform);
+		intro.theRock = Make<Animator>("Hero Cinematic", level.transform);
 		intro.baddies = new Animator[5];
 		for (int i = 0; i < 4; i++) intro.baddies[i] = Make<Animator>("Baddie " + (i + 1), level.transform);
 		GameObject boss = Make("Boss", level.transform, typeof(Animator), typeof(MovementPath), typeof(IntroBoss));
@@ -85,6 +86,27 @@ public static partial class Scenes
 	static void SaveDataTesterScene()
 	{
 		Make<SaveDataTester>("SaveDataTester").saveData = new SaveData();
+	}
+
+	/// ModelTest: the menu character's dressed ModelLoader, a camera a slot (Torso, Legs, Head), the
+	/// bare hands by sleeve (Nude, SemiNude, Clothed), four items a slot in its buttons' order (the
+	/// catalogue's where it has them) and a blank part of type None.
+	static void ModelTestScene()
+	{
+		RegisterStatItems();
+		foreach (string path in new[] { "Chest/Chest_Biker_Black", "Pants/Pants_Biker_A", "Pants/Pants_Biker_B",
+			"Head_Accessory/Head_Accessory_Gasmask", "Head_Accessory/Head_Accessory_HardHat", "Head_Accessory/Head_Accessory_Helmet" })
+			RegisterStatItem(path);
+		ModelTest t = Make<ModelTest>("ModelTest");
+		MenuCharacter(Make("Character").transform);
+		t.theModel = GameObject.Find("Menu Character").GetComponent<ModelLoader>();
+		t.cams = new[] { Make<Camera>("Torso Camera"), Make<Camera>("Legs Camera"), Make<Camera>("Head Camera") };
+		t.hands = new[] { "Weapon/Hands_T-ShirtTight_Caucasian_Bare", "Weapon/Hands_ShortSleeve_Caucasian_Bare", "Weapon/Hands_LongSleeve_Caucasian_Bare" }.Select(StatItem).ToArray();
+		t.torsos = new[] { "Chest/Chest_Biker_Black", "Chest/Chest_Hoodie_Grey", "Chest/Chest_Tee_White", "Chest/Chest_TShirtTight_Black" }.Select(StatItem).ToArray();
+		t.legs = new[] { "Pants/Pants_Cargo_Green", "Pants/Pants_Biker_A", "Pants/Pants_Biker_B", "Pants/Pants_Jeans_Blue" }.Select(StatItem).ToArray();
+		t.heads = new[] { "Head_Accessory/Head_Accessory_Bandana_Red", "Head_Accessory/Head_Accessory_Gasmask", "Head_Accessory/Head_Accessory_HardHat", "Head_Accessory/Head_Accessory_Helmet" }.Select(StatItem).ToArray();
+		t.blankPart = Engine.NewPrefab("Blank").AddComponent<Item_Stats>();
+		t.blankPart.theType = StatItemSlotType.None;
 	}
 	#endregion
 }

@@ -16,11 +16,6 @@ public class FightResultsTests
 	public FightResultsTests()
 	{
 		host = new GameHost(log, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-		// The gear and skills catalogues load once a process; each test reads its own fresh save.
-		InventoryExtension.inventoryGroups.Clear();
-		InventoryExtension.inventoryPrefabReference.Clear();
-		SkillExtension.skillsItemGroups.Clear();
-		SkillExtension.skillNameList.Clear();
 	}
 
 	#region Helpers
