@@ -16,7 +16,7 @@ public static partial class Scenes
 		{ "Intro", Intro },
 		{ "Blank_Loader", BlankLoader },
 		{ "Level_0", Fight }, { "Level_1", Fight }, { "Level_2", Fight }, { "Level_3", Fight },
-		{ "Level_4", Fight }, { "Level_5", Fight }, { "Tutorial", Fight }, { "01_A-F_Power_Station", Fight },
+		{ "Level_4", Fight }, { "Level_5", Fight }, { "Tutorial", Tutorial }, { "01_A-F_Power_Station", Fight },
 		{ "Character_Inventory", CharacterInventory }, { "SaveDataTester", SaveDataTesterScene },
 	};
 	public static string[] Names { get { return table.Keys.ToArray(); } }

@@ -55,6 +55,7 @@ public class Enemy : MonoBehaviour
 	private bool inRoundChange;
 	private bool takingDamage;
 	private float attackDelay;
+	private float waited;
 	#endregion
 	
 	#region Set up
@@ -111,11 +112,11 @@ public class Enemy : MonoBehaviour
 		activated = active;
 		if (active)
 		{
-			StartCoroutine("Think");
+			waited = 0f;
+			attackDelay = myStats.AttackTimer;
 		}
 		else
 		{
-			StopCoroutine("Think");
 			CancelAttack();
 			myState.ResetAnimations();
 		}
@@ -143,31 +144,29 @@ public class Enemy : MonoBehaviour
 	
 	#region Attacking
 	/// <summary>
-	/// The AI: wait AttackTimer, then attack unless dazed, hit, in a round change or told not to.
+	/// The AI, each frame while activated and not attacking: wait AttackTimer, then attack unless
+	/// dazed, hit, in a round change or told not to. In Update rather than a coroutine, so cutting
+	/// an attack off with StopAllCoroutines (the tutorial does) leaves the AI running.
 	/// </summary>
-	private IEnumerator Think()
+	private void Update()
 	{
-		while (activated)
+		if (!activated || attacking)
 		{
-			attackDelay = myStats.AttackTimer;
-			float waited = 0f;
-			while (waited < attackDelay)
+			return;
+		}
+		waited += Time.deltaTime;
+		if (waited < attackDelay)
+		{
+			return;
+		}
+		waited = 0f;
+		attackDelay = myStats.AttackTimer;
+		if (!dazed && !inRoundChange && !takingDamage && !myStats.dazed && myState.GetCombatState() == CombatState.None)
+		{
+			int type = PickAttack();
+			if (type >= 0)
 			{
-				yield return null;
-				waited += Time.deltaTime;
-			}
-			
-			if (!dazed && !inRoundChange && !takingDamage && !myStats.dazed && myState.GetCombatState() == CombatState.None)
-			{
-				int type = PickAttack();
-				if (type >= 0)
-				{
-					StartCoroutine("Attack", type);
-					while (attacking)
-					{
-						yield return null;
-					}
-				}
+				StartCoroutine("Attack", type);
 			}
 		}
 	}
@@ -208,7 +207,8 @@ public class Enemy : MonoBehaviour
 		
 		attacking = true;
 		currentAttackType = type;
-		outgoingAttackIsRight = Random.value < 0.5f;
+		// The tutorial's blows come from the left, the side its one parry arrow shows.
+		outgoingAttackIsRight = !Tutorial && Random.value < 0.5f;
 		if (type == 0 && EnemyPunch != null)
 		{
 			EnemyPunch();

@@ -42,9 +42,11 @@ public class UserCamera : MonoBehaviour
 	}
 	
 	#region Activation
+	// On for the pre-fight, which may be panned (the tutorial's pre-fight has no pre-fight view to allow it).
 	public void Activate()
 	{
 		myCamera.enabled = true;
+		AllowPanning(true);
 	}
 	
 	public void Deactivate()
