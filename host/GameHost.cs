@@ -107,7 +107,8 @@ public class GameHost
 	/// Taps at the screen point of the named object's collider, through the camera that sees its layer.
 	public bool Press(string name)
 	{
-		GameObject go = Find(name);
+		// One of that name that can be tapped now first (e.g. the slam's three circles).
+		GameObject go = Scenes.AllObjects().FirstOrDefault(g => g.name == name && g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled) ?? Find(name);
 		Collider c = go == null ? null : go.GetComponent<Collider>() ?? go.GetComponentInChildren<Collider>();
 		if (c == null) { output.WriteLine("press: no active object '" + name + "' with a collider"); return false; }
 		Camera cam = Camera.allCameras.Reverse().FirstOrDefault(k => (k.cullingMask & (1 << c.gameObject.layer)) != 0);

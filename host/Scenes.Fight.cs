@@ -121,7 +121,9 @@ public static partial class Scenes
 		Fill(pause, "game", "healthBars", "staminaBars", "level0Rock");
 		foreach (LevelProgressGroup g in new[] { pause.characterGroup, pause.weaponGroup, pause.chestGroup, pause.pantsGroup, pause.shoesGroup })
 			Fill(g);
-		taps.HUD = hudObject.transform;
+		// The circles are placed in screen pixels from the bottom left, so their parent sits there.
+		taps.HUD = Make("Tap Circles", hudObject.transform).transform;
+		taps.HUD.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
 		taps.pTapCircle = TapCirclePrefab();
 		foreach (Transform t in hudObject.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = hud;
 		// Texts without a font and plain objects still have a material to fade, as in the scene.

@@ -13,6 +13,11 @@ public static partial class Scenes
 		HUD theHud = Object.FindObjectOfType(typeof(HUD)) as HUD;
 		theHud.pauseMenu.Tutorial = true;
 		Make("The_Rock_Cinematic");
+		// The first fight's enemy winds its blows up slowly, so the prompts freeze them before they land.
+		GameLoader loader = Resources.Load("LevelLoaders/GameLoader_Tutorial", typeof(GameLoader)) as GameLoader;
+		Stats trainee = Fighter("Enemy_Thug_Tutorial", false).GetComponent<Stats>();
+		trainee.punchSpeedTell = trainee.kickSpeedTell = 0.25f;
+		loader.gameLoaderItems[0].Enemy = trainee.gameObject;
 		int hud = LayerMask.NameToLayer("HUD");
 
 		GameObject tutorial = Make("TutorialMesseges", theHud.transform);
