@@ -101,6 +101,46 @@ public class TutorialTests : IDisposable
 		Swipe(true);
 		Assert.True(Until(() => Prompt.Contains("combos")));
 	}
+
+	/// Combos until the second round change: the slam prompt, frozen.
+	void ToSlam()
+	{
+		ToCombo();
+		for (int i = 0; i < 12 && !log.ToString().Contains("t_Combo"); i++)
+		{
+			Swipe(i % 2 == 0);
+			host.Wait(1f);
+		}
+		Assert.Contains("Analytics: t_Combo", log.ToString());
+		Assert.True(Until(() => Frozen && Prompt.Contains("slam"), 10f));
+	}
+
+	/// The slam done and NEXT pressed on the results: the second fight's pre-fight and its prompt.
+	void ToNextFight()
+	{
+		ToSlam();
+		for (int i = 0; i < 3; i++) host.Press("Tap Circle");
+		Assert.True(Until(() => game.hud.pauseMenu.showingResults, 15f));
+		host.Wait(3f);
+		Assert.True(host.Press("Next"));
+		Assert.True(Until(() => Prompt.Contains("next fight"), 10f));
+		host.Wait(3f);
+	}
+
+	/// FIGHT, swipes until the results, then MENU.
+	void WinAndLeave()
+	{
+		Assert.True(host.Press("Fight"));
+		Assert.Contains("Analytics: t_2ndFight_Start", log.ToString());
+		for (int i = 0; i < 80 && !game.hud.pauseMenu.showingResults; i++)
+		{
+			Swipe(i % 2 == 0);
+			host.Wait(1f);
+		}
+		Assert.True(game.hud.pauseMenu.showingResults);
+		host.Wait(3f);
+		Assert.True(host.Press("Menu"));
+	}
 	#endregion
 
 	[Fact]
@@ -171,14 +211,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void TheComboLeadsToTheSlamWhichEndsTheScriptedFight()
 	{
-		ToCombo();
-		for (int i = 0; i < 12 && !log.ToString().Contains("t_Combo"); i++)
-		{
-			Swipe(i % 2 == 0);
-			host.Wait(1f);
-		}
-		Assert.Contains("Analytics: t_Combo", log.ToString());
-		Assert.True(Until(() => Frozen && Prompt.Contains("slam"), 10f));
+		ToSlam();
 		Assert.True(game.enemy.myStats.Health <= 0f);
 		host.Wait(2f);
 		Assert.True(Frozen);
@@ -187,5 +220,26 @@ public class TutorialTests : IDisposable
 		Assert.False(Frozen);
 		Assert.True(Until(() => !game.isTutorial && !game.player.Tutorial && !game.enemy.Tutorial, 2f));
 		Assert.Contains("Analytics: t_Slam", log.ToString());
+	}
+
+	[Fact]
+	public void WinningTheNextFightAndLeavingForTheMenuWritesTheMenuTutorialKeys()
+	{
+		ToNextFight();
+		Assert.False(PlayerPrefs.HasKey("TutorialFight"));
+		WinAndLeave();
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialFight"));
+		Assert.Equal("Stats", PlayerPrefs.GetString("NextMainMenuState"));
+		// Back on the menu, which opens on the stats screen.
+		Assert.True(Until(() => Application.loadedLevelName == "Intro" && log.ToString().Contains("Analytics: m_Stats"), 10f));
+	}
+
+	[Fact]
+	public void WithTheMenuTutorialDoneLeavingWritesNoTutorialKey()
+	{
+		PlayerPrefs.SetInt("TutorialComplete", 1);
+		ToNextFight();
+		WinAndLeave();
+		Assert.False(PlayerPrefs.HasKey("TutorialFight"));
 	}
 }
