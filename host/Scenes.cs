@@ -18,6 +18,7 @@ public static partial class Scenes
 		{ "Level_0", Fight }, { "Level_1", Fight }, { "Level_2", Fight }, { "Level_3", Fight },
 		{ "Level_4", Fight }, { "Level_5", Fight }, { "Tutorial", Tutorial }, { "01_A-F_Power_Station", Fight },
 		{ "Character_Inventory", CharacterInventory }, { "SaveDataTester", SaveDataTesterScene },
+		{ "ModelTest", ModelTestScene },
 	};
 	public static string[] Names { get { return table.Keys.ToArray(); } }
 
@@ -295,6 +296,7 @@ public static partial class Scenes
 		menu.mapLevelButtons = levelButtons;
 		menu.mapScrollArea = scrollArea;
 		menu.optionMenu = options.GetComponent<OptionsMenu>();
+		GearScreens(menu);
 	}
 
 	/// Blank_Loader: loads the scene named by PlayerPrefs Next_Level, the loading icon turning meanwhile.
