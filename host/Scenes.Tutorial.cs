@@ -27,7 +27,8 @@ public static partial class Scenes
 		messages.tutorialText = Make<Prop_InterfaceText>("Tutorial Text", tutorial.transform);
 		messages.tutorialText.transform.localPosition = new Vector3(0f, 200f, 0f);
 
-		// The item to find: a coin collectable (as the tutorial's, nothing saved) by the first rig.
+		// The item to find: a coin collectable (as the tutorial's, nothing saved) by the first rig, the
+		// coins that pay for the shirt the menu tutorial buys next.
 		CollectableManager collectables = Object.FindObjectOfType(typeof(CollectableManager)) as CollectableManager;
 		GameObject item = Make("Tutorial Collectable", collectables.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
 		item.transform.position = new Vector3(-1.5f, 1f, 2.5f);
@@ -36,7 +37,7 @@ public static partial class Scenes
 		collectable.isTutorial = true;
 		collectable.CollectableID = "0";
 		collectable.modelMesh = item.GetComponent<MeshRenderer>();
-		WorldButton(item, item, "Collect", "25");
+		WorldButton(item, item, "Collect", "500");
 		messages.collectableActivator = item;
 
 		// Tapping the highlighted enemy starts the fight: a box around the first fight's enemy.

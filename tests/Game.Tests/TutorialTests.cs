@@ -230,8 +230,11 @@ public class TutorialTests : IDisposable
 		WinAndLeave();
 		Assert.Equal(1, PlayerPrefs.GetInt("TutorialFight"));
 		Assert.Equal("Stats", PlayerPrefs.GetString("NextMainMenuState"));
-		// Back on the menu, which opens on the stats screen.
+		// Back on the menu, which opens on the stats screen,
 		Assert.True(Until(() => Application.loadedLevelName == "Intro" && log.ToString().Contains("Analytics: m_Stats"), 10f));
+		// and the menu tutorial starts there.
+		MenuTutorialMessages menuTutorial = UnityEngine.Object.FindObjectOfType(typeof(MenuTutorialMessages)) as MenuTutorialMessages;
+		Assert.True(Until(() => menuTutorial.tutorialText.Text != null && menuTutorial.tutorialText.Text.Contains("stat points"), 3f));
 	}
 
 	[Fact]
