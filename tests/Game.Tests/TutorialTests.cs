@@ -73,10 +73,9 @@ public class TutorialTests : IDisposable
 		host.Wait(4f);
 	}
 
-	/// Swipes until the first round change: the enemy's kick, frozen before it lands.
+	/// From the fight's start, swipes until the first round change: the enemy's kick, frozen before it lands.
 	void ToKick()
 	{
-		StartFight();
 		for (int i = 0; i < 8 && tutorial.PunchArrows.activeSelf; i++)
 		{
 			Swipe(true);
@@ -97,6 +96,7 @@ public class TutorialTests : IDisposable
 	/// Parried: the enemy dazed and the combo prompt.
 	void ToCombo()
 	{
+		StartFight();
 		ToPunch();
 		Swipe(true);
 		Assert.True(Until(() => Prompt.Contains("combos")));
@@ -174,8 +174,28 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
+	public void HintArrowsLoopFromTheirFirstPointToTheSecondAlsoWhileTheFightIsFrozen()
+	{
+		StartFight();
+		ArrowAnimations arrow = tutorial.PunchArrows.GetComponentInChildren<ArrowAnimations>();
+		Renderer shown = arrow.GetComponent<Renderer>();
+		Assert.True(Until(() => shown.enabled, 3f));
+		Assert.Equal(arrow.positions[0], arrow.transform.localPosition);
+		Assert.True(Until(() => arrow.transform.localPosition == arrow.positions[1], 3f));
+		Assert.True(Until(() => !shown.enabled, 5f));
+		Assert.True(Until(() => shown.enabled, 5f));
+		Assert.Equal(arrow.positions[0], arrow.transform.localPosition);
+
+		ToPunch();
+		arrow = tutorial.ParryArrow.GetComponent<ArrowAnimations>();
+		Assert.True(Until(() => arrow.transform.localPosition == arrow.positions[1] && arrow.GetComponent<Renderer>().enabled, 5f));
+		Assert.True(Frozen);
+	}
+
+	[Fact]
 	public void TheKickFreezesTheFightUntilATapDodgesIt()
 	{
+		StartFight();
 		ToKick();
 		float health = game.player.myStats.Health, enemyHealth = game.enemy.myStats.Health;
 		host.Wait(3f);
@@ -194,6 +214,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void ThePunchFreezesUntilASwipeAgainstItParriesAndDazesTheEnemy()
 	{
+		StartFight();
 		ToPunch();
 		Assert.True(tutorial.ParryArrow.activeSelf);
 		Swipe(false);
