@@ -308,9 +308,5 @@ public static partial class Scenes
 		Prop_InterfaceCard icon = UiObject("Loading Icon", null, new Vector3(960, 64, 0), Hud, typeof(Prop_InterfaceCard), typeof(LoadingIconRotater)).GetComponent<Prop_InterfaceCard>();
 		icon.size = new Vector2(64, 64);
 	}
-
-	static void Level()
-	{
-	}
 	#endregion
 }
