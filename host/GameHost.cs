@@ -12,6 +12,7 @@ public class GameHost
 {
 	public const string FirstScene = "Boot";
 	readonly TextWriter output;
+	bool quit;
 
 	public GameHost(TextWriter output = null, string prefsFile = null)
 	{
@@ -109,7 +110,7 @@ public class GameHost
 	public bool Press(string name)
 	{
 		// Of several objects of that name (the slam's circles), one that can be tapped.
-		GameObject go = Scenes.AllObjects().FirstOrDefault(g => g.name == name && g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled) ?? Find(name);
+		GameObject go = Scenes.AllObjects().FirstOrDefault(g => g.name == name && g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled) ?? GameObject.Find(name);
 		Collider c = go == null ? null : go.GetComponent<Collider>() ?? go.GetComponentInChildren<Collider>();
 		if (c == null) { output.WriteLine("press: no active object '" + name + "' with a collider"); return false; }
 		Camera cam = Camera.allCameras.Reverse().FirstOrDefault(k => (k.cullingMask & (1 << c.gameObject.layer)) != 0);
@@ -126,8 +127,7 @@ public class GameHost
 	/// An object by name: an active one first, else any in the scene.
 	public static GameObject Find(string name)
 	{
-		return GameObject.Find(name) ?? (UnityEngine.Object.FindObjectsOfType(typeof(Transform)) as Transform[]).Select(t => t.gameObject).FirstOrDefault(g => g.name == name)
-			?? Scenes.AllObjects().FirstOrDefault(g => g.name == name);
+		return GameObject.Find(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name);
 	}
 
 	/// Runs one command line; false when the session should end.
@@ -219,6 +219,8 @@ public class GameHost
 	/// The player quits: OnApplicationQuit, and PlayerPrefs written.
 	public void Quit()
 	{
+		if (quit) return;
+		quit = true;
 		Engine.SendToAll("OnApplicationQuit");
 		PlayerPrefs.Save();
 	}

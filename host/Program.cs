@@ -17,7 +17,7 @@ public static class Program
 			if (args.Length > 0) Console.WriteLine("> " + line);
 			running = host.Command(line);
 		}
-		if (running) host.Quit();
+		host.Quit();
 		return 0;
 	}
 }

@@ -50,6 +50,13 @@ public class EtceteraAndroidManager
 	/// and alertButtonClickedEvent is raised with the button's label. Returns false, printing why,
 	/// when no alert is showing or it has no such button.
 	/// </summary>
+	/// A new run (Engine.Reset): no alert showing, no listeners of an earlier scene.
+	internal static void Reset()
+	{
+		EtceteraAndroid.AlertShowing = false;
+		alertButtonClickedEvent = null;
+	}
+
 	public static bool ClickAlertButton(string button)
 	{
 		string label = null;

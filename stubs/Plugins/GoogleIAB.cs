@@ -38,8 +38,8 @@ public static class GoogleIAB
 	public static void PayNextPurchaseForTest() { paidNext = true; }
 	/// For tests only: the store reports this product as bought and not yet consumed.
 	public static void OwnPurchaseForTest(string sku) { owned.Add(sku); }
-	/// For tests: forgets purchases, settings and the listeners of an earlier test's scene.
-	public static void ResetForTest() { paidNext = false; owned.Clear(); BillingSupportedForTest = true; bound = false; GoogleIABManager.RemoveAllListeners(); }
+	/// A new run (Engine.Reset): no purchases, default settings, no listeners of an earlier scene.
+	internal static void Reset() { paidNext = false; owned.Clear(); BillingSupportedForTest = true; bound = false; GoogleIABManager.RemoveAllListeners(); }
 
 	public static void init(string publicKey)
 	{

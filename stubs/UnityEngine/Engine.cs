@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		/// Builds the named scene's objects; false when the host knows no such scene.
+		/// Builds the named scene's objects (one of SceneNames).
 		public static Func<string, bool> SceneBuilder;
 		/// The host's scene list, in build order (gives Application.loadedLevel).
 		public static string[] SceneNames = new string[0];
@@ -40,12 +40,16 @@ namespace UnityEngine
 			Input.Reset();
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
 			PlayerPrefs.Load(prefsFile);
+			GoogleIAB.Reset();
+			EtceteraAndroidManager.Reset();
 		}
 
 		#region Objects
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static IEnumerable<GameObject> AllObjects() { return objects.Where(o => !o.destroyed).ToArray(); }
 		internal static bool InScene(GameObject go) { return !go.transform.root.gameObject.isPrefab; }
+		/// Every object of the loaded scenes, inactive ones too (the host's lookup by name).
+		public static IEnumerable<GameObject> SceneObjects() { return AllObjects().Where(InScene); }
 
 		/// A prefab asset: an object outside the scene, with no lifecycle, that Instantiate copies.
 		public static GameObject NewPrefab(string name)
@@ -286,14 +290,13 @@ namespace UnityEngine
 		public static void LoadScene(string name)
 		{
 			pendingLevel = null;
+			if (Array.IndexOf(SceneNames, name) < 0) { Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return; }
 			foreach (GameObject go in AllObjects().Where(g => g.transform.parent == null && !g.keepOnLoad && !g.isPrefab).ToArray())
 				DestroyNow(go);
 			List<GameObject> before = AllObjects().ToList();
 			loading++;
-			bool known;
-			try { known = SceneBuilder != null && SceneBuilder(name); }
+			try { SceneBuilder(name); }
 			finally { loading--; }
-			if (!known) { Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return; }
 			Application.loadedLevelName = name;
 			Application.loadedLevel = Array.IndexOf(SceneNames, name);
 			Debug.Log("Loaded scene " + name);

@@ -118,15 +118,15 @@ namespace UnityEngine
 			values = new Dictionary<string, object>();
 			if (!File.Exists(file) || new FileInfo(file).Length == 0) return;
 			JsonElement root = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
-			foreach (JsonProperty p in root.GetProperty("int").EnumerateObject()) values[p.Name] = p.Value.GetInt32();
-			foreach (JsonProperty p in root.GetProperty("float").EnumerateObject()) values[p.Name] = p.Value.GetSingle();
-			foreach (JsonProperty p in root.GetProperty("string").EnumerateObject()) values[p.Name] = p.Value.GetString();
+			JsonElement section;
+			if (root.TryGetProperty("int", out section)) foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetInt32();
+			if (root.TryGetProperty("string", out section)) foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetString();
 		}
 		public static void Save()
 		{
-			var byType = new Dictionary<string, Dictionary<string, object>> { { "int", new Dictionary<string, object>() }, { "float", new Dictionary<string, object>() }, { "string", new Dictionary<string, object>() } };
+			var byType = new Dictionary<string, Dictionary<string, object>> { { "int", new Dictionary<string, object>() }, { "string", new Dictionary<string, object>() } };
 			foreach (KeyValuePair<string, object> kv in values)
-				byType[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = kv.Value;
+				byType[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
 			File.WriteAllText(file, JsonSerializer.Serialize(byType, new JsonSerializerOptions { WriteIndented = true }));
 		}
 		public static void SetInt(string key, int value) { values[key] = value; }

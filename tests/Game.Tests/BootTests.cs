@@ -47,7 +47,6 @@ public class BootTests
 	{
 		GooglePlayDownloader.Android = true;
 		GooglePlayDownloader.ObbFolder = null;
-		EtceteraAndroid.AlertShowing = false;
 		try
 		{
 			GameHost host = new GameHost(new StringWriter(), FreshPrefs());

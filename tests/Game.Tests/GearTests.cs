@@ -7,11 +7,9 @@ public class GearTests
 {
 	static string FreshPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"); }
 
-	static GameHost Fresh(GameHost host = null)
+	static GameHost Fresh()
 	{
-		host = host ?? new GameHost(new StringWriter(), FreshPrefs());
-		GoogleIAB.ResetForTest();
-		return host;
+		return new GameHost(new StringWriter(), FreshPrefs());
 	}
 
 	/// A save from earlier play: these coins (and the given skill levels), the tutorial done.
@@ -117,7 +115,6 @@ public class GearTests
 	{
 		StringWriter log = new StringWriter();
 		GameHost host = new GameHost(log, FreshPrefs());
-		Fresh(host);
 		Saved(2499);
 		Open(host, "Skills");
 		TapOn(host, SkillRow("Critical Hit Damage").UpgradeButton);
@@ -253,7 +250,7 @@ public class GearTests
 	public void BuyOneCoinShortOffersCoinsAndBuysNothing()
 	{
 		StringWriter log = new StringWriter();
-		GameHost host = Fresh(new GameHost(log, FreshPrefs()));
+		GameHost host = new GameHost(log, FreshPrefs());
 		Saved(499);
 		Open(host, "Gear");
 		Select(host, 1, 1);

@@ -14,8 +14,6 @@ public class MenuTests : IDisposable
 	public MenuTests()
 	{
 		host = new GameHost(log, FreshPrefs());
-		EtceteraAndroid.AlertShowing = false;
-		GoogleIAB.ResetForTest();
 	}
 
 	/// Saved progress as a later launch finds it: the tutorial done and these loaders unlocked.

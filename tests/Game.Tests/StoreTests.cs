@@ -16,7 +16,6 @@ public class StoreTests : IDisposable
 	public StoreTests()
 	{
 		host = new GameHost(log, FreshPrefs());
-		GoogleIAB.ResetForTest();
 	}
 
 	void OpenIntro()
