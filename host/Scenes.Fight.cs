@@ -20,7 +20,7 @@ public static partial class Scenes
 
 	static void Fight()
 	{
-		int hud = LayerMask.NameToLayer("HUD"), ui = LayerMask.NameToLayer("Interface");
+		int hud = Hud, ui = LayerMask.NameToLayer("Interface");
 		Make("Managers", null, typeof(Prop_AtlasManager), typeof(Prop_FontManager), typeof(Prop_MaterialManager));
 		Make<Prop_ScreenFader>("Fader");
 		Make<XPManager>("XPManager");
@@ -315,7 +315,7 @@ public static partial class Scenes
 		Prop_InterfaceButton button = go.AddComponent<Prop_InterfaceButton>();
 		button.ScriptToCall = go;
 		button.MethodToRun = "Button";
-		go.layer = LayerMask.NameToLayer("HUD");
+		go.layer = Hud;
 		return go;
 	}
 

@@ -18,7 +18,7 @@ public static partial class Scenes
 		Stats trainee = Fighter("Enemy_Thug_Tutorial", false).GetComponent<Stats>();
 		trainee.punchSpeedTell = trainee.kickSpeedTell = 0.25f;
 		loader.gameLoaderItems[0].Enemy = trainee.gameObject;
-		int hud = LayerMask.NameToLayer("HUD");
+		int hud = Hud;
 
 		GameObject tutorial = Make("TutorialMesseges", theHud.transform);
 		TutorialMessages messages = tutorial.AddComponent<TutorialMessages>();
