@@ -20,7 +20,7 @@ public static partial class Scenes
 
 	static void Fight()
 	{
-		int hud = Hud, ui = LayerMask.NameToLayer("Interface");
+		int ui = LayerMask.NameToLayer("Interface");
 		Make("Managers", null, typeof(Prop_AtlasManager), typeof(Prop_FontManager), typeof(Prop_MaterialManager));
 		Make<Prop_ScreenFader>("Fader");
 		Make<XPManager>("XPManager");
@@ -75,7 +75,7 @@ public static partial class Scenes
 		cineCam.path = game.rigs[0].cameras.Reverse().Select(c => c.transform).ToArray();
 		game.cineCam = cineCam;
 		Make<FightTracker>("Fight Tracker").follower = userCam.transform;
-		Camera hudCam = GuiCamera("HUD Camera", hud, 10), uiCam = GuiCamera("Interface Camera", ui, 11);
+		Camera hudCam = GuiCamera("HUD Camera", Hud, 10), uiCam = GuiCamera("Interface Camera", ui, 11);
 
 		game.SndSys = Sound();
 
@@ -106,7 +106,7 @@ public static partial class Scenes
 		PauseMenu pause = hudObject.GetComponent<PauseMenu>();
 		theHud.pauseMenu = pause;
 		theHud.theCams = new[] { hudCam, uiCam };
-		theHud.theLayers = new LayerMask[] { 1 << hud, 1 << ui };
+		theHud.theLayers = new LayerMask[] { 1 << Hud, 1 << ui };
 		pause.HUDtop = Make("HUDtop", hudObject.transform);
 		string[] bars = { "Player_Health", "Enemy_Health", "Player_Stamina", "Enemy_Stamina" };
 		theHud.healthBars = bars.Select((n, i) => Bar(n, pause.HUDtop.transform, new Vector3(i % 2 == 0 ? -300f : 300f, i < 2 ? 340f : 310f, 0f))).ToArray();
@@ -126,10 +126,7 @@ public static partial class Scenes
 		taps.HUD = Make("Tap Circles", hudObject.transform).transform;
 		taps.HUD.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
 		taps.pTapCircle = TapCirclePrefab();
-		foreach (Transform t in hudObject.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = hud;
-		// Texts without a font and plain objects still have a material to fade, as in the scene.
-		foreach (Renderer r in hudObject.GetComponentsInChildren<Renderer>(true))
-			if (r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = r.name };
+		OnHud(hudObject);
 
 		// The quit question and the notes, on the interface camera's layer.
 		Make<Prop_AndroidHardwareButtons>("Hardware Buttons");
@@ -199,10 +196,7 @@ public static partial class Scenes
 			c.modelMesh = go.GetComponent<MeshRenderer>();
 			c.notificationType = (AlertWindowManager.NotificationType)Enum.Parse(typeof(AlertWindowManager.NotificationType), kinds[i][0]);
 			c.CollectableID = kinds[i][1];
-			Prop_InterfaceButton b = go.AddComponent<Prop_InterfaceButton>();
-			b.ScriptToCall = go;
-			b.MethodToRun = "Collect";
-			b.VariableToPass = kinds[i][2];
+			WorldButton(go, go, "Collect", kinds[i][2]);
 		}
 	}
 
@@ -312,9 +306,7 @@ public static partial class Scenes
 		circle.firstTapper = true;
 		circle.part = Make("Ring", go.transform, typeof(MeshRenderer)).transform;
 		circle.particle = Make<ParticleSystem>("Burst", go.transform);
-		Prop_InterfaceButton button = go.AddComponent<Prop_InterfaceButton>();
-		button.ScriptToCall = go;
-		button.MethodToRun = "Button";
+		WorldButton(go, go, "Button", null);
 		go.layer = Hud;
 		return go;
 	}

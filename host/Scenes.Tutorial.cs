@@ -18,7 +18,6 @@ public static partial class Scenes
 		Stats trainee = Fighter("Enemy_Thug_Tutorial", false).GetComponent<Stats>();
 		trainee.punchSpeedTell = trainee.kickSpeedTell = 0.25f;
 		loader.gameLoaderItems[0].Enemy = trainee.gameObject;
-		int hud = Hud;
 
 		GameObject tutorial = Make("TutorialMesseges", theHud.transform);
 		TutorialMessages messages = tutorial.AddComponent<TutorialMessages>();
@@ -54,18 +53,7 @@ public static partial class Scenes
 			Arrow("Punch Arrow " + d, messages.PunchArrows.transform, d * 100f, d * 250f);
 		messages.ParryArrow = Arrow("Parry Arrow", tutorial.transform, new Vector3(150f, 0f, 0f), new Vector3(-150f, 0f, 0f)).gameObject;
 
-		foreach (Transform t in tutorial.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = hud;
-		foreach (Renderer r in tutorial.GetComponentsInChildren<Renderer>(true))
-			if (r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = r.name };
-	}
-
-	/// A button in the fight's world (seen by the user camera) sending method(arg) to target.
-	static void WorldButton(GameObject go, GameObject target, string method, string arg)
-	{
-		Prop_InterfaceButton b = go.AddComponent<Prop_InterfaceButton>();
-		b.ScriptToCall = target;
-		b.MethodToRun = method;
-		b.VariableToPass = arg;
+		OnHud(tutorial);
 	}
 
 	/// A hint arrow looping from one point to another.

@@ -118,6 +118,24 @@ public static partial class Scenes
 		return b;
 	}
 
+	/// Puts an object and everything below it on the HUD layer; texts without a font and plain
+	/// objects still get a material to fade, as in the scene.
+	static void OnHud(GameObject root)
+	{
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = Hud;
+		foreach (Renderer r in root.GetComponentsInChildren<Renderer>(true))
+			if (r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = r.name };
+	}
+
+	/// A button on an object of the world (a collectable, a tap circle) sending method(arg) to target.
+	static void WorldButton(GameObject go, GameObject target, string method, string arg)
+	{
+		Prop_InterfaceButton b = go.AddComponent<Prop_InterfaceButton>();
+		b.ScriptToCall = target;
+		b.MethodToRun = method;
+		b.VariableToPass = arg;
+	}
+
 	/// A window's nine-slice button, its label child 0. It has its collider from the start (windows
 	/// switch it before the button's first Start).
 	static Prop_InterfaceNineSliceRotationButton WindowButton(string name, Transform parent, Vector3 position, GameObject target, string method, string arg = null, string label = "")
