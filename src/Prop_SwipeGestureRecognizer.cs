@@ -53,11 +53,18 @@ public class Prop_SwipeGestureRecognizer : Prop_GestureRecognizer {
 	}
 	
 	/**
+	 * \brief Lifted within timeTrigger, at least translationTrigger pixels from where it started?
+	 */
+	protected bool QuickAndLong(Prop_GestureTouch t) {
+		return t.lifeSpan <= timeTrigger && (t.position - t.startPosition).magnitude >= translationTrigger;
+	}
+	
+	/**
 	 * \brief Quick and long enough, mostly along this recognizer's direction?
 	 */
 	private bool IsSwipe(Prop_GestureTouch t) {
 		Vector2 stroke = t.position - t.startPosition;
-		if(t.lifeSpan > timeTrigger || stroke.magnitude < translationTrigger)
+		if(!QuickAndLong(t))
 			return false;
 		// The larger axis of the stroke decides its direction.
 		if(Mathf.Abs(stroke.x) >= Mathf.Abs(stroke.y))

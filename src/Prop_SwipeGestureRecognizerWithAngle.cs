@@ -2,32 +2,15 @@ using UnityEngine;
 
 /**
  * \brief Swipe Gesture Recognizer With Angle - Finds a single quick stroke in any direction and
- * tells its angle when the touch is lifted.
+ * tells its angle when the touch is lifted (the swipe's triggers, whatever its direction).
  */
 [AddComponentMenu("Propulsion/Gesture Recognizer/Swipe With Angle")]
-public class Prop_SwipeGestureRecognizerWithAngle : Prop_GestureRecognizer {
+public class Prop_SwipeGestureRecognizerWithAngle : Prop_SwipeGestureRecognizer {
 	/**
 	 * \brief Angle of the stroke in degrees, -180 to 180, growing clockwise on screen:
 	 * 0 right, 90 down, 180 left, -90 up.
 	 */
 	public float actualAngle;
-	
-	/**
-	 * \brief Standard Initializer for the Swipe Gesture Recognizer With Angle
-	 */
-	protected override void ConfigureGestureRecognizer() {
-		base.ConfigureGestureRecognizer();
-		// A swipe is at least translationTrigger pixels long, lifted within timeTrigger (0.5 s).
-		touchTrackCount = 1;
-		translationTrigger = 50;
-	}
-	
-	/**
-	 * \brief Evaluates a touch event given the conditions of the gesture.
-	 */
-	protected override bool TouchCandidate (Prop_GestureTouch t) {
-		return base.TouchCandidate(t) && t.lifeSpan <= timeTrigger;
-	}
 	
 	/**
 	 * \brief Overriden to decide on the lift whether the stroke was a swipe
@@ -42,8 +25,7 @@ public class Prop_SwipeGestureRecognizerWithAngle : Prop_GestureRecognizer {
 			Vector2 stroke = change.position - change.startPosition;
 			// Screen y grows upward, so it is negated for a clockwise angle.
 			actualAngle = Mathf.Atan2(-stroke.y, stroke.x) * Mathf.Rad2Deg;
-			bool isSwipe = change.lifeSpan <= timeTrigger && stroke.magnitude >= translationTrigger;
-			m_state = isSwipe ? Prop_GestureRecognizerState.Ended : Prop_GestureRecognizerState.Failed;
+			m_state = QuickAndLong(change) ? Prop_GestureRecognizerState.Ended : Prop_GestureRecognizerState.Failed;
 		}
 	}
 }
