@@ -124,11 +124,12 @@ public class GameHost
 	}
 	#endregion
 
-	/// An object by name: an active one first, else any in the scene.
+	/// An object by name or path ("Parent/Child"): an active one first, else any in the scene.
 	public static GameObject Find(string name)
 	{
-		return GameObject.Find(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name);
+		return GameObject.Find(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name || PathOf(g.transform).EndsWith("/" + name));
 	}
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// Runs one command line; false when the session should end.
 	public bool Command(string line)
@@ -191,7 +192,12 @@ public class GameHost
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			output.WriteLine("  " + c.GetType().Name);
-			if (c.GetType().Assembly == typeof(Engine).Assembly) continue;
+			if (c.GetType().Assembly == typeof(Engine).Assembly)
+			{
+				// A renderer's or mesh filter's named mesh (a model's part), as the inspector shows it.
+				if (c.GetType().GetProperty("sharedMesh")?.GetValue(c) is Mesh mesh && mesh.name != "") output.WriteLine("    sharedMesh = " + mesh.name);
+				continue;
+			}
 			foreach (FieldInfo fi in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 				output.WriteLine("    " + fi.Name + " = " + Describe(fi.GetValue(c)));
 		}

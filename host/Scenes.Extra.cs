@@ -97,6 +97,7 @@ public static partial class Scenes
 		foreach (string path in new[] { "Chest/Chest_Biker_Black", "Pants/Pants_Biker_A", "Pants/Pants_Biker_B",
 			"Head_Accessory/Head_Accessory_Gasmask", "Head_Accessory/Head_Accessory_HardHat", "Head_Accessory/Head_Accessory_Helmet" })
 			RegisterStatItem(path);
+		Make<Prop_MaterialManager>("Material Manager");
 		ModelTest t = Make<ModelTest>("ModelTest");
 		MenuCharacter(Make("Character").transform);
 		t.theModel = GameObject.Find("Menu Character").GetComponent<ModelLoader>();

@@ -98,6 +98,7 @@ public static partial class Scenes
 		game.player = player;
 		game.enemy = enemy;
 		RegisterLoaders();
+		RegisterStatItems();
 
 		// The HUD and its pause menu, on the HUD camera's layer.
 		GameObject hudObject = Make("HUD", null, typeof(HUD), typeof(PauseMenu));
@@ -252,8 +253,15 @@ public static partial class Scenes
 		Make("Belt1", model.transform, typeof(MeshFilter), typeof(MeshRenderer));
 		ModelLoader loader = model.AddComponent<ModelLoader>();
 		loader.enemy = !isPlayer;
-		loader.headSlots = loader.chestSlots = loader.handSlots = loader.legSlots = loader.feetSlots = loader.legAccessorySlots = loader.legAccessorySlots2 = new SkinnedMeshRenderer[0];
-		loader.headAccessorySlots = loader.headAccessorySlots2 = new MeshFilter[0];
+		SlotVariants(loader);
+		if (isPlayer)
+		{
+			// Dressed from the save, as the menu character is.
+			loader.head_item = RegisterStatItem("Head/Head_Caucasian_Bald");
+			ModelLoaderIdentifier id = model.AddComponent<ModelLoaderIdentifier>();
+			id.identifier = ModelIdentifierItem.Player;
+			id.modelLoader = loader;
+		}
 		loader.weaponSlot = Make("Weapon_Slot", right).transform;
 		loader.belt_item = Engine.NewPrefab("Belt_Black").AddComponent<Item_Stats>();
 		loader.belt_item.theMesh = new Mesh();

@@ -1,5 +1,6 @@
 // The menu scene's gear, stats and skills screens: the assets they load and the objects the
 // Intro scene builder puts under IntroMenu's containers.
+using System;
 using System.Collections;
 using System.Linq;
 using Prop_Animation;
@@ -24,7 +25,8 @@ public static partial class Scenes
 	{
 		ModelLoader loader = Make<ModelLoader>("Menu Character", character);
 		loader.enemy = false;
-		loader.head_item = Engine.NewPrefab("Head_Caucasian_Bald").AddComponent<Item_Stats>();
+		SlotVariants(loader);
+		loader.head_item = RegisterStatItem("Head/Head_Caucasian_Bald");
 		loader.chest_item = StatItem("Chest/Chest_Tee_White");
 		loader.hands_item = StatItem("Weapon/Hands_ShortSleeve_Caucasian_Bare");
 		loader.legs_item = StatItem("Pants/Pants_Jeans_Blue");
@@ -32,6 +34,17 @@ public static partial class Scenes
 		ModelLoaderIdentifier id = loader.gameObject.AddComponent<ModelLoaderIdentifier>();
 		id.identifier = ModelIdentifierItem.Inventory;
 		id.modelLoader = loader;
+	}
+	/// The variants a model prefab holds a slot, plain objects with their renderer in ModelLoader's
+	/// type order: "<Slot> Nude", "<Slot> SemiNude", "<Slot> Clothed".
+	static void SlotVariants(ModelLoader loader)
+	{
+		Func<string, Type[], Component[]> slot = (name, types) => new[] { "Nude", "SemiNude", "Clothed" }
+			.Select(t => Make(name + " " + t, loader.transform, types).GetComponent(types[0])).ToArray();
+		Func<string, SkinnedMeshRenderer[]> skinned = name => slot(name, new[] { typeof(SkinnedMeshRenderer) }).Cast<SkinnedMeshRenderer>().ToArray();
+		loader.headSlots = skinned("Head"); loader.chestSlots = skinned("Chest"); loader.handSlots = skinned("Hands");
+		loader.legSlots = skinned("Legs"); loader.feetSlots = skinned("Feet"); loader.legAccessorySlots = skinned("Leg Accessory");
+		loader.headAccessorySlots = slot("Head Accessory", new[] { typeof(MeshFilter), typeof(MeshRenderer) }).Cast<MeshFilter>().ToArray();
 	}
 	static Item_Stats StatItem(string path) { return Resources.Load("Inventory/StatItems/" + path, typeof(Item_Stats)) as Item_Stats; }
 

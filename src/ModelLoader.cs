@@ -208,9 +208,8 @@ public class ModelLoader : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A null item leaves the slot as it was. Nothing changes without a Game. Otherwise the mesh
-	/// and materials go onto the variant matching the item's type, and only that variant stays
-	/// visible.
+	/// A null item leaves the slot as it was. Otherwise the mesh and materials go onto the variant
+	/// matching the item's type, and only that variant stays visible.
 	/// </summary>
 	private void UpdateElement( SkinnedMeshRenderer[] renderers, Item_Stats item ){
 		if( item == null ){ return; }
@@ -218,21 +217,17 @@ public class ModelLoader : MonoBehaviour {
 		if( type != 3 ){
 			if( InventoryExtension.inventoryPrefabReference.ContainsKey( item.name ) ){
 			}
-			if( game != null ){
-				renderers[type].sharedMesh = item.theMesh;
-				renderers[type].materials = item.Materials;
-			}
+			renderers[type].sharedMesh = item.theMesh;
+			renderers[type].materials = item.Materials;
 		}
 
 		// Hide every variant first so that at most one ends up active. For a None item all of them
 		// stay hidden.
-		if( game != null ){
-			for( int i = 0; i < renderers.Length; ++i ){
-				renderers[i].gameObject.SetActive(false);
-			}
-			if( type != 3 ){
-				renderers[type].gameObject.SetActive(true);
-			}
+		for( int i = 0; i < renderers.Length; ++i ){
+			renderers[i].gameObject.SetActive(false);
+		}
+		if( type != 3 ){
+			renderers[type].gameObject.SetActive(true);
 		}
 	}
 
@@ -246,19 +241,15 @@ public class ModelLoader : MonoBehaviour {
 		if( type != 3 ){
 			if( InventoryExtension.inventoryPrefabReference.ContainsKey( item.name ) ){
 			}
-			if( game != null ){
-				renderers[type].sharedMesh = item.theMesh;
-				renderers[type].renderer.materials = item.Materials;
-			}
+			renderers[type].sharedMesh = item.theMesh;
+			renderers[type].renderer.materials = item.Materials;
 		}
 
-		if( game != null ){
-			for( int i = 0; i < renderers.Length; ++i ){
-				renderers[i].gameObject.SetActive(false);
-			}
-			if( type != 3 ){
-				renderers[type].gameObject.SetActive(true);
-			}
+		for( int i = 0; i < renderers.Length; ++i ){
+			renderers[i].gameObject.SetActive(false);
+		}
+		if( type != 3 ){
+			renderers[type].gameObject.SetActive(true);
 		}
 	}
 

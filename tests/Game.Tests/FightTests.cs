@@ -109,6 +109,16 @@ public class FightTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePlayerWearsAndHoldsTheSavedGear()
+	{
+		Prop_SaveSystem.saveData(new EquippedInventoryData { weapon = "Weapon_Bat_Wood", chest = "Chest_Hoodie_Grey", pants = "Pants_Cargo_Green", shoes = "Shoes_Sneakers_White" }, "EquippedInventoryItems_" + Profile.ID);
+		Level();
+		Assert.True(Player.myLoader.hasWeapon);
+		Assert.Equal("Bat_Wood(Clone)", Assert.Single(Player.myLoader.weaponSlot.Cast<Transform>()).name);
+		Assert.Equal("Chest_Hoodie_Grey", Assert.Single(Player.myLoader.chestSlots, r => r.gameObject.activeSelf).sharedMesh.name);
+	}
+
+	[Fact]
 	public void SkippingTheFlyThroughStartsThePreFightOnce()
 	{
 		int preFights = 0;

@@ -199,6 +199,23 @@ public class GearTests
 	}
 
 	[Fact]
+	public void TheMenuCharacterWearsTheSavedGear()
+	{
+		GameHost host = Fresh();
+		Saved(0);
+		Prop_SaveSystem.saveData(new EquippedInventoryData { weapon = "Weapon_Bat_Wood", chest = "Chest_Hoodie_Grey", pants = "Pants_Cargo_Green" }, "EquippedInventoryItems_" + Profile.ID);
+		host.Load("Intro");
+		host.Frames(2);
+		ModelLoader character = GameHost.Find("Menu Character").GetComponent<ModelLoader>();
+		// The variant of the item's type is the one shown, with the item's mesh; the hands follow the sleeves.
+		SkinnedMeshRenderer chest = Assert.Single(character.chestSlots, r => r.gameObject.activeSelf);
+		Assert.Same(character.chestSlots[(int)StatItemSlotType.Clothed], chest);
+		Assert.Equal("Chest_Hoodie_Grey", chest.sharedMesh.name);
+		Assert.Equal("Hands_LongSleeve_Caucasian_Bare", Assert.Single(character.handSlots, r => r.gameObject.activeSelf).sharedMesh.name);
+		Assert.Equal("Pants_Cargo_Green", Assert.Single(character.legSlots, r => r.gameObject.activeSelf).sharedMesh.name);
+	}
+
+	[Fact]
 	public void EquipSavesEachCategoryIntoItsRecordFieldAndDressesTheCharacter()
 	{
 		GameHost host = Fresh();
@@ -218,6 +235,7 @@ public class GearTests
 		for (int g = 0; g < 6; g++) Assert.Equal(prefab[g], field[g](Equipped()));
 		ModelLoader character = GameHost.Find("Menu Character").GetComponent<ModelLoader>();
 		Assert.Equal("Chest_TShirtTight_Black", character.CurrentBodyLoadout.chest_item.name);
+		Assert.Equal("Chest_TShirtTight_Black", Assert.Single(character.chestSlots, r => r.gameObject.activeSelf).sharedMesh.name);
 		Assert.Equal("Weapon_Bat_Wood", character.CurrentBodyLoadout.hands_item.name);
 		Assert.Equal("Shoes_Boots_Brown", character.CurrentBodyLoadout.feet_item.name);
 	}
