@@ -7,7 +7,7 @@ public static partial class Scenes
 {
 	#region Older menu
 	/// Character_Inventory: the opening cinematic (IntroSequence) on its set, then the older menu
-	/// (MainMenu) under the root the cinematic hides and shows: the character, a GUI with play and
+	/// (MainMenu) on the root the cinematic shows at its end: the character, a GUI with play and
 	/// inventory buttons, and the inventory view with a back button wired to MainMenu.BackButton.
 	static void CharacterInventory()
 	{
@@ -35,7 +35,7 @@ public static partial class Scenes
 		gestures.raycastCameras.Add(guiCamera);
 		gestures.layerMasks.Add(1 << Hud);
 
-		GameObject mainMenu = new GameObject("MainMenu");
+		GameObject mainMenu = Make("MainMenu", menu.transform);
 		MainMenu m = mainMenu.AddComponent<MainMenu>();
 		m.theRock = hero;
 		m.BGM = Make<AudioSource>("BGM");
@@ -47,6 +47,8 @@ public static partial class Scenes
 		m.inventory = UiObject("Inventory", gui, Vector3.zero).transform;
 		Button("Back Button", m.inventory, new Vector3(80, 700, -1), "InventoryMenu/Arrows", mainMenu, "BackButton");
 		m.inventory.gameObject.SetActive(false);
+		// Hidden until the cinematic shows it at its end, when MainMenu wakes and slides its GUI in.
+		menu.SetActive(false);
 
 		// The cinematic's set: its hero, four henchmen and the boss walking through its nodes.
 		GameObject level = new GameObject("Level");

@@ -183,10 +183,11 @@ public static partial class Scenes
 		}
 	}
 
-	/// Pre-fight collectables in front of the first rig's opening view: coins and a note.
+	/// Pre-fight collectables in front of the first rig's opening view: coins, and a note that is not
+	/// collected but shown by its ID.
 	static void Collectables(Transform manager)
 	{
-		string[][] kinds = { new[] { "Coins", "1", "500" }, new[] { "Note", "2", "1" } };
+		string[][] kinds = { new[] { "Coins", "1", "500" }, new[] { "Note", "1", "1" } };
 		for (int i = 0; i < kinds.Length; i++)
 		{
 			GameObject go = Make(kinds[i][0] + " Collectable", manager, typeof(MeshFilter), typeof(MeshRenderer));
@@ -197,6 +198,7 @@ public static partial class Scenes
 			c.modelMesh = go.GetComponent<MeshRenderer>();
 			c.notificationType = (AlertWindowManager.NotificationType)Enum.Parse(typeof(AlertWindowManager.NotificationType), kinds[i][0]);
 			c.CollectableID = kinds[i][1];
+			c.collectable = i == 0;
 			WorldButton(go, go, "Collect", kinds[i][2]);
 		}
 	}
@@ -205,6 +207,9 @@ public static partial class Scenes
 	{
 		Prop_InterfaceProgressBarWithRotation bar = Make<Prop_InterfaceProgressBarWithRotation>(name, parent);
 		bar.transform.localPosition = at;
+		bar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+		bar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+		bar.material = Resources.Load("Inventory/InventoryMenu", typeof(Material)) as Material;
 		return bar;
 	}
 
@@ -226,7 +231,8 @@ public static partial class Scenes
 		SoundSystem s = Fill(Make<SoundSystem>("Sound System"));
 		Func<string, AudioClip> clip = n => new AudioClip { name = n };
 		s.clips = new[] { "Walkie_Talkie_01", "Walkie_Talkie_02", "Impact_02", "BodyFall_2", "FistImpact_1", "Clip_01", "Clip_02" }.Select(clip).ToArray();
-		s.intro = clip("Intro_01");
+		// The first level's intro voice, which SKIP fades.
+		s.intro = s.clips[0];
 		s.playerTaunts = new[] { clip("Taunt_01"), clip("Taunt_02") };
 		s.playerGrunts = new[] { clip("Grunt_01"), clip("Grunt_02") };
 		s.whips = new[] { clip("Whip_01") };

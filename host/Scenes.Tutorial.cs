@@ -23,8 +23,12 @@ public static partial class Scenes
 		TutorialMessages messages = tutorial.AddComponent<TutorialMessages>();
 		messages.tutorialBackground = Make<Prop_InterfaceNineSliceRotationButton>("Tutorial Background", tutorial.transform);
 		messages.tutorialBackground.transform.localPosition = new Vector3(0f, 200f, 1f);
+		messages.tutorialBackground.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
+		messages.tutorialBackground.IsStatic = true;
+		messages.tutorialBackground.Size = new Vector2(700f, 100f);
 		messages.tutorialText = Make<Prop_InterfaceText>("Tutorial Text", tutorial.transform);
 		messages.tutorialText.transform.localPosition = new Vector3(0f, 200f, 0f);
+		messages.tutorialText.font = Resources.Load("Inventory/Futura_Condensed_ExtraBold_30_White2", typeof(TextAsset)) as TextAsset;
 
 		// The item to find: a coin collectable (as the tutorial's, nothing saved) by the first rig, the
 		// coins that pay for the shirt the menu tutorial buys next.

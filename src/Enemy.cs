@@ -134,7 +134,7 @@ public class Enemy : MonoBehaviour
 	public void RoundChange(bool active)
 	{
 		inRoundChange = active;
-		Debug.Log(myStats.name + (active ? ": down, health " + myStats.Health + "/" + myStats.MaxHealth : ": round " + game.GetRound() + " (player round " + game.GetPlayerRound() + ")"));
+		Debug.Log(myStats.name + (active ? ": round change, health " + myStats.Health + "/" + myStats.MaxHealth : ": round " + game.GetRound() + " (player round " + game.GetPlayerRound() + ")"));
 		if (active)
 		{
 			CancelAttack();

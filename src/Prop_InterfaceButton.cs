@@ -93,14 +93,15 @@ public class Prop_InterfaceButton : Prop_InterfaceControl
 	}
 
 	/// <summary>
-	/// Began or Changed presses the button; Ended releases it and sends the message; any other
-	/// state (the touch moved too far, was taken by another recognizer) releases it silently.
+	/// A touch that begins on the button presses it (one taken again after it slid off does not);
+	/// Ended releases it and sends the message; any other state (the touch moved too far, was
+	/// taken by another recognizer) releases it silently.
 	/// </summary>
 	protected virtual void OnButtonHold(Prop_GestureRecognizer gestureRecognizer)
 	{
 		Prop_GestureRecognizerState gesture = gestureRecognizer.state;
 		if (gesture == Prop_GestureRecognizerState.Began || gesture == Prop_GestureRecognizerState.Changed) {
-			if (!goingDown) {
+			if (!goingDown && gestureRecognizer.gestureTouches[0].phase == TouchPhase.Began) {
 				goingDown = true;
 				State = Prop_GuiControlState.Active;
 			}

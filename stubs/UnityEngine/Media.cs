@@ -41,9 +41,11 @@ namespace UnityEngine
 		/// clips have a curve of that name does), e.g. "Timing_Curve". The host's prefabs call it.
 		public void DriveByCurve(params string[] names) { curves.UnionWith(names); }
 
+		/// A bool turned on starts the clip, except a side flag ("Hit_Side_Right"), which only picks a
+		/// side, as a controller's side parameter starts no state.
 		public void SetBool(string name, bool value)
 		{
-			if (value && !GetBool(name))
+			if (value && !GetBool(name) && !name.Contains("_Side_"))
 			{
 				if (clipTime >= 0f && clipBool != name && GetBool(clipBool)) next.Enqueue(name);
 				else { clipTime = 0f; clipBool = name; Curve(); }

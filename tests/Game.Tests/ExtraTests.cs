@@ -78,10 +78,12 @@ public class ExtraTests
 		Assert.Equal(new Vector3(0.9108655f, 1.42283f, 0.1945982f), Find("Main Camera").transform.position);
 		Assert.True(((IntroSequence)UnityEngine.Object.FindObjectOfType(typeof(IntroSequence))).baddies[4].GetBool("Dead"));
 
-		// The menu slides in once it shows: the backdrop and the buttons' container from off screen.
+		// The menu slides in once it shows: a second later the buttons' container moves in from off
+		// screen over two seconds, and the backdrop with it.
 		Transform container = Find("Container").transform;
-		Assert.NotEqual(Vector3.zero, container.localPosition);
-		host.Wait(2.5f);
+		host.Wait(2f);
+		Assert.InRange(container.localPosition.x, -1500f, -500f);
+		host.Wait(1.5f);
 		Assert.Equal(Vector3.zero, container.localPosition);
 		Assert.Equal(Vector3.zero, Find("Backdrop").transform.localPosition);
 	}

@@ -401,8 +401,10 @@ public class FightResultsTests
 	[Fact]
 	public void ANoteCollectableShowsItsNote()
 	{
+		Prop_SaveSystem.saveData(new DataToBeSaved { coins = 700f }, "StatPoints_" + Profile.ID);
 		Level();
 		Assert.True(host.Press("Note Collectable"));
+		Assert.Equal(700f, Saved.coins);
 		host.Wait(0.5f);
 		Assert.True(GameHost.Find("Note Card").activeInHierarchy);
 		Assert.Equal("NoteBase_1", GameHost.Find("Note Card").GetComponent<Renderer>().sharedMaterial.name);

@@ -279,6 +279,30 @@ public class FightTests : IDisposable
 	}
 
 	[Fact]
+	public void ABlowAfterAParryFromTheRightLandsAsLateAsTheFirst()
+	{
+		Fight(punch: 100f);
+		Func<int> landing = () =>
+		{
+			float health = Player.myStats.Health;
+			int frames = 0;
+			while (Player.myStats.Health == health && frames++ < 100) host.Frames(1);
+			return frames;
+		};
+		NextEnemyAttack();
+		int first = landing();
+		// The first punch from the right is parried. The side flag stays on after it: it must neither
+		// hold back nor time the next blow.
+		NextEnemyAttack();
+		while (!Foe.GetOutgoingAttack()) { landing(); NextEnemyAttack(); }
+		Swipe("right");
+		Assert.True(Foe.myState.GetComponent<Animator>().GetBool("Parried_Side_Right"));
+		int before = punches;
+		Assert.True(Until(() => punches > before, 15f));
+		Assert.Equal(first, landing());
+	}
+
+	[Fact]
 	public void AKickCannotBeParried()
 	{
 		Fight(kick: 100f);

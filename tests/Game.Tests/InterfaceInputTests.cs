@@ -133,11 +133,12 @@ public class InterfaceInputTests
 		Assert.Equal(new[] { "coins" }, receiver.got);
 		Assert.Equal(Prop_GuiControlState.Normal, button.State);
 
-		// Pressed, the button shows its Active frame (checkmark, 48 wide); slid off, it sends nothing.
+		// Pressed, the button shows its Active frame (checkmark, 48 wide); slid off, it sends nothing, also
+		// when its recognizer takes the young touch again just before the lift.
 		Input.SetMouse(new Vector3(300, 200, 0), true);
 		host.Frames(2);
 		Assert.Equal(48f, button.Size.x);
-		host.Swipe(new Vector2(300, 200), new Vector2(300, 400), 0.2f);
+		host.Swipe(new Vector2(300, 200), new Vector2(300, 450), 0.2f);
 		Assert.Single(receiver.got);
 		Assert.Equal(Prop_GuiControlState.Normal, button.State);
 
