@@ -124,7 +124,7 @@ public static partial class Scenes
 	{
 		foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = Hud;
 		foreach (Renderer r in root.GetComponentsInChildren<Renderer>(true))
-			if (r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = r.name };
+			if (r.sharedMaterial == null) r.sharedMaterial = Resources.Load(r.name, typeof(Material)) as Material;
 	}
 
 	/// A button on an object of the world (a collectable, a tap circle) sending method(arg) to target.
@@ -198,7 +198,7 @@ public static partial class Scenes
 		details.levelImageGO = UiObject("Level Image", details.transform, details.levelImageHidePos, -1, typeof(Prop_InterfaceCard));
 		details.levelImageCard = details.levelImageGO.GetComponent<Prop_InterfaceCard>();
 		details.levelImageCard.Size = new Vector2(400, 300);
-		details.mapDetailsLevelMat = details.levelImageCard.renderer.sharedMaterial = new Material((Shader)null) { name = "MapDetailsLevel" };
+		details.mapDetailsLevelMat = details.levelImageCard.renderer.sharedMaterial = Resources.Load("MapDetailsLevel", typeof(Material)) as Material;
 		foreach (string image in new[] { "imageLotBlue", "imageLotBrown", "imageLotRed", "imagePowerPlant", "imageSewer", "imageEgypt" })
 			typeof(MapDetailsWindow).GetField(image).SetValue(details, Resources.Load("Map/" + image, typeof(Texture)));
 		m.detailsWindow = details;

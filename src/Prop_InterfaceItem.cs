@@ -399,7 +399,7 @@ public class Prop_InterfaceItem : MonoBehaviour
         float currentMaxAxis = Mathf.Max(Screen.width, Screen.height);
         
         // Example with base 2048x1536 on a 1136x640 screen: MaxAxis gives 1136/2048 = 0.555 and
-        // MinAxis gives 640/1536 = 0.417. Current gives (0.555, 0.417) in landscape and the
+        // MinAxis gives 640/1536 = 0.417. NonUniform gives (0.555, 0.417) in landscape and the
         // swapped pair in portrait. Z scale stays 1, so ZPosition is never scaled.
         switch (ScaleTarget)
         {
@@ -411,7 +411,7 @@ public class Prop_InterfaceItem : MonoBehaviour
                 float minScale = (currentMinAxis / minAxis);
                 this.transform.localScale = new Vector3(minScale, minScale, 1);
                 break;
-            // Any other ScaleTarget value falls through to Current.
+            // Any other ScaleTarget value falls through to NonUniform.
             default:
             case ScaleTarget.NonUniform:
                 // A square screen takes the portrait branch.

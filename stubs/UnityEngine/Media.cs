@@ -119,7 +119,6 @@ namespace UnityEngine
 	/// The older particle component.
 	public class ParticleEmitter : Component
 	{
-		public int emitted;
-		public void Emit() { emitted++; }
+		public void Emit() { }
 	}
 }

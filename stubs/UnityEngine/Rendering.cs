@@ -11,14 +11,13 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 		int[] tris = new int[0];
 		/// Assigning triangles recalculates the bounds, as the engine does.
 		public int[] triangles { get { return tris; } set { tris = value ?? new int[0]; RecalculateBounds(); } }
 		public Bounds bounds { get; set; }
 		public int vertexCount { get { return verts.Length; } }
-		public void Clear() { verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; tris = new int[0]; bounds = new Bounds(); }
+		public void Clear() { verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; tris = new int[0]; bounds = new Bounds(); }
 		public void RecalculateBounds()
 		{
 			if (verts.Length == 0) { bounds = new Bounds(); return; }
@@ -26,10 +25,6 @@ namespace UnityEngine
 			foreach (Vector3 v in verts) b.Encapsulate(v);
 			bounds = b;
 		}
-	}
-
-	public class Shader : Object
-	{
 	}
 
 	public class Texture : Object
@@ -45,17 +40,10 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source)
-		{
-			name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture;
-			mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
-		}
+		internal Material() { }
+		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
 	}
 
 	public class MeshFilter : Component

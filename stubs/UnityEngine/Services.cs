@@ -27,14 +27,12 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
@@ -168,26 +166,22 @@ namespace UnityEngine
 				string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 				if (file != null) return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 			}
-			if (systemTypeInstance == typeof(Material)) return new Material((Shader)null) { name = Path.GetFileName(path) };
+			if (systemTypeInstance == typeof(Material)) return new Material { name = Path.GetFileName(path) };
 			if (systemTypeInstance == typeof(Texture) || systemTypeInstance == typeof(Texture2D)) return new Texture2D(1, 1) { name = Path.GetFileName(path) };
 			return null;
 		}
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
-	/// The engine's download class, for file:// addresses: the file is read at once.
+	/// The engine's download class, for file:// addresses: an error unless the file is there.
 	public class WWW
 	{
-		public string url { get; private set; }
 		public string error { get; private set; }
-		public byte[] bytes { get; private set; }
 		public WWW(string url)
 		{
-			this.url = url;
 			string path = url.StartsWith("file://") ? url.Substring("file://".Length) : null;
 			if (path == null) error = "Couldn't resolve host";
 			else if (!File.Exists(path)) error = "Couldn't open file " + path;
-			else bytes = File.ReadAllBytes(path);
 		}
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 	}

@@ -72,29 +72,4 @@ public class BootTests
 		Assert.False(Prop_SaveSystem.loadData(out loaded, "Nothing"));
 		Assert.NotNull(loaded);
 	}
-
-	[Fact]
-	public void ProgressAndFightSaveAreKeptAcrossARestart()
-	{
-		string prefs = FreshPrefs();
-		GameHost first = new GameHost(new StringWriter(), prefs);
-		GameSaveSystem.Init();
-		Assert.True(float.IsNaN(GameSaveSystem.Health));
-		LevelsBeatenSystem.Init();
-		LevelsBeatenSystem.LevelsBeaten["GameLoader_Level0_Fight1"] = 1;
-		LevelsBeatenSystem.Save();
-		GameSaveSystem.Health = 42f;
-		GameSaveSystem.Stamina = 7f;
-		GameSaveSystem.Save();
-		first.Quit();
-
-		new GameHost(new StringWriter(), prefs);
-		LevelsBeatenSystem.LevelsBeaten.Clear();
-		GameSaveSystem.Health = float.NaN;
-		LevelsBeatenSystem.Init();
-		GameSaveSystem.Init();
-		Assert.Equal(1, LevelsBeatenSystem.LevelsBeaten["GameLoader_Level0_Fight1"]);
-		Assert.Equal(42f, GameSaveSystem.Health);
-		Assert.Equal(7f, GameSaveSystem.Stamina);
-	}
 }

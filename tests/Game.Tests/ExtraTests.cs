@@ -115,7 +115,10 @@ public class ExtraTests
 		MainMenu menu = OpenMenu();
 		MenuDirectorController director = UnityEngine.Object.FindObjectOfType(typeof(MenuDirectorController)) as MenuDirectorController;
 		Assert.True(host.Press("Inventory Button"));
-		host.Wait(3f);
+		// Half a second later the camera turns to the arms over its ease time.
+		host.Wait(1f);
+		Assert.InRange(director.Target.localEulerAngles.y, 205f, 255f);
+		host.Wait(2f);
 		Assert.Equal(MenuMode.Inventory, menu.mode);
 		Assert.Equal(director.cameraPositions[CharacterFocus.Arms], director.Target.localPosition);
 		Assert.Equal(260f, director.Target.localEulerAngles.y, 2);

@@ -265,24 +265,6 @@ public class GearTests
 	}
 
 	[Fact]
-	public void BuyOneCoinShortOffersCoinsAndBuysNothing()
-	{
-		StringWriter log = new StringWriter();
-		GameHost host = new GameHost(log, FreshPrefs());
-		Saved(499);
-		Open(host, "Gear");
-		Select(host, 1, 1);
-		host.Press("Buy Button");
-		host.Wait(0.5f);
-		Assert.Contains("(You need 1 coins)", Text("Alert Window/Content"));
-		host.Press("Accept Button");
-		host.Wait(1f);
-		Assert.Contains("Analytics: iap_NotEnough_GetCoins", log.ToString());
-		Assert.False(InventoryExtension.IsItemPurchased("Chest_TShirtTight_Black"));
-		Assert.Equal("Chest_Tee_White", Equipped().chest);
-		Assert.Equal(499f, Record().coins);
-	}
-	[Fact]
 	public void BuyingSuppliesAddsToTheStashAndCanBeRepeated()
 	{
 		GameHost host = Fresh();

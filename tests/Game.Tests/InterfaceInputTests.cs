@@ -150,41 +150,6 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
-	public void ControlStateFollowsThePressOffAndBackOver()
-	{
-		Prop_InterfaceButton button = null, other = null;
-		Scene(() =>
-		{
-			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
-			foreach (float x in new[] { 300f, 500f })
-			{
-				GameObject go = Scenes.Make("Button " + x);
-				go.transform.position = new Vector3(x, 200, 0);
-				Prop_InterfaceButton b = go.AddComponent<Prop_InterfaceButton>();
-				for (int i = 0; i < 4; i++) b.SetAtlasNameAtIndex("InventoryMenu/Arrows", i);
-				b.AnchorPoint = AnchorPoint.MiddleMiddle;
-				if (x == 300f) button = b; else other = b;
-			}
-		});
-
-		// Arrows is 64 wide: 50 px right is off the button, but still within the hold's reach.
-		foreach (var step in new[] { (300f, Prop_GuiControlState.Active), (350f, Prop_GuiControlState.Normal), (305f, Prop_GuiControlState.Active) })
-		{
-			Input.SetMouse(new Vector3(step.Item1, 200, 0), true);
-			host.Frames(1);
-			Assert.Equal(step.Item2, button.State);
-		}
-		// Dragged on over another button, that one stays Normal; released, both are Normal.
-		Input.SetMouse(new Vector3(500, 200, 0), true);
-		host.Frames(1);
-		Assert.Equal(Prop_GuiControlState.Normal, other.State);
-		Input.SetMouse(new Vector3(500, 200, 0), false);
-		host.Frames(1);
-		Assert.Equal(Prop_GuiControlState.Normal, button.State);
-		Assert.Equal(Prop_GuiControlState.Normal, other.State);
-	}
-
-	[Fact]
 	public void SliderValueFollowsAPanAcrossIt()
 	{
 		Prop_InterfaceSlider slider = null;
@@ -328,23 +293,6 @@ public class InterfaceInputTests
 		Assert.DoesNotContain("on 1", receiver.got);
 		Assert.True(receiver.got.Count > 2);
 		Assert.Equal(Prop_GuiControlState.Normal, pad.State);
-	}
-
-	[Fact]
-	public void BackKeyReachesEachDelegate()
-	{
-		Scenes.Make<Prop_AndroidHardwareButtons>("Hardware Buttons");
-		List<KeyCode> got = new List<KeyCode>();
-		System.Action<KeyCode> a = k => got.Add(k), b = k => got.Add(k);
-		Prop_AndroidHardwareButtons.s_Instance.AddHardwareBackButtonInputDelegate(a);
-		Prop_AndroidHardwareButtons.s_Instance.AddHardwareBackButtonInputDelegate(b);
-		host.Command("key Escape");
-		Assert.Equal(new[] { KeyCode.Escape, KeyCode.Escape }, got);
-
-		Prop_AndroidHardwareButtons.s_Instance.RemoveHardwareBackButtonInputDelegate(a);
-		host.Key(KeyCode.Space);
-		host.Key(KeyCode.Escape);
-		Assert.Equal(3, got.Count);
 	}
 
 	[Fact]

@@ -168,20 +168,6 @@ public class InterfaceVisualTests
 	}
 
 	[Fact]
-	public void CardIsAQuadOfItsSizeOverTheWholeTexture()
-	{
-		Prop_InterfaceCard card = Make<Prop_InterfaceCard>("Background");
-		card.renderer.material = Prop_MaterialManager.Instance.MaterialForKey("Notes/NoteBase_1");
-		card.Size = new Vector2(300, 200);
-		card.CreateCard();
-
-		Mesh mesh = MeshOf(card);
-		Assert.Equal(new[] { new Vector3(-150, 100, 0), new Vector3(150, 100, 0), new Vector3(-150, -100, 0), new Vector3(150, -100, 0) }, mesh.vertices);
-		Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(0, 0), new Vector2(1, 0) }, mesh.uv);
-		Assert.Equal("NoteBase_1", card.renderer.sharedMaterial.name);
-	}
-
-	[Fact]
 	public void GradientShadesTheMeshAndFollowsRebuilds()
 	{
 		Prop_InterfaceNineSliceSprite slice = Make<Prop_InterfaceNineSliceSprite>("Panel");

@@ -119,11 +119,18 @@ public class StoreTests : IDisposable
 		host.Wait(0.5f);
 		host.Press("Accept Button");
 		host.Wait(3f);
+		Assert.Contains("Analytics: iap_NotEnough_GetCoins", log.ToString());
 		Assert.Equal("ADD COINS", Text("IAP Window/Title"));
 		host.Press("IAP Window/Accept Button");
 		host.Wait(1f);
 		Assert.Null(GameObject.Find("IAP Window"));
 		Assert.Contains("(You need 1 coins)", Text("Alert Window/Content"));
+		// Nothing was bought, equipped or paid.
+		EquippedInventoryData equipped;
+		Assert.True(Prop_SaveSystem.loadData(out equipped, "EquippedInventoryItems_" + Profile.ID));
+		Assert.Equal("Chest_Tee_White", equipped.chest);
+		Assert.False(InventoryExtension.IsItemPurchased("Chest_TShirtTight_Black"));
+		Assert.Equal(499f, SavedCoins());
 	}
 
 	[Fact]
