@@ -134,10 +134,10 @@ public class Prop_InterfaceTileArea : MonoBehaviour {
 		
 				// Exit tiles
 				for (int j = _visibleTiles.Count - 1; j >= 0; j--) {
-						Vector3 pos = new Vector3(_visibleTiles [j].transform.position.x * _scale.x, _visibleTiles [j].transform.position.y * _scale.y, 0);
-						// A tile must lie wholly inside the rect vertically, but any horizontal
-						// overlap keeps it visible.
-						if (pos.y < _clipRect.yMin || pos.y + scaledTileSize.y > _clipRect.yMax || pos.x > _clipRect.xMax || pos.x + scaledTileSize.x < _clipRect.xMin) {
+						Vector3 pos = _visibleTiles [j].transform.position;
+						// As in placement, a tile hangs down from its position, which already
+						// carries the scale, and any overlap with the rect keeps it visible.
+						if (pos.y < _clipRect.yMin || pos.y - scaledTileSize.y > _clipRect.yMax || pos.x > _clipRect.xMax || pos.x + scaledTileSize.x < _clipRect.xMin) {
 								QueueTile(_visibleTiles [j]);
 						}
 				}

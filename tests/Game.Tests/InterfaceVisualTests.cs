@@ -168,6 +168,35 @@ public class InterfaceVisualTests
 	}
 
 	[Fact]
+	public void TileAreaUpdateKeepsTheTilesThatStillShow()
+	{
+		List<int> requested = new List<int>();
+		Prop_InterfaceTileArea Grid(Vector3 position, float scale, float tile, Rect clip)
+		{
+			Prop_InterfaceTileArea area = Make<Prop_InterfaceTileArea>("Grid");
+			area.transform.position = position;
+			area.transform.localScale = new Vector3(scale, scale, 1);
+			area.TileSize = new Vector2(tile, tile);
+			area.ClipRect = clip;
+			area.requestTileCount = a => 12;
+			area.requestColumnCount = a => 3;
+			area.requestTile = (a, index, column, row) => { requested.Add(index); return Make<Prop_InterfaceTile>("Tile" + index); };
+			area.ReloadTileArea();
+			area.UpdateTiles();
+			return area;
+		}
+
+		// Row 0 (y 100 down to 50) pokes out above the clip (y 10-90): it stays, and nothing is asked again.
+		Grid(new Vector3(0, 100, 0), 1, 50, new Rect(10, 10, 80, 80));
+		Assert.Equal(new List<int> { 0, 1, 3, 4 }, requested);
+
+		// Scaled twice, 10 px tiles are 20 px: the first three rows (y 150 down to 90) meet the clip (y 100-200).
+		requested.Clear();
+		Grid(new Vector3(50, 150, 0), 2, 10, new Rect(0, 100, 200, 100));
+		Assert.Equal(Enumerable.Range(0, 9).ToList(), requested);
+	}
+
+	[Fact]
 	public void GradientShadesTheMeshAndFollowsRebuilds()
 	{
 		Prop_InterfaceNineSliceSprite slice = Make<Prop_InterfaceNineSliceSprite>("Panel");
