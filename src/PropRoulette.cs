@@ -22,9 +22,9 @@ public class PropRoulette {
 		// Perform the spin
 		int target = 0;
 		float check = 0f;
-		// The spin is rounded to a whole number before it is compared with the running totals.
-		// With weights 1, 1, 2 the total is 4, so the spin is one of 0 to 4.
-		float spin = Mathf.RoundToInt(Random.value*max);
+		// The spin is not rounded, as for float weights. With weights 1, 1, 2 the total is 4, so a
+		// spin of 1.5 passes index 0 (1) and lands on index 1 (2).
+		float spin = Random.value*max;
 		for (i=0; i<entries.Length; i++) {
 			check += entries[i];
 			// The first index whose running total reaches the spin is chosen. If none reaches it,

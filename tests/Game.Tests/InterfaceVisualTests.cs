@@ -197,6 +197,16 @@ public class InterfaceVisualTests
 	}
 
 	[Fact]
+	public void RouletteNeverPicksAZeroWeight()
+	{
+		// The framework's weighted pick: weights 0, 1, 1 give index 1 or 2, about as often each.
+		int[] picks = new int[3];
+		for (int i = 0; i < 400; i++) picks[PropRoulette.Spin(new[] { 0, 1, 1 })]++;
+		Assert.Equal(0, picks[0]);
+		Assert.InRange(picks[1], 150, 250);
+	}
+
+	[Fact]
 	public void GradientShadesTheMeshAndFollowsRebuilds()
 	{
 		Prop_InterfaceNineSliceSprite slice = Make<Prop_InterfaceNineSliceSprite>("Panel");
