@@ -38,8 +38,8 @@ public class Prop_InterfaceScrollArea : Prop_InterfaceItem
                 return _panRecognizer;
             }
                 
-            // OnPan is subscribed only on this lazy path. A recognizer already in the serialized
-            // field is returned without subscribing.
+            // OnPan is subscribed here on this lazy path. A recognizer already in the serialized
+            // field is returned without subscribing, and Start subscribes it.
             _panRecognizer = this.FindOrAdd<Prop_PanGestureRecognizer>(gameObject);
             _panRecognizer.gestureRecognizerEventHandler += OnPan;
             return _panRecognizer;
@@ -185,8 +185,11 @@ public class Prop_InterfaceScrollArea : Prop_InterfaceItem
     protected override void Start()
     {
         base.Start();
-        // Reading PanRecognizer here creates and subscribes it if needed.
+        // Reading PanRecognizer here creates and subscribes it if needed. One set in the
+        // serialized field comes back unsubscribed, so OnPan is taken off and put on once.
         PanRecognizer.enabled = true;
+        PanRecognizer.gestureRecognizerEventHandler -= OnPan;
+        PanRecognizer.gestureRecognizerEventHandler += OnPan;
         UpdateOrigin();
         UpdateRange();
     }
@@ -266,7 +269,7 @@ public class Prop_InterfaceScrollArea : Prop_InterfaceItem
     {
         // A zero offset is the start of the content: the largest x and the smallest y.
         _offset = Vector2.zero;
-        Scroller.localPosition = Vector3.zero;
+        Scroller.localPosition = _origin;
         _velocity = Vector2.zero;
     }
 

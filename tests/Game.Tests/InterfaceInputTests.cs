@@ -228,6 +228,43 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
+	public void ScrollAreaWithItsRecognizerSetScrollsAndGoesBackToTop()
+	{
+		Prop_InterfaceScrollArea area = null;
+		Scene(() =>
+		{
+			GameObject go = Scenes.Make("List");
+			go.transform.position = new Vector3(512, 384, 0);
+			area = go.AddComponent<Prop_InterfaceScrollArea>();
+			// As a saved prefab has it: the recognizer already in the area's serialized field.
+			typeof(Prop_InterfaceScrollArea).GetField("_panRecognizer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(area, go.AddComponent<Prop_PanGestureRecognizer>());
+			area.AnchorPoint = AnchorPoint.MiddleMiddle;
+			area.Size = new Vector2(400, 300);
+			area.ScrollSize = new Vector2(400, 900);
+			area.ScrollsHorizontally = false;
+		});
+
+		// Dragged up 100 px, the content follows the finger.
+		Input.SetMouse(new Vector3(512, 300, 0), true);
+		host.Frames(1);
+		for (int y = 320; y <= 400; y += 20)
+		{
+			Input.SetMouse(new Vector3(512, y, 0), true);
+			host.Frames(1);
+		}
+		Input.SetMouse(new Vector3(512, 400, 0), false);
+		host.Frames(1);
+		Assert.InRange(area.Offset.y, 75f, 100f);
+
+		// Back to the top, the scroller sits at the area's top left again, where it started.
+		area.ScrollToTop();
+		host.Frames(1);
+		Assert.Equal(Vector2.zero, area.Offset);
+		Assert.Equal(new Vector3(-200, 150, 0), area.Scroller.localPosition);
+	}
+
+	[Fact]
 	public void JoyStickAxisFollowsTheHeldTouch()
 	{
 		Prop_InterfaceJoyStick stick = null;
