@@ -85,9 +85,8 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem {
 	protected override void Start() {
         base.Start();
         
-        // Taken once, after base.Start has applied AutoScale but before UpdateDisplay adopts the
-        // base sprite's size. Later size or scale changes do not update it. It must be non-zero,
-        // since Axis divides by it.
+        // Taken after base.Start has applied AutoScale; UpdateDisplay takes it again once it has
+        // adopted the base sprite's size. It must be non-zero, since Axis divides by it.
         _halfWidth = this.Width * 0.5f;
         
         Prop_PanGestureRecognizer pgr = this.FindOrAdd<Prop_PanGestureRecognizer>(this.gameObject);
@@ -117,6 +116,7 @@ public class Prop_InterfaceJoyStick : Prop_InterfaceAtlasItem {
         }
         
         SphereCollider col = this.gameObject.GetComponent<SphereCollider>();
+        _halfWidth = this.Width * 0.5f;
         col.radius = _halfWidth;
         
         Vector3 localPos = Vector3.zero;
