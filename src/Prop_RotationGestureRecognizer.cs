@@ -42,9 +42,9 @@ public class Prop_RotationGestureRecognizer : Prop_GestureRecognizer {
 		                      m_gestureTouches[0].position.x - m_gestureTouches[1].position.x);
 		
 		// Start minus current, so a counterclockwise turn from 0 to π/2 gives rotation -90
-		// degrees.
-		rotation = (startAngle - a) * Mathf.Rad2Deg;
-		deltaRotation = (lastAngle - a) * Mathf.Rad2Deg;
+		// degrees. Wrapped to -180..180, so crossing the negative x axis is no jump of 360.
+		rotation = Mathf.Repeat((startAngle - a) * Mathf.Rad2Deg + 180f, 360f) - 180f;
+		deltaRotation = Mathf.Repeat((lastAngle - a) * Mathf.Rad2Deg + 180f, 360f) - 180f;
 		
 		// Keeping the last angle makes deltaRotation the change since the previous update only.
 		lastAngle = a;

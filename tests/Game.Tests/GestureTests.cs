@@ -86,6 +86,20 @@ public class GestureTests
 	}
 
 	[Fact]
+	public void RotationAcrossTheNegativeXAxisIsASmallTurn()
+	{
+		Prop_RotationGestureRecognizer rotation = Setup<Prop_RotationGestureRecognizer>();
+		rotation.requireCollision = false;
+		List<float> deltas = new List<float>();
+		rotation.gestureRecognizerEventHandler += g => deltas.Add(rotation.deltaRotation);
+		// The second finger 200 px to the right; the first moves from 10 px above its line to 10 px
+		// below: a turn of about 5.7 degrees counterclockwise.
+		host.Touches(new[] { new Vector2(412, 394), new Vector2(612, 384) }, new[] { new Vector2(412, 374), new Vector2(612, 384) }, 0.5f);
+		Assert.Equal(-5.72f, rotation.rotation, 2);
+		Assert.All(deltas, d => Assert.InRange(d, -1f, 0f));
+	}
+
+	[Fact]
 	public void PressLengthDecidesHoldAndLongPress()
 	{
 		Prop_HoldGestureRecognizer hold = Setup<Prop_HoldGestureRecognizer>();
