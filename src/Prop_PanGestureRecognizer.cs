@@ -62,7 +62,7 @@ public class Prop_PanGestureRecognizer : Prop_GestureRecognizer {
 	 * \brief Overriden to determine what to do when the gesture state begins
 	 */
 	protected override void GestureBegan () {
-		translation = m_gestureTouches[0].position;
+		translation = Vector2.zero;
 		deltaTranslation = Vector2.zero;
 		lastTranslation = m_gestureTouches[0].position;
 		deltaTime = 0.0f;
