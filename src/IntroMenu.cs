@@ -331,6 +331,7 @@ public class IntroMenu : MonoBehaviour {
 		StopCoroutine("MapView");
 		StopCoroutine("OptionsView");
 		StopCoroutine("StatsView");
+		StopCoroutine("SkillsView");
     }
 
     void HideViews(MainMenuStates exclude) {
@@ -484,14 +485,14 @@ public class IntroMenu : MonoBehaviour {
 
 		if(fader != null) {
 			fader.TransitionFade();
-			while(fader.alpha <= 1) {
+			while(fader.alpha > 0) {
 				yield return new WaitForEndOfFrame();
 			}
 		}
 		else {
 			yield return new WaitForEndOfFrame();
 		}
-		// The switch happens only after the transition fade loop ends.
+		// The switch happens once the transition fade has dipped to black.
 		DisableViews(MainMenuStates.Main);
 		menuContainer.SetActive(true);
     }

@@ -96,6 +96,27 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
+	public void ShowMethodsLeaveOnlyTheLastScreenShown()
+	{
+		Progress("Main");
+		IntroMenu menu = OpenIntro();
+		host.Press("Main Gear Button");
+		host.Wait(2f);
+		// Skills, then gear within half a second: gear is the one left.
+		host.Command("send IntroMenu SkillsShow");
+		host.Wait(0.2f);
+		host.Command("send IntroMenu GearShow");
+		host.Wait(1f);
+		Assert.True(menu.gearContainer.activeSelf);
+
+		// Main through its fade: the switch comes at the dip to black.
+		host.Command("send IntroMenu MainShow");
+		host.Wait(1.5f);
+		Assert.True(menu.menuContainer.activeSelf);
+		Assert.False(menu.gearContainer.activeSelf);
+	}
+
+	[Fact]
 	public void AskingForTheMapBeforeTheTutorialStartsTheTutorial()
 	{
 		IntroMenu menu = OpenIntro();
