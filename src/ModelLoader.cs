@@ -255,11 +255,14 @@ public class ModelLoader : MonoBehaviour {
 
 	/// <summary>
 	/// Needs a direct child named "Belt1" and a non-null belt item. The belt is moved under the
-	/// hips so it follows the skeleton. Its scale and offset are in the hips' local space.
+	/// hips so it follows the skeleton, so a later load reuses the belt found first. Its scale and
+	/// offset are in the hips' local space.
 	/// </summary>
 	private void DoBelt( Item_Stats beltItem ){
 		if( game != null ){
-			beltObj = transform.FindChild("Belt1").gameObject;
+			if( beltObj == null ){
+				beltObj = transform.FindChild("Belt1").gameObject;
+			}
 			beltObj.GetComponent<MeshFilter>().sharedMesh = beltItem.theMesh;
 				
 			beltObj.renderer.sharedMaterials = beltItem.Materials;

@@ -116,6 +116,12 @@ public class FightTests : IDisposable
 		Assert.True(Player.myLoader.hasWeapon);
 		Assert.Equal("Bat_Wood(Clone)", Assert.Single(Player.myLoader.weaponSlot.Cast<Transform>()).name);
 		Assert.Equal("Chest_Hoodie_Grey", Assert.Single(Player.myLoader.chestSlots, r => r.gameObject.activeSelf).sharedMesh.name);
+
+		// Dressed a second time (as an enemy model with a ModelLoaderIdentifier is): the belt stays on the hips, one weapon in hand.
+		Player.myLoader.LoadAllParts();
+		host.Frames(1);
+		Assert.Equal("Hips", Player.myLoader.transform.Find("Scale/Root/Hips/Belt1").parent.name);
+		Assert.Equal("Bat_Wood(Clone)", Assert.Single(Player.myLoader.weaponSlot.Cast<Transform>()).name);
 	}
 
 	[Fact]
