@@ -22,8 +22,18 @@ public static class SkillExtension {
 		// when the skill list is already built.
 		ParseSkillLevels();
 
-		// The skill list is built only once per run.
-		if( skillsItemGroups.Count > 0 ) return;
+		// The skill list is built only once per run. A profile without saved levels still gets the
+		// zero-cost starting levels that the build below fills in, and they are saved.
+		if( skillsItemGroups.Count > 0 ) {
+			foreach( SkillItemInfo info in skillsItemGroups ) {
+				int free = System.Array.IndexOf( info.costs, 0 );
+				if( free != -1 && GetSkillLevel( info.title ) == -1 ) {
+					skillLevels[info.title] = free.ToString();
+				}
+			}
+			SaveItemLevel();
+			return;
+		}
 
 		TextAsset theSubclasses = Resources.Load("Inventory/SkillsList", typeof( TextAsset )) as TextAsset;
 		Hashtable hash = MiniJSON.jsonDecode(theSubclasses.text) as Hashtable;

@@ -76,6 +76,18 @@ public class GearTests
 		SkillsLevelData levels;
 		Assert.True(Prop_SaveSystem.loadData(out levels, "SkillsLevel_" + Profile.ID));
 		Assert.Contains("\"Slam Chance\":\"0\"", levels.skillsLevel);
+
+		// Another profile with no saved levels, the list already built: it starts at the free levels too.
+		Profile.ID = "1";
+		try
+		{
+			SkillExtension.Load();
+			Assert.Equal(0, SkillExtension.GetSkillLevel("Slam Chance"));
+			Assert.Equal(25, SkillExtension.GetSkillPercent("Slam Chance"));
+			Assert.True(Prop_SaveSystem.loadData(out levels, "SkillsLevel_1"));
+			Assert.Contains("\"Piercing\":\"0\"", levels.skillsLevel);
+		}
+		finally { Profile.ID = "0"; }
 	}
 
 	/// A tap on this control's collider, through the camera that sees its layer.
