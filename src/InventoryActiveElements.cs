@@ -845,6 +845,9 @@ public class InventoryActiveElements : MonoBehaviour
         // FadeAnimation tweens towards this colour, so the target alpha must be set to 1 before it
         // starts.
         color.a = 1.0f;
+        // Clearing the flag stops a FadeAnimation still running, so the new one does not stop
+        // itself when it sets the flag.
+        AnimatingFade = false;
         // FadeAnimation must stay started by name; otherwise the StopCoroutine call in
         // AnimatingFade cannot stop it.
         StartCoroutine("FadeAnimation", time);

@@ -211,6 +211,22 @@ public class GearTests
 	}
 
 	[Fact]
+	public void AfterBrowsingTheInfoPanelFollowsTheScrollersFadeAgain()
+	{
+		GameHost host = Fresh();
+		Saved(0);
+		Open(host, "Gear");
+		// NEXT snaps to the group, then to its row: two fade-ins, the second while the first runs.
+		host.Press("Next Button");
+		host.Wait(1.5f);
+		InventoryActiveElements info = GameHost.Find("ActiveBackground").GetComponent<InventoryActiveElements>();
+		Assert.Equal(Vector3.one, info.transform.localScale);
+		// The scroller's fade for a group out of view shrinks the panel.
+		info.Fade(0f);
+		Assert.Equal(0.75f, info.transform.localScale.x, 3);
+	}
+
+	[Fact]
 	public void TheMenuCharacterWearsTheSavedGear()
 	{
 		GameHost host = Fresh();
