@@ -91,7 +91,7 @@ public class GUIButton : MonoBehaviour
 			
 			_boxCollider = _gameObject.AddComponent<BoxCollider>();
 			
-			// Fixed size; the Text setter widens the background mesh but not this collider.
+			// The Text setter sizes this collider with the background mesh.
 			_boxCollider.size = new Vector3(185f, 68f, 1f);
 			
 			return _interfaceBackground;
@@ -135,8 +135,9 @@ public class GUIButton : MonoBehaviour
 		{
 			InterfaceText.Text = value.ToUpper();
 			// Width is the rendered text width plus 75 of padding, and the height stays at 68. For
-			// example, text 110 wide gives 185, the collider width.
+			// example, text 110 wide gives 185. The collider takes the same size.
 			InterfaceBackground.Size = new Vector2(this.InterfaceText.renderer.bounds.size.x + 75f, 68f);
+			_boxCollider.size = new Vector3(InterfaceBackground.Size.x, 68f, 1f);
 		}
 	}
 	

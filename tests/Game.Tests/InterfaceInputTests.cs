@@ -340,6 +340,39 @@ public class InterfaceInputTests
 		host.Press("Next Button");
 		Assert.Single(receiver.got);
 	}
+
+	[Fact]
+	public void GuiButtonTakesTapsOverItsLabelsBackgroundOnly()
+	{
+		Receiver receiver = null;
+		GUIButton wide = null, narrow = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			Scenes.Make<Prop_FontManager>("Font Manager");
+			Scenes.Make<Prop_MaterialManager>("Material Manager");
+			receiver = Scenes.Make<Receiver>("Receiver");
+			wide = GUIButton.Create("Continue the fight");
+			wide.transform.position = new Vector3(500, 500, 0);
+			narrow = GUIButton.Create("Go");
+			narrow.transform.position = new Vector3(500, 200, 0);
+			foreach (GUIButton b in new[] { wide, narrow })
+			{
+				b.InterfaceBackground.ScriptToCall = receiver.gameObject;
+				b.InterfaceBackground.MethodToRun = "Clicked";
+				b.InterfaceBackground.VariableToPass = b.Text;
+				b.InterfaceBackground.State = Prop_GuiControlState.Normal;
+			}
+		});
+
+		// Near the end of a long label's background, and just past a short one's.
+		float wideHalf = wide.InterfaceBackground.Size.x / 2f, narrowHalf = narrow.InterfaceBackground.Size.x / 2f;
+		Assert.InRange(wideHalf, 110f, 400f);
+		Assert.InRange(narrowHalf, 0f, 80f);
+		host.Tap(500 + wideHalf - 10, 500);
+		host.Tap(500 + narrowHalf + 10, 200);
+		Assert.Equal(new[] { "CONTINUE THE FIGHT" }, receiver.got);
+	}
 }
 
 /// A scene object a control sends its message to.
