@@ -49,10 +49,11 @@ public class InGameNotificationWindow : NotificationWindow
 				materialList.Add(notesID, noteMat);
 		}
 		
-		if (noteMat != null)
+		if (noteMat != null && noteCard != null)
 			noteCard.renderer.material = noteMat;
 		
-		noteCard.CreateCard();
+		if (noteCard != null)
+			noteCard.CreateCard();
 		
 		ShowWindow();
 	}

@@ -1016,6 +1016,9 @@ public class InventoryActiveElements : MonoBehaviour
             {
                 this.equipText.gameObject.SetActive(true);
                 this.equipCheckMark.gameObject.SetActive(false);
+                this.equipButtonVG.bottomColor = new Color(0.5f, 0.5f, 0.5f, 1.0f);
+                this.equipButtonVG.topColor = new Color(0.5f, 0.5f, 0.5f, 1.0f);
+                this.equipButtonVG.UpdateMesh();
             }
         }
         else

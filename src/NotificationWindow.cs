@@ -154,11 +154,11 @@ public class NotificationWindow : MonoBehaviour
         }
 
         // With exactly one button, that button is moved to x = 0 while y and z are kept.
-        if (AcceptButton != string.Empty && CancelButton == string.Empty)
+        if (!string.IsNullOrEmpty(AcceptButton) && string.IsNullOrEmpty(CancelButton))
         {
             acceptButton.gameObject.transform.localPosition = new Vector3(0, acceptButton.gameObject.transform.localPosition.y, acceptButton.gameObject.transform.localPosition.z);
         }
-        else if (AcceptButton == string.Empty && CancelButton != string.Empty)
+        else if (string.IsNullOrEmpty(AcceptButton) && !string.IsNullOrEmpty(CancelButton))
         {
             cancelButton.gameObject.transform.localPosition = new Vector3(0, cancelButton.gameObject.transform.localPosition.y, cancelButton.gameObject.transform.localPosition.z);
         }

@@ -26,7 +26,7 @@ public class SaveDataTester : MonoBehaviour {
 			saveData = new SaveData();
 		}
 		
-		if(GUILayout.Button("Save")) {
+		if(GUILayout.Button("Save") && saveData != null) {
 			saveData.TestName = "Test Player";
 			
 			byte[] myByteSaveFile = ObjectToByteArray(saveData);

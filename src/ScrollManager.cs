@@ -227,8 +227,8 @@ public class ScrollManager : Prop_InterfaceItem {
             // Caps at 0 so the scroller never moves right of the first column.
             if(pos.x > 0f){
                 pos.x = 0f;
-            }else if (pos.x > 300 * VerticalScrollers.Count){
-                pos.x = 300 * VerticalScrollers.Count;
+            }else if (pos.x < -300 * VerticalScrollers.Count){
+                pos.x = -300 * VerticalScrollers.Count;
             }
             
             //purpose of this is check the current x axis.
@@ -251,7 +251,7 @@ public class ScrollManager : Prop_InterfaceItem {
     private void AdjustInterface(int id){
         //hides the other scroller
         for (int a = 0; a < VerticalScrollers.Count; a++) {
-            if(ActiveVerticalScroller != VerticalScrollers[a]){
+            if(ActiveVerticalScroller.transform != VerticalScrollers[a]){
                 VerticalScrollers[a].GetComponent<ScrollGroup>().Dismiss();
             }
         }
@@ -290,9 +290,9 @@ public class ScrollManager : Prop_InterfaceItem {
             }
             ActiveVerticalScrollerID = Mathf.Clamp(newID, 0, ActiveVerticalScroller.Items.Count - 1);
             
-            // Here the x position is recomputed from the clamped y with a 70° slant. For example,
-            // y = 400 gives start + about 145.6.
-            pos.x = ActiveVerticalScroller.startingHorizontalLocation + pos.y / Mathf.Tan(70f * Mathf.Deg2Rad);
+            // Here the x position is recomputed from the clamped y with the same 69.5° slant. For
+            // example, y = 400 gives start + about 149.5.
+            pos.x = ActiveVerticalScroller.startingHorizontalLocation + pos.y / Mathf.Tan(69.5f * Mathf.Deg2Rad);
             ActiveVerticalScroller.localPosition = pos;  
         }
     }

@@ -154,7 +154,7 @@ public class SkillsItem : MonoBehaviour {
 			skillController.Currency -= skillInfo.costs[ currentLevel+1 ];
 			OnUpgrade();
 			// Clears showIAP after a completed purchase.
-			OnCanceled();
+			showIAP = false;
 		}
 	}
 

@@ -108,11 +108,19 @@ public class TextButtons : MonoBehaviour {
         } 
     }
 
+    //the scale before the first of the pops running; a quick second tap restores it too.
+    Vector3 popScale;
+    int pops;
+
     //shrinks the button briefly, then restores its scale.
     IEnumerator Popper(){
-        Vector3 startScale = transform.localScale;
-        transform.localScale *= 0.9f;
+        if(pops++ == 0){
+            popScale = transform.localScale;
+        }
+        transform.localScale = popScale * 0.9f;
         yield return new WaitForSeconds(0.1f);
-        transform.localScale = startScale;
+        if(--pops == 0){
+            transform.localScale = popScale;
+        }
     }
 }
