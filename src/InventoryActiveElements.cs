@@ -845,6 +845,9 @@ public class InventoryActiveElements : MonoBehaviour
         // FadeAnimation tweens towards this colour, so the target alpha must be set to 1 before it
         // starts.
         color.a = 1.0f;
+        // Clearing the flag stops a FadeAnimation still running, so the new one does not stop
+        // itself when it sets the flag.
+        AnimatingFade = false;
         // FadeAnimation must stay started by name; otherwise the StopCoroutine call in
         // AnimatingFade cannot stop it.
         StartCoroutine("FadeAnimation", time);
@@ -1013,6 +1016,9 @@ public class InventoryActiveElements : MonoBehaviour
             {
                 this.equipText.gameObject.SetActive(true);
                 this.equipCheckMark.gameObject.SetActive(false);
+                this.equipButtonVG.bottomColor = new Color(0.5f, 0.5f, 0.5f, 1.0f);
+                this.equipButtonVG.topColor = new Color(0.5f, 0.5f, 0.5f, 1.0f);
+                this.equipButtonVG.UpdateMesh();
             }
         }
         else

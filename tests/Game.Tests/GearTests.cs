@@ -76,6 +76,18 @@ public class GearTests
 		SkillsLevelData levels;
 		Assert.True(Prop_SaveSystem.loadData(out levels, "SkillsLevel_" + Profile.ID));
 		Assert.Contains("\"Slam Chance\":\"0\"", levels.skillsLevel);
+
+		// Another profile with no saved levels, the list already built: it starts at the free levels too.
+		Profile.ID = "1";
+		try
+		{
+			SkillExtension.Load();
+			Assert.Equal(0, SkillExtension.GetSkillLevel("Slam Chance"));
+			Assert.Equal(25, SkillExtension.GetSkillPercent("Slam Chance"));
+			Assert.True(Prop_SaveSystem.loadData(out levels, "SkillsLevel_1"));
+			Assert.Contains("\"Piercing\":\"0\"", levels.skillsLevel);
+		}
+		finally { Profile.ID = "0"; }
 	}
 
 	/// A tap on this control's collider, through the camera that sees its layer.
@@ -196,6 +208,22 @@ public class GearTests
 		host.Swipe(new Vector2(500, 400), new Vector2(150, 400), 0.2f);
 		host.Wait(1f);
 		Assert.Equal("PANTS", Text("Pagination Text"));
+	}
+
+	[Fact]
+	public void AfterBrowsingTheInfoPanelFollowsTheScrollersFadeAgain()
+	{
+		GameHost host = Fresh();
+		Saved(0);
+		Open(host, "Gear");
+		// NEXT snaps to the group, then to its row: two fade-ins, the second while the first runs.
+		host.Press("Next Button");
+		host.Wait(1.5f);
+		InventoryActiveElements info = GameHost.Find("ActiveBackground").GetComponent<InventoryActiveElements>();
+		Assert.Equal(Vector3.one, info.transform.localScale);
+		// The scroller's fade for a group out of view shrinks the panel.
+		info.Fade(0f);
+		Assert.Equal(0.75f, info.transform.localScale.x, 3);
 	}
 
 	[Fact]
