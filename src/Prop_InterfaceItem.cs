@@ -220,7 +220,8 @@ public class Prop_InterfaceItem : MonoBehaviour
                 return Position.y - Height;
             }
             else if(this.AnchorPoint == AnchorPoint.MiddleLeft || this.AnchorPoint == AnchorPoint.MiddleMiddle || this.AnchorPoint == AnchorPoint.MiddleRight) {
-                return Position.y - Mathf.Floor(Height * 0.5f);
+                // Ceiled here and floored in YMax, as the drawn quad hangs the odd unit below.
+                return Position.y - Mathf.Ceil(Height * 0.5f);
             }
 
             return Position.y;

@@ -220,6 +220,9 @@ public class Prop_InterfaceNineSliceRotationButton : Prop_InterfaceControl {
 		goingUp = true;
 		this.Reset();
 		this.transform.localScale = startScale;
+		if (this.State == Prop_GuiControlState.Active) {
+			this.State = Prop_GuiControlState.Normal;
+		}
 	}
 	
 	private void ResetPreventClick() {

@@ -172,13 +172,20 @@ public class Prop_InterfaceNineSliceSprite : Prop_InterfaceSprite {
 							            0f);
 					}
 					break;
-				// Applies the same y-skew to every column, giving the same grid as VerticalRombus.
 				case RotationType.VerticalTrapizoid:
-					Vertices[i + j * 4] =
-						new Vector3(arrayX[i],
-						            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
-						            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
-						            0f);
+					if (j >= 2) {
+						Vertices[i + j * 4] =
+							new Vector3(arrayX[i],
+							            arrayX[i] * Mathf.Sin(0.017453292f * -Rotation)
+							            + arrayY[j] * Mathf.Cos(0.017453292f * -Rotation),
+							            0f);
+					} else {
+						Vertices[i + j * 4] =
+							new Vector3(arrayX[i],
+							            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
+							            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
+							            0f);
+					}
 					break;
 				default:
 					Vertices[i + j * 4] = new Vector3(arrayX[i], arrayY[j], 0);

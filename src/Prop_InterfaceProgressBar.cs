@@ -26,7 +26,7 @@ public class Prop_InterfaceProgressBar : Prop_InterfaceAtlasItem
             _sliderValue = Mathf.Clamp01(value);
 
             // Maps 0..1 onto -maxValue..maxValue. With maxValue 50, a value of 0.25 gives
-            // targetPos.x -25. targetPos keeps the maxValue that was in effect when it was set.
+            // targetPos.x -25. UpdateDisplay maps it again with the maxValue of the tracks it builds.
             targetPos = new Vector3((_sliderValue * (maxValue * 2.0f)) - maxValue, 0, 0);
             ClipTracks();
 
@@ -97,7 +97,8 @@ public class Prop_InterfaceProgressBar : Prop_InterfaceAtlasItem
 		        return _minimumTrackFilter;
 	        }
 
-            _minimumTrackFilter = MinimumTrack.GetComponent<MeshFilter>();
+            // Through the sprite, which brings the filter, so a SliderValue set before Start finds one.
+            _minimumTrackFilter = MinimumTrackSprite.GetComponent<MeshFilter>();
 	        return _minimumTrackFilter;
         }
     }
@@ -218,8 +219,13 @@ public class Prop_InterfaceProgressBar : Prop_InterfaceAtlasItem
         MinimumTrackSprite.SetAtlasNameAtIndex(GetAtlasNameAtInex(0), 0);
         MinimumTrackSprite.UpdateMesh();
         MinimumTrackSprite.GetComponent<MeshRenderer>().sharedMaterial = material; //Must set material after we update mesh so we don't override the correct material with the atlas material.
-        // Captured after UpdateMesh so ClipTracks works on the mesh just built.
-        MinimumTrackMesh = MinimumTrackFilter.sharedMesh;
+        // A copy of the mesh just built, so ClipTracks always cuts from the unclipped quad rather
+        // than from its own last cut. The previous copy is released.
+        if(MinimumTrackMesh)
+        {
+            Destroy(MinimumTrackMesh);
+        }
+        MinimumTrackMesh = MinimumTrackFilter.sharedMesh ? (Mesh)Instantiate(MinimumTrackFilter.sharedMesh) : null;
         
         MaximumTrackSprite.SetAtlasNameAtIndex(GetAtlasNameAtInex(1), 0);
         MaximumTrackSprite.UpdateMesh();
@@ -229,6 +235,7 @@ public class Prop_InterfaceProgressBar : Prop_InterfaceAtlasItem
         float thisWidth = Mathf.Max(Mathf.Max(MinimumTrackSprite.Width, MaximumTrackSprite.Width), 0);
         // Width 100 gives 50. The floor of 1 keeps the range non-zero for empty or tiny tracks.
         maxValue = Mathf.Max(thisWidth / 2f, 1f);
+        targetPos = new Vector3((_sliderValue * (maxValue * 2.0f)) - maxValue, 0, 0);
 
         // Shifts Container by half the size so the named corner or edge lands on this transform.
         // FloorToInt snaps to whole units, so width 101 with TopLeft gives x 50. Unlisted anchors

@@ -254,9 +254,9 @@ public class Prop_InterfaceProgressBarWithRotation : Prop_InterfaceAtlasItem
 
         MinimumTrackFilter.sharedMesh = originalMeshRef;
 
-        // Always HorizontalRombus here, whatever Type was set. RotateMesh then tilts the already
+        // Back to the bar's Type, as the maximum track has. RotateMesh then tilts the already
         // clipped vertices.
-        MinimumTrackSprite.Type = RotationType.HorizontalRombus;
+        MinimumTrackSprite.Type = this.Type;
         MinimumTrackSprite.RotateMesh();
     }
 
@@ -284,6 +284,7 @@ public class Prop_InterfaceProgressBarWithRotation : Prop_InterfaceAtlasItem
         float thisWidth = Mathf.Max(Mathf.Max(MinimumTrackSprite.Width, MaximumTrackSprite.Width), 0);
         // Width 100 gives 50. The floor of 1 keeps the range non-zero.
         maxValue = Mathf.Max(thisWidth / 2f, 1f);
+        targetPos = new Vector3((_sliderValue * (maxValue * 2.0f)) - maxValue, 0, 0);
 
         // Half-size shift with whole-unit snapping. Width 101 with TopLeft gives x 50, and
         // unlisted anchors leave Container unchanged.

@@ -105,7 +105,8 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem
 			if (_minimumTrackFilter) {
 				return _minimumTrackFilter;
 			}
-			_minimumTrackFilter = MinimumTrack.GetComponent<MeshFilter>();
+			// Through the sprite, which brings the filter, so a SliderValue set before Start finds one.
+			_minimumTrackFilter = MinimumTrackSprite.GetComponent<MeshFilter>();
 			return _minimumTrackFilter;
 		}
 	}
@@ -248,8 +249,10 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem
 		MinimumTrackSprite.GetComponent<MeshRenderer>().sharedMaterial = DefaultMaterial;
 		
 		// Takes an unclipped snapshot right after the sprite mesh is rebuilt and before ClipTracks
-		// runs.
-		MinimumTrackMesh = new Mesh();
+		// runs, into the mesh made for the first one.
+		if (MinimumTrackMesh == null) {
+			MinimumTrackMesh = new Mesh();
+		}
 		MinimumTrackMesh.vertices = MinimumTrackFilter.sharedMesh.vertices;
 		MinimumTrackMesh.uv = MinimumTrackFilter.sharedMesh.uv;
 		
@@ -269,6 +272,8 @@ public class Prop_InterfaceSlider : Prop_InterfaceAtlasItem
 		// Half the thumb's travel keeps its edges inside the widest part. Width 200 with a 40-wide
 		// thumb gives 80. The floor of 1 keeps the divide in OnSliderPan from hitting zero.
 		_maxValue = Mathf.Max((maxWidth - ThumbSprite.Width) / 2f, 1f);
+		// The thumb is placed for the stored value on this travel range, as SliderValue places it.
+		Thumb.localPosition = new Vector3(_sliderValue * (_maxValue * 2f) - _maxValue, Thumb.localPosition.y, Thumb.localPosition.z);
 		
 		// Shifts the container so the anchor corner sits at this object's origin. TopLeft with a
 		// 201 x 31 size gives (100, -16).

@@ -163,7 +163,8 @@ public class Prop_InterfaceSliderWithRotation : Prop_InterfaceNineSliceProgressB
 			break;	
 		}
 		
-		Thumb.localPosition += new Vector3(thumbOffset.x, thumbOffset.y, 0);
+		// The thumb is placed for the stored value and offset, as SliderValue places it.
+		Thumb.localPosition = new Vector3(_sliderValue * (maxValue * 2f) - maxValue + thumbOffset.x, thumbOffset.y, Thumb.localPosition.z);
 		
 		// Added on demand because this class does not require a BoxCollider.
 		BoxCollider boxCollider = this.FindOrAdd<BoxCollider>(gameObject);

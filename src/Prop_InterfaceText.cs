@@ -62,6 +62,8 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 				set {
 						_fontAsset = value;
 						font = value;
+						// The next read of FontData looks up the new font's data.
+						_fontData = null;
 				}
 		}
 
@@ -141,7 +143,8 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 		}
 		
 		/// <summary>
-		/// The font data is looked up once, then kept and returned on every later read.
+		/// The font data is looked up once, then kept and returned on every later read until the
+		/// FontAsset setter assigns a font.
 		/// </summary>
 		protected Prop_FontData FontData {
 				get {
@@ -228,7 +231,9 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 				}
 				// A line of n words has n - 1 spaces between them. An empty line adds no spacer
 				// width.
-				width += FontData.Spacer.Advance * Mathf.Max ((line.Count - 1), 0) * CharacterSpacing * CharacterSize;
+				if (FontData.Spacer != null) {
+						width += FontData.Spacer.Advance * Mathf.Max ((line.Count - 1), 0) * CharacterSpacing * CharacterSize;
+				}
 				return width;
 		}
 
@@ -412,7 +417,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 								// Left justification removes the first glyph's x offset so the ink
 								// starts at the edge.
 								if (line.Count > 0 && line [0].Count > 0) {
-										position.x -= ((Prop_AtlasCharacter)line [0] [0]).Offset.x;						
+										position.x -= ((Prop_AtlasCharacter)line [0] [0]).Offset.x * CharacterSpacing * CharacterSize;						
 								}
 						}
 		
@@ -452,10 +457,12 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 						
 										position.x += c.Advance * CharacterSpacing * CharacterSize;
 										if (word.Count > 0) {
-												position.x += Kerning (c.id, ((Prop_AtlasCharacter)word [0]).id);
+												position.x += Kerning (c.id, ((Prop_AtlasCharacter)word [0]).id) * CharacterSpacing * CharacterSize;
 										}
 								}
-								position.x += FontData.Spacer.Advance * CharacterSpacing * CharacterSize;
+								if (FontData.Spacer != null) {
+										position.x += FontData.Spacer.Advance * CharacterSpacing * CharacterSize;
+								}
 						}
 						// Each line restarts at the origin x, then moves down by one scaled line
 						// height.

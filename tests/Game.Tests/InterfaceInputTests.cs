@@ -180,6 +180,39 @@ public class InterfaceInputTests
 	}
 
 	[Fact]
+	public void SliderThumbSitsAtItsValueOnEachRedisplay()
+	{
+		Prop_InterfaceSlider slider = null;
+		Prop_InterfaceSliderWithRotation rotated = null;
+		Scene(() =>
+		{
+			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
+			slider = Scenes.Make<Prop_InterfaceSlider>("Volume");
+			slider.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+			slider.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+			slider.SetAtlasNameAtIndex("InventoryMenu/checkmark", 2);
+			// Set before Start, while the travel range is not known yet.
+			slider.SliderValue = 0.25f;
+			rotated = Scenes.Make<Prop_InterfaceSliderWithRotation>("Music");
+			rotated.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+			rotated.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+			rotated.SetAtlasNameAtIndex("InventoryMenu/checkmark", 2);
+			rotated.Size = new Vector2(200, 32);
+			rotated.thumbSize = new Vector2(48, 48);
+			rotated.thumbOffset = new Vector2(5, 3);
+		});
+
+		// Travel +-104: a quarter puts the thumb, and the fill's cut on a redisplay, at x -52.
+		Assert.Equal(-52f, slider.transform.Find("Container/Thumb").localPosition.x, 3);
+		slider.UpdateDisplay();
+		Assert.Equal(-52f, slider.transform.Find("Container/MinimumTrack").GetComponent<MeshFilter>().sharedMesh.vertices[1].x, 3);
+
+		// The offset is added once, however often the slider is redisplayed.
+		rotated.UpdateDisplay();
+		Assert.Equal(new Vector3(5, 3, -10), rotated.transform.Find("Container/Thumb").localPosition);
+	}
+
+	[Fact]
 	public void ScrollAreaFollowsAPanAndBouncesBack()
 	{
 		Prop_InterfaceScrollArea area = null;

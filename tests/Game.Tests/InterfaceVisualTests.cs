@@ -74,6 +74,26 @@ public class InterfaceVisualTests
 	}
 
 	[Fact]
+	public void TextKernsAtItsCharacterSizeAndTakesANewFont()
+	{
+		Prop_InterfaceText text = Make<Prop_InterfaceText>("Label");
+		text.FontAsset = (TextAsset)Resources.Load("Inventory/Futura_Condensed_ExtraBold_30_White2", typeof(TextAsset));
+		text.AnchorPoint = AnchorPoint.TopLeft;
+		text.VerticalJustification = Prop_VerticalJustification.Top;
+		// At size 2 "AV" measures (15 + 15 - 2) * 2 = 56, so V starts at 30 - 4.
+		text.CharacterSize = 2f;
+		text.Text = "AV";
+		Assert.Equal(56f, text.maxLineWidth);
+		Assert.Equal(new Vector3(26, 0, 0), MeshOf(text).vertices[4]);
+
+		// The 60 px font: glyphs 30 wide and 60 high, A-V kerned by -4.
+		text.FontAsset = (TextAsset)Resources.Load("Inventory/Futura_Condense_ExtraBold_60", typeof(TextAsset));
+		text.CharacterSize = 1f;
+		text.Text = "AV";
+		Assert.Equal(new Vector3(26, -60, 0), MeshOf(text).vertices[6]);
+	}
+
+	[Fact]
 	public void NumberLaysOutItsDigitsInARow()
 	{
 		Prop_InterfaceNumber number = Make<Prop_InterfaceNumber>("Score");
@@ -115,6 +135,16 @@ public class InterfaceVisualTests
 		// The 10 px cap of the 128 px frame at x 320 of 1024.
 		Assert.Equal(330 / 1024f, mesh.uv[1].x, 5);
 		Assert.Equal(438 / 1024f, mesh.uv[2].x, 5);
+
+		// A vertical trapezoid: the top rows tilt up by 30 degrees, the bottom rows down, so the
+		// right edge is longer than the left.
+		slice.Type = RotationType.VerticalTrapizoid;
+		slice.Rotation = 30f;
+		slice.UpdateMesh();
+		v = MeshOf(slice).vertices;
+		Assert.Equal(50f, v[3].y, 3);
+		Assert.Equal(-51.962f, v[12].y, 2);
+		Assert.Equal(-101.962f, v[15].y, 2);
 	}
 
 	[Fact]
@@ -143,6 +173,38 @@ public class InterfaceVisualTests
 		fill = bar.transform.Find("Container/MinimumTrack").GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(-64f, fill.vertices[3].x);
 		Assert.Equal(64 / 1024f, fill.uv[1].x, 5);
+		// Later values cut the same full fill, so it refills to the end.
+		bar.SliderValue = 1f;
+		Assert.Equal(128f, fill.vertices[3].x);
+		Assert.Equal(256 / 1024f, fill.uv[1].x, 5);
+
+		// A value set before Start is shown by a display of the built bar.
+		Prop_InterfaceProgressBar early = Make<Prop_InterfaceProgressBar>("Stamina");
+		early.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+		early.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+		early.SliderValue = 0.25f;
+		Engine.Step();
+		early.UpdateDisplay();
+		Assert.Equal(-64f, MeshOf(early.transform.Find("Container/MinimumTrack")).vertices[3].x);
+	}
+
+	[Fact]
+	public void RotatedProgressBarTiltsItsFillAsItsTrack()
+	{
+		Prop_InterfaceProgressBarWithRotation bar = Make<Prop_InterfaceProgressBarWithRotation>("Health");
+		bar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_fg", 0);
+		bar.SetAtlasNameAtIndex("InventoryMenu/experience_bar_bg", 1);
+		bar.Type = RotationType.Simple;
+		bar.Rotation = 90f;
+		bar.UpdateDisplay();
+		bar.SliderValue = 1f;
+
+		// Full, the fill is the 256 x 32 track turned upright like the track behind it.
+		Vector3[] fill = MeshOf(bar.transform.Find("Container/MinimumTrack")).vertices;
+		Vector3[] track = MeshOf(bar.transform.Find("Container/MaximumTrack")).vertices;
+		Assert.Equal(-16f, fill[0].x, 3);
+		Assert.Equal(-128f, fill[0].y, 3);
+		Assert.Equal(track, fill);
 	}
 
 	[Fact]
