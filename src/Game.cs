@@ -124,7 +124,7 @@ public class Game : MonoBehaviour
         {
             rigs[i].gameObject.SetActive(false);
         }
-		rigs[rigCounter].gameObject.SetActive(true);
+		rigs[gameLoader.gameLoaderItems[rigCounter].Fight].gameObject.SetActive(true);
 		
 		// The two end-of-frame waits let other components finish their own Start before the model
 		// loaders are looked up and the fighters are set up.
@@ -693,8 +693,8 @@ public class Game : MonoBehaviour
 		if(PlayerPrefs.GetString("NextGameLevel") != "null")
 		{
 			LevelsBeatenSystem.LevelsBeaten[PlayerPrefs.GetString("NextGameLevel")] = 1;	
-			LevelsBeatenSystem.Save();
 		}
+		LevelsBeatenSystem.Save();
 	} // void SaveLevelBeatenData()
 	
 	// Turn on/off the Characters based on bool.
@@ -1027,11 +1027,11 @@ public class Game : MonoBehaviour
 		if(active)
 		{
 			i = 1.0f;
-			// Each frame moves deltaTime of the remaining gap toward the target. At 40 fps, the
-			// first step goes from 1.0 to 0.97625.
+			// Each frame moves deltaTime toward the target and stops on it, so the change takes
+			// about a second. At 40 fps, the first step goes from 1.0 to 0.975.
 			while(i > 0.05f)
 			{
-				i = Mathf.Lerp(i, 0.05f, Time.deltaTime);
+				i = Mathf.Max(i - Time.deltaTime, 0.05f);
 				enemy.myState.SetSpeedManually(i);
 				player.myState.SetSpeedManually(i);
 				yield return new WaitForEndOfFrame();
@@ -1042,7 +1042,7 @@ public class Game : MonoBehaviour
 			// Speed-up always starts from 0, not from the current slowed speed.
 			while(i < 1)
 			{
-				i = Mathf.Lerp(i, 1.0f, Time.deltaTime);
+				i = Mathf.Min(i + Time.deltaTime, 1.0f);
 				enemy.myState.SetSpeedManually(i);
 				player.myState.SetSpeedManually(i);
 				yield return new WaitForEndOfFrame();

@@ -890,9 +890,9 @@ public class Player : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 		// Set animation state.
-		myState.SetCombatState(CombatState.FakeParry, "Parry", enemy.GetOutgoingAttack(), StatsAnimationEvent.Default, true);
+		myState.SetCombatState(CombatState.Parrying, "Parry", enemy.GetOutgoingAttack(), StatsAnimationEvent.Default, true);
 		yield return new WaitForEndOfFrame();
-		//  Do the fail parry animation.
+		//  Do the parry animation.
 		myState.SetAnim("Parry", false);
 		
 		game.SndSys.AudioPlayParry();

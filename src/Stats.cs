@@ -80,6 +80,14 @@ public class Stats : MonoBehaviour
     public float punchSpeedSwing = 1;
     public float punchSpeedRecovery = 1;
 
+    public float smashSpeedTell = 1;
+    public float smashSpeedSwing = 1;
+    public float smashSpeedRecovery = 1;
+
+    public float uppercutSpeedTell = 1;
+    public float uppercutSpeedSwing = 1;
+    public float uppercutSpeedRecovery = 1;
+
     public float kickSpeedTell = 1;
     public float kickSpeedSwing = 1;
     public float kickSpeedRecovery = 1;
@@ -371,12 +379,13 @@ public class Stats : MonoBehaviour
 
     public bool TakeDamage(StatsAction action)
     {
-        Health -= action.attackerStats.GetDamage(action.blocking).damage;
+        DamageTotals dt = action.attackerStats.GetDamage(action.blocking);
+        Health -= dt.damage;
 
         hud.UpdateHealthBar(HealthPercentage, myState.isPlayer);
         CheckHealthLevel();
 
-        return action.attackerStats.GetDamage(action.blocking).crit;
+        return dt.crit;
     }
 
     private void CheckHealthLevel()

@@ -367,6 +367,11 @@ public class TutorialMessages : MonoBehaviour
 		game.player.myStats.attackPoints = temp;
 		
 		yield return new WaitForSeconds(0.5f);
+		// A smash already done within the wait has cleared the callback: time keeps running.
+		if(SmashSequence.PlayerSmash == null)
+		{
+			yield break;
+		}
 		Time.timeScale = 0;
 		
 		ShowText(FightSlamText, 0.3f);

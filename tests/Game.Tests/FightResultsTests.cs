@@ -293,6 +293,23 @@ public class FightResultsTests
 		LevelsBeatenSystem.Init();
 		Assert.Equal(1, LevelsBeatenSystem.LevelsBeaten["GameLoader_Level1_Fight1"]);
 	}
+
+	[Fact]
+	public void TheLastLevelsLastFightIsSavedAsBeaten()
+	{
+		// As the map's last level sets them: no next level.
+		PlayerPrefs.SetString("GameLevelInfo", "GameLoader_Level5_Fight3");
+		PlayerPrefs.SetString("CurrentGameLevel", "GameLoader_Level5_Fight3");
+		PlayerPrefs.SetString("NextGameLevel", "null");
+		Level("Level_5");
+		for (int fight = 0; fight < 3; fight++)
+		{
+			Win();
+			if (fight < 2) { Assert.True(host.Press("Next")); PreFight(); }
+		}
+		LevelsBeatenSystem.Init();
+		Assert.True(LevelsBeatenSystem.LevelsBeaten.ContainsKey("GameLoader_Level5_Fight3"));
+	}
 	[Fact]
 	public void RestartInThePauseMenuLoadsTheLevelAgainThroughTheBlankLoader()
 	{

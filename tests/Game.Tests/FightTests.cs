@@ -109,6 +109,20 @@ public class FightTests : IDisposable
 	}
 
 	[Fact]
+	public void TheFirstFightsRigIsTheOneSwitchedOn()
+	{
+		host.Load("Level_0");
+		// A level whose first fight is at its second rig.
+		GameLoader loader = (GameLoader)Resources.Load("LevelLoaders/GameLoader_Level0_Fight1", typeof(GameLoader));
+		loader.gameLoaderItems[0].Fight = 1;
+		loader.gameLoaderItems[1].Fight = 0;
+		host.Wait(2f);
+		game = UnityEngine.Object.FindObjectOfType(typeof(Game)) as Game;
+		Assert.True(game.rigs[1].gameObject.activeSelf);
+		Assert.False(game.rigs[0].gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void ThePlayerWearsAndHoldsTheSavedGear()
 	{
 		Prop_SaveSystem.saveData(new EquippedInventoryData { weapon = "Weapon_Bat_Wood", chest = "Chest_Hoodie_Grey", pants = "Pants_Cargo_Green", shoes = "Shoes_Sneakers_White" }, "EquippedInventoryItems_" + Profile.ID);
@@ -272,6 +286,7 @@ public class FightTests : IDisposable
 		NextEnemyAttack();
 		Swipe(Foe.GetOutgoingAttack() ? "right" : "left");
 		Assert.True(Until(() => Foe.myState.GetCombatState() == CombatState.Parried, 0.5f));
+		Assert.Equal(CombatState.Parrying, Player.myState.GetCombatState());
 		host.Wait(1f);
 		Assert.Equal(health, Player.myStats.Health);
 		Assert.Equal(stamina - 50f, Foe.myStats.Stamina);
@@ -396,6 +411,43 @@ public class FightTests : IDisposable
 		Assert.True(camera > 0);
 		Assert.Equal(foe.MaxStamina, foe.Stamina);
 		Assert.True(Foe.activated);
+	}
+
+	[Fact]
+	public void AHitIsReportedAsACritExactlyWhenItDealsTheCritsDamage()
+	{
+		Fight();
+		Stats foe = Foe.myStats, player = Player.myStats;
+		player.CriticalHitChance = 50f;
+		player.CriticalHitDamage = 7f;
+		for (int i = 0; i < 8; i++)
+		{
+			float before = foe.Health;
+			bool crit = foe.TakeDamage(new StatsAction(player));
+			Assert.Equal(crit ? player.Attack + 7f : player.Attack, before - foe.Health, 3);
+		}
+	}
+
+	[Fact]
+	public void SlowMotionSettlesAndALaterCallHasTheLastWord()
+	{
+		Fight();
+		Animator mine = Player.myState.GetComponent<Animator>(), theirs = Foe.myState.GetComponent<Animator>();
+		game.EnterSlowMo(true);
+		host.Wait(1.5f);
+		Assert.Equal(0.05f, mine.speed);
+		Assert.Equal(0.05f, theirs.speed);
+		game.EnterSlowMo(false);
+		host.Wait(1.5f);
+		Assert.Equal(1f, mine.speed);
+
+		// Back to full speed while the slow-down still runs.
+		game.EnterSlowMo(true);
+		host.Wait(0.5f);
+		game.EnterSlowMo(false);
+		host.Wait(1.5f);
+		Assert.Equal(1f, mine.speed);
+		Assert.Equal(1f, theirs.speed);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -102,8 +103,8 @@ public class TutorialTests : IDisposable
 		Assert.True(Until(() => Prompt.Contains("combos")));
 	}
 
-	/// Combos until the second round change: the slam prompt, frozen.
-	void ToSlam()
+	/// Combos until the second round change.
+	void ToRoundChange2()
 	{
 		ToCombo();
 		for (int i = 0; i < 12 && !log.ToString().Contains("t_Combo"); i++)
@@ -112,6 +113,12 @@ public class TutorialTests : IDisposable
 			host.Wait(1f);
 		}
 		Assert.Contains("Analytics: t_Combo", log.ToString());
+	}
+
+	/// Combos until the second round change: the slam prompt, frozen.
+	void ToSlam()
+	{
+		ToRoundChange2();
 		Assert.True(Until(() => Frozen && Prompt.Contains("slam"), 10f));
 	}
 
@@ -241,6 +248,18 @@ public class TutorialTests : IDisposable
 		Assert.False(Frozen);
 		Assert.True(Until(() => !game.isTutorial && !game.player.Tutorial && !game.enemy.Tutorial, 2f));
 		Assert.Contains("Analytics: t_Slam", log.ToString());
+	}
+
+	[Fact]
+	public void ASlamDoneBeforeItsPromptLeavesTimeRunning()
+	{
+		ToRoundChange2();
+		Assert.True(Until(() => game.enemy.myStats.Health <= 0f, 10f));
+		Assert.True(Until(() => (UnityEngine.Object.FindObjectsOfType(typeof(TapCircle)) as TapCircle[]).Count(c => c.GetComponent<Collider>().enabled) == 3, 0.5f));
+		for (int i = 0; i < 3; i++) Assert.True(host.Press("Tap Circle"));
+		host.Wait(1f);
+		Assert.Contains("Analytics: t_Slam", log.ToString());
+		Assert.False(Frozen);
 	}
 
 	[Fact]
