@@ -21,6 +21,11 @@ public class FPSMeter : MonoBehaviour {
     }
 
     void Update() {
+        // A paused frame (timeScale 0) has no time to measure.
+        if (Time.deltaTime == 0.0f)
+        {
+            return;
+        }
         timeleft -= Time.deltaTime;
         accum += Time.timeScale / Time.deltaTime;
         ++frames;

@@ -77,11 +77,10 @@ public class PauseMenu : MonoBehaviour {
 	public MenuState State
 	{
 		get { return _state; }
-		// previousState is overwritten on every assignment, even with the same value. Setting
-		// Pause twice makes previousState Pause, and Pause() then resumes into PreFight rather
-		// than FlyThrough.
+		// previousState changes only with the state, so setting Pause twice keeps the state
+		// before the pause for Pause() to resume into.
 		set { 
-			previousState = _state;
+			if (_state != value) previousState = _state;
 			_state = value; 
 		}
 	}
