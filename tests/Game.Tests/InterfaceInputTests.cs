@@ -310,10 +310,13 @@ public class InterfaceInputTests
 			stick.SetAtlasNameAtIndex("InventoryMenu/inventory_item_background", 0);
 			stick.SetAtlasNameAtIndex("InventoryMenu/Arrows", 1);
 			stick.AnchorPoint = AnchorPoint.MiddleMiddle;
-			stick.Size = new Vector2(128, 128);
+			// Set smaller than the 128 px base artwork it takes on.
+			stick.Size = new Vector2(64, 64);
 		});
+		Assert.Equal(new Vector2(128, 128), stick.Size);
 
-		Input.SetMouse(new Vector3(200, 200, 0), true);
+		// Pressed 50 px right of the centre, on the drawn base; at 32 px up it is half way out.
+		Input.SetMouse(new Vector3(250, 200, 0), true);
 		host.Frames(1);
 		foreach (float y in new[] { 210f, 220f, 232f })
 		{
@@ -331,36 +334,6 @@ public class InterfaceInputTests
 		Input.SetMouse(new Vector3(400, 200, 0), false);
 		host.Frames(1);
 		Assert.Equal(Vector2.zero, stick.Axis);
-	}
-
-	[Fact]
-	public void JoyStickTakesTheSizeOfItsBaseArtwork()
-	{
-		Prop_InterfaceJoyStick stick = null;
-		Scene(() =>
-		{
-			Scenes.Make<Prop_AtlasManager>("Atlas Manager");
-			GameObject go = Scenes.Make("Stick");
-			go.transform.position = new Vector3(200, 200, 0);
-			stick = go.AddComponent<Prop_InterfaceJoyStick>();
-			stick.SetAtlasNameAtIndex("InventoryMenu/inventory_item_background", 0);
-			stick.SetAtlasNameAtIndex("InventoryMenu/Arrows", 1);
-			stick.AnchorPoint = AnchorPoint.MiddleMiddle;
-			// Set smaller than the 128 px base artwork it takes on.
-			stick.Size = new Vector2(64, 64);
-		});
-		Assert.Equal(new Vector2(128, 128), stick.Size);
-
-		// Pressed 50 px right of the centre, on the drawn base, and dragged to 32 px: half way out.
-		Input.SetMouse(new Vector3(250, 200, 0), true);
-		host.Frames(1);
-		foreach (float x in new[] { 240f, 236f, 232f })
-		{
-			Input.SetMouse(new Vector3(x, 200, 0), true);
-			host.Frames(1);
-		}
-		Assert.Equal(0.5f, stick.Axis.x, 3);
-		Assert.Equal(0f, stick.Axis.y, 3);
 	}
 
 	[Fact]
