@@ -25,17 +25,13 @@ public static class SkillExtension {
 		// The skill list is built only once per run. A profile without saved levels still gets the
 		// zero-cost starting levels that the build below fills in, and they are saved.
 		if( skillsItemGroups.Count > 0 ) {
-			bool filled = false;
 			foreach( SkillItemInfo info in skillsItemGroups ) {
 				int free = System.Array.IndexOf( info.costs, 0 );
 				if( free != -1 && GetSkillLevel( info.title ) == -1 ) {
 					skillLevels[info.title] = free.ToString();
-					filled = true;
 				}
 			}
-			if( filled ) {
-				SaveItemLevel();
-			}
+			SaveItemLevel();
 			return;
 		}
 
