@@ -790,8 +790,7 @@ public class PauseMenu : MonoBehaviour {
 	{
 		// Convenience overload. An empty message hides the banner text, which is what OnQuit
 		// relies on.
-		string msg = success ? "VICTORY!" : "DEFEAT!";
-		GotoResults(msg, end);
+		GotoResults(success ? "VICTORY!" : "DEFEAT!", end);
 	}
 	
 	public void GotoResults(string messege, bool end)

@@ -232,8 +232,7 @@ public class XPManager : MonoBehaviour {
 			return 0;
 		}
 		
-		float value = 50 + 56 * level * level;
-		return value;
+		return 50 + 56 * level * level;
 	}
 	
 	public static float LevelXpForLevel(int level, float xp) {
