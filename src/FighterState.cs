@@ -1181,9 +1181,9 @@ public class FighterState : MonoBehaviour
 	/// <summary>
 	/// Sets the animator value.
 	/// </summary>
-	public void SetAnimInt(string theFloat, int theValue)
+	public void SetAnimInt(string theName, int theValue)
 	{
-		myAnim.SetInteger(theFloat, theValue);
+		myAnim.SetInteger(theName, theValue);
 	}
 
 	/// <summary>
