@@ -43,8 +43,7 @@ public class BackPack : MonoBehaviour
         {
             empty[c] = false;
 
-            // Hide(true) enables the renderers and collider, so it shows the slot.
-            theItems[c].Hide(true);
+            theItems[c].Show(true);
             theItems[c].units = fhp;
             theItems[c].text.Text = fhp.ToString();
             theItems[c].amount = 1000;
@@ -58,7 +57,7 @@ public class BackPack : MonoBehaviour
         {
             empty[c] = false;
 
-            theItems[c].Hide(true);
+            theItems[c].Show(true);
             theItems[c].units = lhp;
             theItems[c].text.Text = lhp.ToString();
             theItems[c].amount = 300;
@@ -72,7 +71,7 @@ public class BackPack : MonoBehaviour
         {
             empty[c] = false;
 
-            theItems[c].Hide(true);
+            theItems[c].Show(true);
             theItems[c].units = shp;
             theItems[c].text.Text = shp.ToString();
             theItems[c].amount = 100;
@@ -88,7 +87,7 @@ public class BackPack : MonoBehaviour
 
             if (empty[i])
             {
-                theItems[i].Hide(false);
+                theItems[i].Show(false);
             }
         }
     }
@@ -133,7 +132,7 @@ public class BackPack : MonoBehaviour
         // Checked even when nothing was used, so an empty slot is hidden.
         if (theItems[num].units <= 0)
         {
-            theItems[num].Hide(false);
+            theItems[num].Show(false);
         }
     }
 

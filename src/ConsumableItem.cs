@@ -19,11 +19,11 @@ public class ConsumableItem : MonoBehaviour
     /// <summary>
     /// true enables the text, sprite and collider; false hides the slot and stops clicks on it.
     /// </summary>
-    public void Hide(bool hide)
+    public void Show(bool show)
     {
-        text.renderer.enabled = hide;
-        renderer.enabled = hide;
-        collider.enabled = hide;
+        text.renderer.enabled = show;
+        renderer.enabled = show;
+        collider.enabled = show;
     }
 
     public void SetSprite()
