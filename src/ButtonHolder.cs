@@ -7,7 +7,6 @@ public class ButtonHolder : MonoBehaviour {
 	private PauseMenu pauseMenu;
 	
 	public Prop_InterfaceNineSliceRotationButton[] btns;
-	static Dictionary<string,int> fe;
 	void Awake () {
 		pauseMenu = FindObjectOfType(typeof(PauseMenu)) as PauseMenu;
 	}

@@ -553,7 +553,6 @@ public class InventoryActiveElements : MonoBehaviour
     int _item = 0;
     
     Stats playerStats;
-    static Dictionary<string, int> ew;
     
     void Awake()
     {

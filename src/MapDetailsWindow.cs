@@ -27,8 +27,6 @@ public class MapDetailsWindow : NotificationWindow
 	
 	private Transform detailsXForm;
 	private Transform levelImageXForm;
-	
-	private static Dictionary<string, int> ff;
 
 	private void Awake()
 	{
