@@ -626,10 +626,8 @@ public class IntroMenu : MonoBehaviour {
             tempLevel.scene = views["scene"].ToString();
             tempLevel.loader = views["loader"].ToString();      
             tempLevel.title = views["title"].ToString();      
-            string des = views["description"].ToString();     
             // '#' in the text marks a line break.
-            string result = des.Replace("#", System.Environment.NewLine);
-            tempLevel.description = result;
+            tempLevel.description = views["description"].ToString().Replace("#", System.Environment.NewLine);
             
             // "1|3|4" becomes {1, 3, 4}. An empty or non-numeric part makes int.Parse throw.
             string[] pages = views["pages"].ToString().Split('|');

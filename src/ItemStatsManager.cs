@@ -13,8 +13,7 @@ public class ItemStatsManager : MonoBehaviour {
 		if( sc != null ){
 			return;
 		}
-		GameObject timeObj = (GameObject)Instantiate( itemStatsCronterollerPrefab );
-		DontDestroyOnLoad( timeObj );
+		DontDestroyOnLoad( Instantiate( itemStatsCronterollerPrefab ) );
 	}
 
 }

@@ -67,8 +67,6 @@ public class SaveDataTester : MonoBehaviour {
 
 		mem.Write(arrBytes, 0, arrBytes.Length);
 		mem.Seek(0,0);	
-		T obj = (T)bf.Deserialize(mem);
-		
-		return obj;
+		return (T)bf.Deserialize(mem);
 	}
 }

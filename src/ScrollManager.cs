@@ -347,8 +347,7 @@ public class ScrollManager : Prop_InterfaceItem {
     {
         get
         {
-            Rect r = new Rect(0f, 0f, Size.x, Size.y);           
-            return r;
+            return new Rect(0f, 0f, Size.x, Size.y);
         }
     }
     
