@@ -10,7 +10,7 @@ public class IntroBoss : MonoBehaviour {
 	public Transform[] nodes;
 	List<Transform> theNodes;
 
-	float speed;
+	float duration;
 
 	void Awake() {
 		myAnim = GetComponent<Animator>();
@@ -20,7 +20,7 @@ public class IntroBoss : MonoBehaviour {
 
 	public void StartSequence() {
 		myAnim.SetBool("Walk", true);
-		speed = 5;
+		duration = 5;
 
 		foreach(Transform t in nodes) {
 			theNodes.Add(t);
@@ -35,17 +35,17 @@ public class IntroBoss : MonoBehaviour {
 	IEnumerator Walk() {
 		float time = 0;
 
-		// speed is the walk's length in seconds, so time/speed runs the curve parameter from 0 to
-		// just under 1.
-		while(time < speed) {
+		// duration is the walk's length in seconds, so time/duration runs the curve parameter from
+		// 0 to just under 1.
+		while(time < duration) {
 			if(time == 0) {
 				// The first frame snaps to the curve start and faces one frame's step ahead.
 				transform.position = path.GetCurvePoint(0.0f);
-				transform.LookAt(path.GetCurvePoint((Time.deltaTime/speed)));
+				transform.LookAt(path.GetCurvePoint((Time.deltaTime/duration)));
 			}
 			else {
 				
-					Vector3 next_position = path.GetCurvePoint(time/speed);
+					Vector3 next_position = path.GetCurvePoint(time/duration);
 				    Vector3 look_dir = next_position - transform.position;
 					Vector3 current_look_vec = transform.TransformDirection(Vector3.forward);
 					float dist = Vector3.Distance(transform.position, next_position);
