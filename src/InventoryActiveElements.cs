@@ -222,16 +222,16 @@ public class InventoryActiveElements : MonoBehaviour
         stats.transform.parent = bodyPlate.transform;
         stats.transform.localPosition = new Vector3(238, -56, -1);
         
-        float verticalGap = -9.0f;
-        float horizontalSeparation = -40.0f;
+        float rowShiftX = -9.0f;
+        float rowShiftY = -40.0f;
         
         // Health
         GameObject health = new GameObject("Health");
         health.layer = layer;
         health.transform.parent = stats.transform;
-        // Row i is offset by (verticalGap * i, horizontalSeparation * i). Row 3 (Slam) lands at
+        // Row i is offset by (rowShiftX * i, rowShiftY * i). Row 3 (Slam) lands at
         // (-27, -120).
-        health.transform.localPosition = new Vector3(verticalGap * 0, horizontalSeparation * 0, -1);
+        health.transform.localPosition = new Vector3(rowShiftX * 0, rowShiftY * 0, -1);
         
         GameObject health_points = new GameObject("Points");
         health_points.layer = layer;
@@ -267,7 +267,7 @@ public class InventoryActiveElements : MonoBehaviour
         GameObject stamina = new GameObject("Stamina");
         stamina.layer = layer;
         stamina.transform.parent = stats.transform;
-        stamina.transform.localPosition = new Vector3(verticalGap * 1, horizontalSeparation * 1, -1);
+        stamina.transform.localPosition = new Vector3(rowShiftX * 1, rowShiftY * 1, -1);
         
         GameObject stamina_points = new GameObject("Points");
         stamina_points.layer = layer;
@@ -303,7 +303,7 @@ public class InventoryActiveElements : MonoBehaviour
         GameObject attack = new GameObject("Attack");
         attack.layer = layer;
         attack.transform.parent = stats.transform;
-        attack.transform.localPosition = new Vector3(verticalGap * 2, horizontalSeparation * 2, -1);
+        attack.transform.localPosition = new Vector3(rowShiftX * 2, rowShiftY * 2, -1);
         
         GameObject attack_points = new GameObject("Points");
         attack_points.layer = layer;
@@ -339,7 +339,7 @@ public class InventoryActiveElements : MonoBehaviour
         GameObject slam = new GameObject("Slam");
         slam.layer = layer;
         slam.transform.parent = stats.transform;
-        slam.transform.localPosition = new Vector3(verticalGap * 3, horizontalSeparation * 3, -1);
+        slam.transform.localPosition = new Vector3(rowShiftX * 3, rowShiftY * 3, -1);
         
         GameObject slam_points = new GameObject("Points");
         slam_points.layer = layer;
@@ -455,15 +455,15 @@ public class InventoryActiveElements : MonoBehaviour
         equipCheckMark.SetActive(false);
         
         // Buy
-        GameObject equipButton2 = new GameObject("Buy Button");
-        equipButton2.layer = layer;
-        equipButton2.transform.parent = bodyPlate.transform;
+        GameObject buyButton = new GameObject("Buy Button");
+        buyButton.layer = layer;
+        buyButton.transform.parent = bodyPlate.transform;
         // The buy button sits exactly on top of the equip button. UpdateInfo keeps only one of the
         // two active at a time.
-        equipButton2.transform.localPosition = new Vector3(324, -285, -10);
-        BoxCollider ec2 = equipButton2.AddComponent<BoxCollider>();
-        ec2.size = new Vector3(185, 68, 1);
-        activeElements.buyButton = equipButton2.AddComponent<Prop_InterfaceNineSliceRotationButton>();
+        buyButton.transform.localPosition = new Vector3(324, -285, -10);
+        BoxCollider bc = buyButton.AddComponent<BoxCollider>();
+        bc.size = new Vector3(185, 68, 1);
+        activeElements.buyButton = buyButton.AddComponent<Prop_InterfaceNineSliceRotationButton>();
         activeElements.buyButton.gameObject.AddComponent<AudioSource>();
         activeElements.buyButton.audio.clip = buttonClick;
         activeElements.buyButton.audio.playOnAwake = false;
