@@ -35,7 +35,7 @@ public class InventoryController : MonoBehaviour
         // only object placed on the HUD layer instead.
         int layer = gameObject.layer;
 
-        Material PropGuiInteraceManager_MaterialKey = Prop_MaterialManager.Instance.MaterialForKey("Inventory/InventoryMenu");
+        Material InterfaceMaterial = Prop_MaterialManager.Instance.MaterialForKey("Inventory/InventoryMenu");
         Material GearTitleMaterial = Prop_MaterialManager.Instance.MaterialForKey("Inventory/Futura_Condensed_ExtraBold_60_outline");
         Material GearNameMaterial = Prop_MaterialManager.Instance.MaterialForKey("Inventory/Futura_Condensed_ExtraBold_30_White2");
         Material GearDescriptionMaterial = Prop_MaterialManager.Instance.MaterialForKey("Inventory/Futura_Condensed_ExtraBold_30_BlueGradient");
@@ -54,7 +54,7 @@ public class InventoryController : MonoBehaviour
         nineSprite.HorAlignment = HorAlignment.Left;
         nineSprite.Size = new Vector2(700, 770);
         nineSprite.SetAtlasNameAtIndex("InventoryMenu/inventory_bg_slider", 0);
-        nineSprite.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        nineSprite.GetComponent<MeshRenderer>().material = InterfaceMaterial;
         nineSprite.TopLeftCap = new Vector2(0, 2.5f);
         nineSprite.BottomRightCap = new Vector2(0, 2.5f);
         nineSprite.Type = RotationType.HorizontalRombus;
@@ -75,7 +75,7 @@ public class InventoryController : MonoBehaviour
         nineSprite.HorAlignment = HorAlignment.Left;
         nineSprite.Size = new Vector2(1024, 68);
         nineSprite.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
-        nineSprite.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        nineSprite.GetComponent<MeshRenderer>().material = InterfaceMaterial;
         nineSprite.TopLeftCap = new Vector2(10, 0);
         nineSprite.BottomRightCap = new Vector2(10, 0);
         nineSprite.UpdateMesh();
@@ -93,7 +93,7 @@ public class InventoryController : MonoBehaviour
         nineSprite.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
         nineSprite.Type = RotationType.HorizontalRombus;
         nineSprite.Rotation = -15;
-        nineSprite.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        nineSprite.GetComponent<MeshRenderer>().material = InterfaceMaterial;
         nineSprite.TopLeftCap = new Vector2(10, 0);
         nineSprite.BottomRightCap = new Vector2(10, 0);
         nineSprite.UpdateMesh();
@@ -127,7 +127,7 @@ public class InventoryController : MonoBehaviour
         nineSprite.SetAtlasNameAtIndex("InventoryMenu/button_background", 0);
         nineSprite.Type = RotationType.HorizontalRombus;
         nineSprite.Rotation = -15;
-        nineSprite.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        nineSprite.GetComponent<MeshRenderer>().material = InterfaceMaterial;
         nineSprite.TopLeftCap = new Vector2(10, 0);
         nineSprite.BottomRightCap = new Vector2(10, 0);
         nineSprite.UpdateMesh();
@@ -157,7 +157,7 @@ public class InventoryController : MonoBehaviour
 
         currencySprite.AddComponent<SpriteResizer>();
 
-        sCurrencySprite.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        sCurrencySprite.GetComponent<MeshRenderer>().material = InterfaceMaterial;
 
         // Get more coins
         GameObject moreCoins = new GameObject("BuyButton");
@@ -179,7 +179,7 @@ public class InventoryController : MonoBehaviour
         // method breaks the button without a compile error.
         bMoreCoins.ScriptToCall = gameObject;
         bMoreCoins.MethodToRun = "IAPPopup";
-        bMoreCoins.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        bMoreCoins.GetComponent<MeshRenderer>().material = InterfaceMaterial;
         bMoreCoins.UpdateMesh();
 
         GameObject menu = new GameObject("Menu");
@@ -224,7 +224,7 @@ public class InventoryController : MonoBehaviour
             tab.SetAtlasNameAtIndex("InventoryMenu/pagination_background", 1);
             tab.SetAtlasNameAtIndex("InventoryMenu/pagination_background", 2);
             tab.SetAtlasNameAtIndex("InventoryMenu/pagination_forground", 3);
-            tab.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+            tab.GetComponent<MeshRenderer>().material = InterfaceMaterial;
             // Only the first tab starts disabled, matching the first group shown in the title and
             // the disabled Prev button.
             if (i == 0)
@@ -269,7 +269,7 @@ public class InventoryController : MonoBehaviour
         // Each material is copied, so changes made through inventoryActiveElements do not affect
         // the shared materials. The material order is title, name, interface, description; the
         // font order is title, name, description. Keep both orders as they are.
-        inventoryActiveElements = InventoryActiveElements.Create(scrollBG.transform, layer, new Material[] { new Material(GearTitleMaterial), new Material(GearNameMaterial), new Material(PropGuiInteraceManager_MaterialKey), new Material(GearDescriptionMaterial) }, new TextAsset[] { titleFont, gearNameFont, gearDescriptionFont }, buttonClick);
+        inventoryActiveElements = InventoryActiveElements.Create(scrollBG.transform, layer, new Material[] { new Material(GearTitleMaterial), new Material(GearNameMaterial), new Material(InterfaceMaterial), new Material(GearDescriptionMaterial) }, new TextAsset[] { titleFont, gearNameFont, gearDescriptionFont }, buttonClick);
         // Init runs before currencyText and scrollManger are assigned below, so those fields are
         // not yet set during Init.
         inventoryActiveElements.Init();
@@ -303,7 +303,7 @@ public class InventoryController : MonoBehaviour
         prevButton.MethodToRun = "GoToPrevious";
         prevButton.ScriptToCall = scrollManager.gameObject;
         prevButton.HoldGestureRecognizer.consumeTouches = true;
-        prevButton.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        prevButton.GetComponent<MeshRenderer>().material = InterfaceMaterial;
 
         scrollManager.previousButton = prevButton;
 
@@ -328,7 +328,7 @@ public class InventoryController : MonoBehaviour
         nextButton.ScriptToCall = scrollManager.gameObject;
         nextButton.MethodToRun = "GoToNext";
         nextButton.HoldGestureRecognizer.consumeTouches = true;
-        nextButton.GetComponent<MeshRenderer>().material = PropGuiInteraceManager_MaterialKey;
+        nextButton.GetComponent<MeshRenderer>().material = InterfaceMaterial;
 
         scrollManager.nextButton = nextButton;
 
@@ -342,21 +342,21 @@ public class InventoryController : MonoBehaviour
 
         for (int i = 0; i < InventoryExtension.inventoryGroups.Count; i++)
         {
-            GameObject verticalScrollTemplate = new GameObject(InventoryExtension.inventoryGroups[i].name + " Scroller");
-            scrollManager.VerticalScrollers.Add(verticalScrollTemplate.transform);
-            verticalScrollTemplate.transform.parent = scrollManager.HorizontalScroller;
+            GameObject verticalScroller = new GameObject(InventoryExtension.inventoryGroups[i].name + " Scroller");
+            scrollManager.VerticalScrollers.Add(verticalScroller.transform);
+            verticalScroller.transform.parent = scrollManager.HorizontalScroller;
             // Group scrollers sit 600 units apart on the horizontal scroller. For example, group 2
             // is at x 1200.
-            verticalScrollTemplate.transform.localPosition = new Vector3(600 * i, 0, 0);
-            ScrollGroup verticalScrollTemplateTemplate = verticalScrollTemplate.AddComponent<ScrollGroup>();
-            verticalScrollTemplateTemplate.ItemSize = new Vector2(300, 200);
-            scrollManager.VerticalScrollersGroups.Add(verticalScrollTemplateTemplate);
+            verticalScroller.transform.localPosition = new Vector3(600 * i, 0, 0);
+            ScrollGroup verticalScrollGroup = verticalScroller.AddComponent<ScrollGroup>();
+            verticalScrollGroup.ItemSize = new Vector2(300, 200);
+            scrollManager.VerticalScrollersGroups.Add(verticalScrollGroup);
             for (int k = 0; k < InventoryExtension.inventoryGroups[i].items.Length; k++)
             {
                 InventoryItem item = InventoryItem.Create(layer, InventoryExtension.inventoryGroups[i].items[k]);
-                item.transform.parent = verticalScrollTemplate.transform;
+                item.transform.parent = verticalScroller.transform;
                 item.gameObject.layer = layer;
-                verticalScrollTemplateTemplate.Items.Add(item);
+                verticalScrollGroup.Items.Add(item);
                 // When a slot has no saved item, the first free (price 0) item of that category is
                 // equipped and its prefab stored. The slot is then no longer empty, so later free
                 // items of the same category are not picked. The continue skips the saved-item
@@ -365,7 +365,7 @@ public class InventoryController : MonoBehaviour
                 {
                     if (InventoryExtension.inventoryGroups[i].items[k].price == 0)
                     {
-                        verticalScrollTemplateTemplate.CurrentVerticalScrollerID = k;
+                        verticalScrollGroup.CurrentVerticalScrollerID = k;
                         InventoryExtension.inventoryGroups[i].items[k].equiped = true;
                         equippedInventoryData.chest = InventoryExtension.inventoryGroups[i].items[k].prefab;
                         continue;
@@ -375,7 +375,7 @@ public class InventoryController : MonoBehaviour
                 {
                     if (InventoryExtension.inventoryGroups[i].items[k].price == 0)
                     {
-                        verticalScrollTemplateTemplate.CurrentVerticalScrollerID = k;
+                        verticalScrollGroup.CurrentVerticalScrollerID = k;
                         InventoryExtension.inventoryGroups[i].items[k].equiped = true;
                         equippedInventoryData.shoes = InventoryExtension.inventoryGroups[i].items[k].prefab;
                         continue;
@@ -385,7 +385,7 @@ public class InventoryController : MonoBehaviour
                 {
                     if (InventoryExtension.inventoryGroups[i].items[k].price == 0)
                     {
-                        verticalScrollTemplateTemplate.CurrentVerticalScrollerID = k;
+                        verticalScrollGroup.CurrentVerticalScrollerID = k;
                         InventoryExtension.inventoryGroups[i].items[k].equiped = true;
                         equippedInventoryData.pants = InventoryExtension.inventoryGroups[i].items[k].prefab;
                         continue;
@@ -395,7 +395,7 @@ public class InventoryController : MonoBehaviour
                 {
                     if (InventoryExtension.inventoryGroups[i].items[k].price == 0)
                     {
-                        verticalScrollTemplateTemplate.CurrentVerticalScrollerID = k;
+                        verticalScrollGroup.CurrentVerticalScrollerID = k;
                         InventoryExtension.inventoryGroups[i].items[k].equiped = true;
                         equippedInventoryData.weapon = InventoryExtension.inventoryGroups[i].items[k].prefab;
                         continue;
@@ -408,12 +408,12 @@ public class InventoryController : MonoBehaviour
                     (equippedInventoryData.weapon == InventoryExtension.inventoryGroups[i].items[k].prefab) ||
                     (equippedInventoryData.pants == InventoryExtension.inventoryGroups[i].items[k].prefab))
                 {
-                    verticalScrollTemplateTemplate.CurrentVerticalScrollerID = k;
+                    verticalScrollGroup.CurrentVerticalScrollerID = k;
                     InventoryExtension.inventoryGroups[i].items[k].equiped = true;
                 }
             }
             // Runs after all of the group's items and the equipped index are set.
-            verticalScrollTemplateTemplate.ListItems();
+            verticalScrollGroup.ListItems();
         }
         // Always saves, so default items chosen above are stored for the next load.
         Prop_SaveSystem.saveData<EquippedInventoryData>(equippedInventoryData, "EquippedInventoryItems_" + Profile.ID);
