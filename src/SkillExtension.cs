@@ -35,40 +35,40 @@ public static class SkillExtension {
 			return;
 		}
 
-		TextAsset theSubclasses = Resources.Load("Inventory/SkillsList", typeof( TextAsset )) as TextAsset;
-		Hashtable hash = MiniJSON.jsonDecode(theSubclasses.text) as Hashtable;
-		ArrayList levels = hash["skills"] as ArrayList;
-		for(int i=0; i<levels.Count; i++) {
-			Hashtable skills = levels[i] as Hashtable;
+		TextAsset skillsFile = Resources.Load("Inventory/SkillsList", typeof( TextAsset )) as TextAsset;
+		Hashtable hash = MiniJSON.jsonDecode(skillsFile.text) as Hashtable;
+		ArrayList groups = hash["skills"] as ArrayList;
+		for(int i=0; i<groups.Count; i++) {
+			Hashtable skills = groups[i] as Hashtable;
 			string[] keys = new string[skills.Keys.Count];
 			skills.Keys.CopyTo(keys, 0 );
 			// Each key in a group entry is one skill title, and its array holds one entry per
 			// level.
 			for(int n=0; n<keys.Length; n++) {
-				SkillItemInfo skinInfo = new SkillItemInfo();
-				ArrayList skinLevel = skills[keys[n]] as ArrayList;
-				skinInfo.title = keys[n];
-				skinInfo.description = new string[skinLevel.Count];
-				skinInfo.percents = new int[skinLevel.Count];
-				skinInfo.costs = new int[skinLevel.Count];
-				skinInfo.image = new string[skinLevel.Count];
+				SkillItemInfo skillInfo = new SkillItemInfo();
+				ArrayList levelEntries = skills[keys[n]] as ArrayList;
+				skillInfo.title = keys[n];
+				skillInfo.description = new string[levelEntries.Count];
+				skillInfo.percents = new int[levelEntries.Count];
+				skillInfo.costs = new int[levelEntries.Count];
+				skillInfo.image = new string[levelEntries.Count];
 				
-				for(int k=0; k<skinLevel.Count; k++) {
-					Hashtable skill = skinLevel[k] as Hashtable;
+				for(int k=0; k<levelEntries.Count; k++) {
+					Hashtable skill = levelEntries[k] as Hashtable;
 					// A skill with no saved level starts at the first level costing 0. Later
 					// zero-cost levels do not replace it, because a level is then stored.
-					if(int.Parse(skill["cost"].ToString()) == 0 && GetSkillLevel(skinInfo.title) == -1) {
-						skillLevels[skinInfo.title] = k.ToString();
+					if(int.Parse(skill["cost"].ToString()) == 0 && GetSkillLevel(skillInfo.title) == -1) {
+						skillLevels[skillInfo.title] = k.ToString();
 					}
 					
-					skinInfo.description[k] = skill["description"].ToString();
-					skinInfo.percents[k] = int.Parse(skill["percent"].ToString());
-					skinInfo.costs[k] = int.Parse(skill["cost"].ToString());
-					skinInfo.image[k] = skill["image"].ToString();
+					skillInfo.description[k] = skill["description"].ToString();
+					skillInfo.percents[k] = int.Parse(skill["percent"].ToString());
+					skillInfo.costs[k] = int.Parse(skill["cost"].ToString());
+					skillInfo.image[k] = skill["image"].ToString();
 				}
-				skillsItemGroups.Add(skinInfo);
+				skillsItemGroups.Add(skillInfo);
 				// Add throws if two groups use the same skill title.
-				skillNameList.Add(skinInfo.title, skinInfo);
+				skillNameList.Add(skillInfo.title, skillInfo);
 			}
 		}
 		// Saving here keeps the starting levels filled in above for this profile.
@@ -89,11 +89,11 @@ public static class SkillExtension {
 		if( Prop_SaveSystem.loadData( out skillsLevel, "SkillsLevel_"+Profile.ID ) ) {
 			if(string.IsNullOrEmpty(skillsLevel.skillsLevel)) return;
 			Hashtable hash = MiniJSON.jsonDecode(skillsLevel.skillsLevel) as Hashtable;
-			object[] keys = new object[hash.Count];
-			hash.CopyTo(keys, 0);
-			for(int i=0; i<keys.Length; i++) {
-				DictionaryEntry key = (DictionaryEntry)keys[i];
-				skillLevels.Add( key.Key.ToString(), key.Value.ToString() );
+			object[] entries = new object[hash.Count];
+			hash.CopyTo(entries, 0);
+			for(int i=0; i<entries.Length; i++) {
+				DictionaryEntry entry = (DictionaryEntry)entries[i];
+				skillLevels.Add( entry.Key.ToString(), entry.Value.ToString() );
 			}
 		}
 	}
