@@ -518,10 +518,10 @@ public class ScrollManager : Prop_InterfaceItem {
             //fade is used to gradual show our items instead of instantly replacing.
             //dark to dark light to light transition.
             float fade = 1f - (vis / 600f);
-            float vars = VerticalScrollersGroups[a].Fade(fade, _previousCurrentVerticalScrollerID);
+            float itemFade = VerticalScrollersGroups[a].Fade(fade, _previousCurrentVerticalScrollerID);
             // Only the group that last finished a column snap drives the info panel fade.
             if(a == _previousScrollerID){
-                inventoryActiveElements.Fade(vars);
+                inventoryActiveElements.Fade(itemFade);
             }
         }
         
