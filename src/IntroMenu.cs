@@ -619,18 +619,18 @@ public class IntroMenu : MonoBehaviour {
         ArrayList itemJSONRows = MiniJSON.jsonDecode(asset.text) as ArrayList;
         levelItems = new LevelItem[itemJSONRows.Count];
         for(int i = 0; i < itemJSONRows.Count; i++) {
-			Hashtable views = itemJSONRows[i] as Hashtable;
+			Hashtable levelRow = itemJSONRows[i] as Hashtable;
            
             LevelItem tempLevel;
             // A missing key gives null and throws here.
-            tempLevel.scene = views["scene"].ToString();
-            tempLevel.loader = views["loader"].ToString();      
-            tempLevel.title = views["title"].ToString();      
+            tempLevel.scene = levelRow["scene"].ToString();
+            tempLevel.loader = levelRow["loader"].ToString();      
+            tempLevel.title = levelRow["title"].ToString();      
             // '#' in the text marks a line break.
-            tempLevel.description = views["description"].ToString().Replace("#", System.Environment.NewLine);
+            tempLevel.description = levelRow["description"].ToString().Replace("#", System.Environment.NewLine);
             
             // "1|3|4" becomes {1, 3, 4}. An empty or non-numeric part makes int.Parse throw.
-            string[] pages = views["pages"].ToString().Split('|');
+            string[] pages = levelRow["pages"].ToString().Split('|');
             int[] num = new int[pages.Length];
             for(int j = 0; j < pages.Length; j++) {
                 num[j] = int.Parse(pages[j]);
