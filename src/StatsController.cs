@@ -193,20 +193,20 @@ public class StatsController : MonoBehaviour
 		attackView.ItemPoints = attackItems;
 		slamView.ItemPoints = slamItems;
 		
-		int anchor = healthPoints + tempHealthPoints;
+		int statPoints = healthPoints + tempHealthPoints;
 		// Health and stamina show 100 plus 10 per point, so 4 points give 140. Slam shows 10 plus
 		// 10 per point, and attack 10 plus 1 per point.
-		healthView.StatPoints = Mathf.RoundToInt(healthIncrementValue + anchor*10);
+		healthView.StatPoints = Mathf.RoundToInt(healthIncrementValue + statPoints*10);
 		// A computed 0 is shown as 1 for every stat.
 		if(healthView.StatPoints == 0) healthView.StatPoints = 1;
-		anchor = staminaPoints + tempStaminaPoints;
-		staminaView.StatPoints = Mathf.RoundToInt(staminaIncrementValue + anchor*10);
+		statPoints = staminaPoints + tempStaminaPoints;
+		staminaView.StatPoints = Mathf.RoundToInt(staminaIncrementValue + statPoints*10);
 		if(staminaView.StatPoints == 0) staminaView.StatPoints = 1;
-		anchor = attackPoints + tempAttackPoints;
-		attackView.StatPoints = Mathf.RoundToInt(attackIncrementValue + anchor);
+		statPoints = attackPoints + tempAttackPoints;
+		attackView.StatPoints = Mathf.RoundToInt(attackIncrementValue + statPoints);
 		if(attackView.StatPoints == 0) attackView.StatPoints = 1;
-		anchor = slamPoints + tempSlamPoints;
-		slamView.StatPoints = Mathf.RoundToInt(slamIncrementValue + anchor*10);
+		statPoints = slamPoints + tempSlamPoints;
+		slamView.StatPoints = Mathf.RoundToInt(slamIncrementValue + statPoints*10);
 		if(slamView.StatPoints == 0) slamView.StatPoints = 1;
 	}
 
