@@ -98,26 +98,26 @@ public static class SkillExtension {
 		}
 	}
 
-	public static int GetSkillLevel( string index ) {
+	public static int GetSkillLevel( string title ) {
 
 		// -1 means no level is stored for this title.
-		if(skillLevels != null && skillLevels.ContainsKey( index ) ) {
-			return int.Parse( skillLevels[index]);
+		if(skillLevels != null && skillLevels.ContainsKey( title ) ) {
+			return int.Parse( skillLevels[title]);
 		}
 		
 		return -1;
 	}
 
-	public static int GetSkillPercent( string index ) {
+	public static int GetSkillPercent( string title ) {
 		SkillItemInfo skill = null;
 		
-		if(skillNameList.ContainsKey(index)) {
-			skill = skillNameList[index];
+		if(skillNameList.ContainsKey(title)) {
+			skill = skillNameList[title];
 		}
 
 		if(skill == null) return -1;
 
-		int level = GetSkillLevel( index );
+		int level = GetSkillLevel( title );
 
 		if(level == -1) return -1;
 
