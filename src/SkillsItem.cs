@@ -53,10 +53,10 @@ public class SkillsItem : MonoBehaviour {
 		Icon.SetAtlasNameAtIndex("SkillIcons/"+skillInfo.image[0], 0);
 		Icon.UpdateMesh();
 		currentLevel = SkillExtension.GetSkillLevel( skillInfo.title );
-		string nextAttack = string.Empty;
+		string currentPercent = string.Empty;
 		string itemCost = string.Empty;
 		// Requires a stored level for this title, since GetSkillLevel returns -1 otherwise.
-		nextAttack = skillInfo.percents[currentLevel].ToString();
+		currentPercent = skillInfo.percents[currentLevel].ToString();
 		// The shown cost is for the next level. At the last level it stays empty, which shows
 		// MAXED and hides the upgrade button.
 		if( skillInfo.costs.Length > currentLevel+1 ) {
@@ -65,7 +65,7 @@ public class SkillsItem : MonoBehaviour {
 		
 		SetTitle(skillInfo.title);
 		SetDescription(skillInfo.description[currentLevel]);
-		SetCurrent(nextAttack);
+		SetCurrent(currentPercent);
 		SetCost(itemCost);
 	}
 
