@@ -41,7 +41,7 @@ public class GUIButton : MonoBehaviour
 			if (_font)
 				return _font;
 			
-			_font = (TextAsset)Resources.Load("Inventory/Futura_Condensed_ExtraBold_30_White2", typeof(TextAsset)); ;
+			_font = (TextAsset)Resources.Load("Inventory/Futura_Condensed_ExtraBold_30_White2", typeof(TextAsset));
 			return _font;
 		}
 	}
