@@ -1,13 +1,11 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 public class ButtonHolder : MonoBehaviour {
 	
 	private PauseMenu pauseMenu;
 	
 	public Prop_InterfaceNineSliceRotationButton[] btns;
-	static Dictionary<string,int> fe;
 	void Awake () {
 		pauseMenu = FindObjectOfType(typeof(PauseMenu)) as PauseMenu;
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections.Generic;
 
 public class MapDetailsWindow : NotificationWindow 
 {
@@ -27,8 +26,6 @@ public class MapDetailsWindow : NotificationWindow
 	
 	private Transform detailsXForm;
 	private Transform levelImageXForm;
-	
-	private static Dictionary<string, int> ff;
 
 	private void Awake()
 	{
