@@ -244,7 +244,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 		{
 				float kern = 0f;
 				for (int i = 0; i < FontData.Kernings.Count; i++) {
-						Prop_Kerning k = FontData.Kernings [i] as Prop_Kerning;
+						Prop_Kerning k = FontData.Kernings [i];
 						if (k.First == firstID && k.Second == secondID) {
 								kern = (float)k.Amount;
 								break;
@@ -264,7 +264,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 						string letter = word.Substring (i, 1);
 
 						for (int j = 0; j < FontData.Characters.Count; j++) {
-								Prop_AtlasCharacter c = FontData.Characters [j] as Prop_AtlasCharacter;
+								Prop_AtlasCharacter c = FontData.Characters [j];
 
 								if (String.Compare (c.Letter, letter) == 0) {
 										charList.Add (c);
@@ -402,7 +402,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 				}
 	
 				for (int i = 0; i < data.Count; i++) {
-						List<List<Prop_AtlasCharacter>> line = data [i] as List<List<Prop_AtlasCharacter>>;
+						List<List<Prop_AtlasCharacter>> line = data [i];
 						float lineWidth = LineWidth (line);
 						if (lineWidth > maxLineWidth) {
 								maxLineWidth = lineWidth;
@@ -417,12 +417,12 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 								// Left justification removes the first glyph's x offset so the ink
 								// starts at the edge.
 								if (line.Count > 0 && line [0].Count > 0) {
-										position.x -= ((Prop_AtlasCharacter)line [0] [0]).Offset.x * CharacterSpacing * CharacterSize;						
+										position.x -= line [0] [0].Offset.x * CharacterSpacing * CharacterSize;						
 								}
 						}
 		
 						for (int j = 0; j < line.Count; j++) { 
-								List<Prop_AtlasCharacter> word = line [j] as List<Prop_AtlasCharacter>;
+								List<Prop_AtlasCharacter> word = line [j];
 								// Empties each word list while drawing, so the mapped data is used
 								// only once.
 								while (word.Count > 0) {
@@ -457,7 +457,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 						
 										position.x += c.Advance * CharacterSpacing * CharacterSize;
 										if (word.Count > 0) {
-												position.x += Kerning (c.id, ((Prop_AtlasCharacter)word [0]).id) * CharacterSpacing * CharacterSize;
+												position.x += Kerning (c.id, word [0].id) * CharacterSpacing * CharacterSize;
 										}
 								}
 								if (FontData.Spacer != null) {
@@ -475,7 +475,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 				}
 		
 				Mesh mesh = GetComponent<MeshFilter>().sharedMesh;
-				if (mesh == (Mesh)null) {
+				if (mesh == null) {
 						mesh = new Mesh ();
 						GetComponent<MeshFilter>().sharedMesh = mesh;
 				} else {
