@@ -201,7 +201,7 @@ public class Prop_InterfaceNineSliceRotationButton : Prop_InterfaceControl {
 		if (this.AudioFeedback) {
 			AudioSource src = this.GetComponent<AudioSource>();
 			if (src == null) {
-				src = (this.gameObject.AddComponent<AudioSource>() as AudioSource);
+				src = this.gameObject.AddComponent<AudioSource>();
 				// The added source never plays on its own; sound only comes from a release.
 				src.playOnAwake = false;
 			}

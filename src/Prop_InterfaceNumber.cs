@@ -163,8 +163,8 @@ public class Prop_InterfaceNumber : Prop_InterfaceAtlasItem
             sprite.Index = index;
             // Each digit is centred at the running width plus half its own width, rounded. Widths
             // 10 and 12 give x 5 and 16, total 22.
-            sprite.transform.localPosition = new Vector3((float)Mathf.RoundToInt(_totalWidth + ((((Prop_AtlasItem)sprite.Atlas).Width) / 2f)), 0, 0);
-            _totalWidth += ((Prop_AtlasItem)sprite.Atlas).Width;
+            sprite.transform.localPosition = new Vector3((float)Mathf.RoundToInt(_totalWidth + (sprite.Atlas.Width / 2f)), 0, 0);
+            _totalWidth += sprite.Atlas.Width;
             _maxHeight = Mathf.Max(_maxHeight, sprite.Height);
         }
 

@@ -102,7 +102,7 @@ public class Prop_InterfaceTouchPad : Prop_InterfaceControl
 						}
 						base.State = value;
 				
-						(HoldGestureRecognizer as Prop_HoldGestureRecognizer).enabled = (State != Prop_GuiControlState.Disabled);
+						HoldGestureRecognizer.enabled = (State != Prop_GuiControlState.Disabled);
 				}
 		}
 	
@@ -117,7 +117,7 @@ public class Prop_InterfaceTouchPad : Prop_InterfaceControl
 						}
 						_holdGestureRecognizer = gameObject.GetComponent<Prop_HoldGestureRecognizer>();
 						if (_holdGestureRecognizer == null) {
-								_holdGestureRecognizer = gameObject.AddComponent<Prop_HoldGestureRecognizer>() as Prop_HoldGestureRecognizer;
+								_holdGestureRecognizer = gameObject.AddComponent<Prop_HoldGestureRecognizer>();
 								_holdGestureRecognizer.requireCollision = true;
 						}
 						_holdGestureRecognizer.gestureRecognizerEventHandler = OnButtonHold;
@@ -131,7 +131,7 @@ public class Prop_InterfaceTouchPad : Prop_InterfaceControl
 		protected override void Awake ()
 		{
 				base.Awake ();
-				(HoldGestureRecognizer as Prop_HoldGestureRecognizer).enabled = true;	
+				HoldGestureRecognizer.enabled = true;	
 		}
 	
 		protected virtual void OnButtonHold (Prop_GestureRecognizer gestureRecognizer)
