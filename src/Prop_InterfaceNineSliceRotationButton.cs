@@ -413,7 +413,7 @@ public class Prop_InterfaceNineSliceRotationButton : Prop_InterfaceControl {
 		
 		for (int i=0; i < 4; i++) {
 			for (int j=0; j < 4; j++) {
-				// Rotation is in degrees (0.017453292 is pi/180). Simple rotates about the anchor
+				// Rotation is in degrees (Mathf.Deg2Rad is pi/180). Simple rotates about the anchor
 				// origin. The Rombus types use one row of the rotation only, skewing x or y. The
 				// trapezoid uses -Rotation for the right two columns so the two sides lean
 				// opposite ways.
@@ -422,37 +422,37 @@ public class Prop_InterfaceNineSliceRotationButton : Prop_InterfaceControl {
 					// i is the column from left and j the row from top, so vertex 5 is column 1,
 					// row 1.
 					Vertices[i + j * 4] =
-						new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * Rotation)
-						            - arrayY[j] * Mathf.Sin(0.017453292f * Rotation),
-						            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
-						            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
+						new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * Rotation)
+						            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * Rotation),
+						            arrayX[i] * Mathf.Sin(Mathf.Deg2Rad * Rotation)
+						            + arrayY[j] * Mathf.Cos(Mathf.Deg2Rad * Rotation),
 						            0f);
 					break;
 				case RotationType.HorizontalRombus:
 					Vertices[i + j * 4] =
-						new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * Rotation)
-						            - arrayY[j] * Mathf.Sin(0.017453292f * Rotation),
+						new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * Rotation)
+						            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * Rotation),
 						            arrayY[j],
 						            0f);
 					break;
 				case RotationType.VerticalRombus:
 					Vertices[i + j * 4] =
 						new Vector3(arrayX[i],
-						            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
-						            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
+						            arrayX[i] * Mathf.Sin(Mathf.Deg2Rad * Rotation)
+						            + arrayY[j] * Mathf.Cos(Mathf.Deg2Rad * Rotation),
 						            0f);
 					break;
 				case RotationType.HorizontalTrapizoid:
 					if (i >= 2) {
 						Vertices[i + j * 4] =
-							new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * -Rotation)
-							            - arrayY[j] * Mathf.Sin(0.017453292f * -Rotation),
+							new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * -Rotation)
+							            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * -Rotation),
 							            arrayY[j],
 							            0f);
 					} else {
 						Vertices[i + j * 4] =
-							new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * Rotation)
-							            - arrayY[j] * Mathf.Sin(0.017453292f * Rotation),
+							new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * Rotation)
+							            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * Rotation),
 							            arrayY[j],
 							            0f);
 					}

@@ -137,37 +137,37 @@ public class Prop_InterfaceNineSliceSprite : Prop_InterfaceSprite {
 				switch (Type) {
 				case RotationType.Simple:
 					Vertices[i + j * 4] =
-						new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * Rotation)
-						            - arrayY[j] * Mathf.Sin(0.017453292f * Rotation),
-						            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
-						            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
+						new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * Rotation)
+						            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * Rotation),
+						            arrayX[i] * Mathf.Sin(Mathf.Deg2Rad * Rotation)
+						            + arrayY[j] * Mathf.Cos(Mathf.Deg2Rad * Rotation),
 						            0f);
 					break;
 				case RotationType.HorizontalRombus:
 					Vertices[i + j * 4] =
-						new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * Rotation)
-						            - arrayY[j] * Mathf.Sin(0.017453292f * Rotation),
+						new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * Rotation)
+						            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * Rotation),
 						            arrayY[j],
 						            0f);
 					break;
 				case RotationType.VerticalRombus:
 					Vertices[i + j * 4] =
 						new Vector3(arrayX[i],
-						            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
-						            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
+						            arrayX[i] * Mathf.Sin(Mathf.Deg2Rad * Rotation)
+						            + arrayY[j] * Mathf.Cos(Mathf.Deg2Rad * Rotation),
 						            0f);
 					break;
 				case RotationType.HorizontalTrapizoid:
 					if (i >= 2) {
 						Vertices[i + j * 4] =
-							new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * -Rotation)
-							            - arrayY[j] * Mathf.Sin(0.017453292f * -Rotation),
+							new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * -Rotation)
+							            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * -Rotation),
 							            arrayY[j],
 							            0f);
 					} else {
 						Vertices[i + j * 4] =
-							new Vector3(arrayX[i] * Mathf.Cos(0.017453292f * Rotation)
-							            - arrayY[j] * Mathf.Sin(0.017453292f * Rotation),
+							new Vector3(arrayX[i] * Mathf.Cos(Mathf.Deg2Rad * Rotation)
+							            - arrayY[j] * Mathf.Sin(Mathf.Deg2Rad * Rotation),
 							            arrayY[j],
 							            0f);
 					}
@@ -176,14 +176,14 @@ public class Prop_InterfaceNineSliceSprite : Prop_InterfaceSprite {
 					if (j >= 2) {
 						Vertices[i + j * 4] =
 							new Vector3(arrayX[i],
-							            arrayX[i] * Mathf.Sin(0.017453292f * -Rotation)
-							            + arrayY[j] * Mathf.Cos(0.017453292f * -Rotation),
+							            arrayX[i] * Mathf.Sin(Mathf.Deg2Rad * -Rotation)
+							            + arrayY[j] * Mathf.Cos(Mathf.Deg2Rad * -Rotation),
 							            0f);
 					} else {
 						Vertices[i + j * 4] =
 							new Vector3(arrayX[i],
-							            arrayX[i] * Mathf.Sin(0.017453292f * Rotation)
-							            + arrayY[j] * Mathf.Cos(0.017453292f * Rotation),
+							            arrayX[i] * Mathf.Sin(Mathf.Deg2Rad * Rotation)
+							            + arrayY[j] * Mathf.Cos(Mathf.Deg2Rad * Rotation),
 							            0f);
 					}
 					break;

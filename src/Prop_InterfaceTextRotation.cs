@@ -59,21 +59,21 @@ public class Prop_InterfaceTextRotation : Prop_InterfaceText
 				for (int i=0; i < vertices.Length; i++) {
 						switch (Type) {
 						case RotationType.Simple:
-							// 0.0174532925 is π/180, which turns degrees into radians.
-							vertices [i] = new Vector3 (vertices [i].x * Mathf.Cos (0.0174532925f * Rotation) - vertices [i].y * Mathf.Sin (0.0174532925f * Rotation), 
-						                            vertices [i].x * Mathf.Sin (0.0174532925f * Rotation) + vertices [i].y * Mathf.Cos (0.0174532925f * Rotation), 
+							// Mathf.Deg2Rad is π/180, which turns degrees into radians.
+							vertices [i] = new Vector3 (vertices [i].x * Mathf.Cos (Mathf.Deg2Rad * Rotation) - vertices [i].y * Mathf.Sin (Mathf.Deg2Rad * Rotation), 
+						                            vertices [i].x * Mathf.Sin (Mathf.Deg2Rad * Rotation) + vertices [i].y * Mathf.Cos (Mathf.Deg2Rad * Rotation), 
 						                            0);		
 								break;
 						case RotationType.HorizontalRombus:
 							// Only x is rotated and y is kept. At 90 degrees, x becomes -y.
-							vertices [i] = new Vector3 (vertices [i].x * Mathf.Cos (0.0174532925f * Rotation) - vertices [i].y * Mathf.Sin (0.0174532925f * Rotation), 
+							vertices [i] = new Vector3 (vertices [i].x * Mathf.Cos (Mathf.Deg2Rad * Rotation) - vertices [i].y * Mathf.Sin (Mathf.Deg2Rad * Rotation), 
 						                            vertices [i].y, 
 						                            0);	
 								break;
 						case RotationType.VerticalRombus:
 							// Only y is rotated and x is kept.
 							vertices [i] = new Vector3 (vertices [i].x,
-						                            vertices [i].x * Mathf.Sin (0.0174532925f * Rotation) + vertices [i].y * Mathf.Cos (0.0174532925f * Rotation), 
+						                            vertices [i].x * Mathf.Sin (Mathf.Deg2Rad * Rotation) + vertices [i].y * Mathf.Cos (Mathf.Deg2Rad * Rotation), 
 						                            0);		
 								break;
 						default:
