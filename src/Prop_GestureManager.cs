@@ -193,13 +193,11 @@ public class Prop_GestureManager : MonoBehaviour {
 	}
 
 	private void OnGestureEnabled(Prop_GestureRecognizer recognizer) {
-		GestureNotice gn = new GestureNotice(true, recognizer);
-		notices.Add(gn);
+		notices.Add(new GestureNotice(true, recognizer));
 	}
 
 	private void OnGestureDisabled(Prop_GestureRecognizer recognizer) {
-		GestureNotice gn = new GestureNotice(false, recognizer);
-		notices.Add(gn);
+		notices.Add(new GestureNotice(false, recognizer));
 	}
 
 	private void InitGestureTouches() {
