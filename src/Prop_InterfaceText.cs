@@ -345,7 +345,7 @@ public class Prop_InterfaceText : Prop_InterfaceItem
 
 				int currentLine = 0;
 				// A zero height lets the line count go effectively unbounded.
-				float containerHeight = Mathf.Approximately (Size.y, 0f) ? 2147483647f : Size.y;
+				float containerHeight = Mathf.Approximately (Size.y, 0f) ? int.MaxValue : Size.y;
 				// For example, height 100, LineHeight 20 and LineSpacing 1.5 give 3 lines.
 				// Single-line mode caps this at 1.
 				int maxLines = Multiline ? (int)(containerHeight / (FontData.LineHeight * LineSpacing)) : 1;
