@@ -45,11 +45,6 @@ public class EtceteraAndroidManager
 	/// <summary>Raised with the tapped button's label.</summary>
 	public static event Action<string> alertButtonClickedEvent;
 
-	/// <summary>
-	/// The user taps a button of the showing alert (label matched ignoring case): the alert closes
-	/// and alertButtonClickedEvent is raised with the button's label. Returns false, printing why,
-	/// when no alert is showing or it has no such button.
-	/// </summary>
 	/// A new run (Engine.Reset): no alert showing, no listeners of an earlier scene.
 	internal static void Reset()
 	{
@@ -57,6 +52,11 @@ public class EtceteraAndroidManager
 		alertButtonClickedEvent = null;
 	}
 
+	/// <summary>
+	/// The user taps a button of the showing alert (label matched ignoring case): the alert closes
+	/// and alertButtonClickedEvent is raised with the button's label. Returns false, printing why,
+	/// when no alert is showing or it has no such button.
+	/// </summary>
 	public static bool ClickAlertButton(string button)
 	{
 		string label = null;
