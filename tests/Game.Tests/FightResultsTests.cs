@@ -176,16 +176,16 @@ public class FightResultsTests
 		KnockOut();
 		Assert.True(Until(() => Menu.resultsSuccess.activeInHierarchy, 8f));
 		System.Collections.Generic.List<string> levels = new System.Collections.Generic.List<string>();
-		string coins = null;
+		string xpWhenCoinsCount = null;
 		for (int i = 0; i < 10 / Engine.FrameTime; i++)
 		{
 			if (levels.LastOrDefault() != Menu.characterGroup.label.Text) levels.Add(Menu.characterGroup.label.Text);
-			if (coins == null && Menu.characterGroup.label.Text == "Level 3" && Menu.Currency.Text != "50") coins = Menu.characterGroup.progressText.Text;
+			if (xpWhenCoinsCount == null && Menu.characterGroup.label.Text == "Level 3" && Menu.Currency.Text != "50") xpWhenCoinsCount = Menu.characterGroup.progressText.Text;
 			host.Frames(1);
 		}
 		// 100 + 500 + the full-health bonus of 10 passes 106, 274 and 554: three levels, two points each.
 		Assert.Equal(new[] { "Level 0", "Level 1", "Level 2", "Level 3" }, levels);
-		Assert.Equal("XP 56/392", coins);
+		Assert.Equal("XP 56/392", xpWhenCoinsCount);
 		Assert.Equal("550", Menu.Currency.Text);
 		DataToBeSaved saved = Saved;
 		Assert.Equal(3, saved.level);
