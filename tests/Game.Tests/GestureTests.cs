@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The first commit's gesture manager and recognizers, driven by the host's input.
+/// The game's gesture manager and recognizers, driven by the host's input.
 public class GestureTests
 {
 	GameHost host;
