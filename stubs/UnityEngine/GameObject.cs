@@ -103,8 +103,7 @@ namespace UnityEngine
 				MethodInfo m = Engine.FindMethod(c.GetType(), methodName, value == null ? -1 : 1);
 				if (m == null) continue;
 				received = true;
-				ParameterInfo[] ps = m.GetParameters();
-				Engine.Call(mb, m, ps.Length == 0 ? null : new[] { value });
+				Engine.Call(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
